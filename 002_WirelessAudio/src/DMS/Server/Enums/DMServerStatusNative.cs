@@ -1,0 +1,8 @@
+namespace WirelessAudio.DMS.Server.Enums
+{
+    public enum DMServerStatusNative
+    {
+        NStopped, 
+        NRunning
+    }
+}

@@ -1,0 +1,9 @@
+namespace WirelessAudio.DMS.Server.Enums
+{
+    public enum ServerStart
+    {
+        Only,
+        BeforeAddContents,
+        AfterAddContents
+    }
+}

@@ -1,0 +1,9 @@
+namespace WirelessAudio.Devices
+{
+    public enum GroupState
+    {
+        None,
+        IsBusy,
+        LostMaster
+    }
+}

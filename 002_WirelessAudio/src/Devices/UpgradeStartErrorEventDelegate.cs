@@ -1,0 +1,4 @@
+namespace WirelessAudio.Devices
+{
+    public delegate void UpgradeStartErrorEventDelegate(string speakerIP, int errorCode);
+}

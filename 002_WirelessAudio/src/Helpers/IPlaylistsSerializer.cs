@@ -1,0 +1,10 @@
+using WirelessAudio.Models.SourceModels.MyPc;
+
+namespace WirelessAudio.Helpers
+{
+    public interface IPlaylistsSerializer
+    {
+        void Serialize(IPlaylistCollection playlistCollection);
+        IPlaylistCollection Deserialize();
+    }
+}

@@ -1,0 +1,7 @@
+namespace WirelessAudio.Models.Enums
+{
+    public enum CpName
+    {
+        TuneIn,
+    }
+}

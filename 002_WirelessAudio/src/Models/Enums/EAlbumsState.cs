@@ -1,0 +1,9 @@
+namespace WirelessAudio.Models.Enums
+{
+    public enum EAlbumsState
+    {
+        Undefined,
+        Albums,
+        Details
+    }
+}

@@ -1,0 +1,4 @@
+namespace WirelessAudio.Models.Enums
+{
+    public enum EPlayStatus { play, stop }
+}

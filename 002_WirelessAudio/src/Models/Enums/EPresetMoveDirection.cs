@@ -1,0 +1,10 @@
+namespace WirelessAudio.Models.Enums
+{
+    public enum EPresetMoveDirection
+    {
+        MyToMy,
+        MyToSpeaker,
+        SpeakerToSpeaker,
+        SpeakerToMy
+    }
+}

@@ -1,0 +1,14 @@
+namespace WirelessAudio.Models.Enums
+{
+    public enum ESourceId
+    {
+        Unknown,
+        MyPc,
+        TuneIn,
+        Amazon,
+        Pandora,
+        Rhapsody,
+        Heart,
+        Devices
+    }
+}

@@ -1,0 +1,10 @@
+namespace WirelessAudio.Models.Enums
+{
+    public enum PlayStatuses
+    {
+        stop,
+        play,
+        pause,
+        resume
+    }
+}

@@ -1,0 +1,8 @@
+namespace WirelessAudio.Models.Enums
+{
+    public enum TuneInKind
+    {        
+         My,
+         Speaker        
+    }
+}

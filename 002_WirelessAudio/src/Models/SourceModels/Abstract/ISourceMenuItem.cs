@@ -1,0 +1,9 @@
+namespace WirelessAudio.Models.SourceModels.Abstract
+{
+	public interface ISourceMenuItem
+	{
+		string DisplayName { get; }
+
+		void Select();
+	}
+}

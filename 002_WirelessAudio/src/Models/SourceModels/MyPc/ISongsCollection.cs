@@ -1,0 +1,10 @@
+using System.Collections.ObjectModel;
+
+namespace WirelessAudio.Models.SourceModels.MyPc
+{
+    public interface ISongsCollection
+    {
+        ObservableCollection<ISong> SongsList { get; }
+        bool IsAllSelected { get; set; }
+    }
+}

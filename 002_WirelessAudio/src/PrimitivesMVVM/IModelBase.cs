@@ -1,0 +1,9 @@
+using System;
+
+namespace WirelessAudio.PrimitivesMVVM
+{
+    public interface IModelBase
+    {
+        event Action<string> ModelPropertyChanged;
+    }
+}

@@ -1,0 +1,9 @@
+namespace WirelessAudio.Services.Amazon.Types
+{
+    public enum PageType
+    {
+        None = -1,
+        Primary,
+        Secondary,
+    }
+}

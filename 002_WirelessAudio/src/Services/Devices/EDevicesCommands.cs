@@ -1,0 +1,11 @@
+namespace WirelessAudio.Services.Devices
+{
+    public enum EDevicesCommands
+    {
+        Navigate,
+        PlayItemOnDifferentDevice,
+        PlayFolder,
+        Play,
+        Unknown
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+
+namespace WirelessAudio.Services.Devices
+{
+    /// <summary>
+    /// Interaction logic for InDepthPage.xaml
+    /// </summary>
+    public partial class InDepthPage : UserControl, IDisposable
+    {
+        DragDeltaEventHandler _dragHandler;
+
+        public InDepthPage()
+        {
+            InitializeComponent();
+            _dragHandler = new DragDeltaEventHandler(Thumb_DragDelta);
+            songList.AddHandler(Thumb.DragDeltaEvent, _dragHandler, true);
+        }
+
+        private void Thumb_DragDelta(object sender, DragDeltaEventArgs e)
+        {
+            //to make sure thumb was dragged - keep it in mind to resize other stuffs
+            var thumb = e.OriginalSource as Thumb;
+
+            if (thumb == null) return;
+            var header = thumb.TemplatedParent as GridViewColumnHeader;
+            if (header == null) return;
+            if (header.Column.ActualWidth < 100)
+            {
+                header.Column.Width = 100;
+            }
+        }
+        
+        
+        public void Dispose()
+        {
+            songList.RemoveHandler(Thumb.DragDeltaEvent, _dragHandler);
+        }
+    }
+}

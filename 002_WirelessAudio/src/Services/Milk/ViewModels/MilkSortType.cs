@@ -1,0 +1,9 @@
+namespace WirelessAudio.Services.Milk.ViewModels
+{
+	public enum MilkSortType
+	{
+		None = -1,
+		Date,
+		Alphabet
+	}
+}

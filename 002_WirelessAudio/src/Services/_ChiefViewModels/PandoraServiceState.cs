@@ -1,0 +1,10 @@
+namespace WirelessAudio.Services._ChiefViewModels
+{
+    public enum PandoraServiceState
+    {
+        None,
+        Login,
+        Registration,
+        ShowContent,
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+using System.Windows;
+using System.Windows.Markup;
+using Services.TrackResult;
+using DMS.Web;
+
+namespace WirelessAudio.Services._ChiefViews
+{
+    public partial class AnghamiSourceView : UserControl
+    {
+        public AnghamiSourceView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

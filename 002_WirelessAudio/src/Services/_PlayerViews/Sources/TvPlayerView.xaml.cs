@@ -1,0 +1,48 @@
+#region Using Directives
+
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using DataModel;
+using System.Windows.Input;
+using WirelessAudio.ViewModels;
+
+
+#endregion
+
+namespace WirelessAudio.Services._PlayerViews.Sources
+{
+    /// <summary>
+    /// Interaction logic for TvPlayerView.xaml
+    /// </summary>
+    public partial class TvPlayerView : UserControl
+    {
+        public TvPlayerView()
+        {
+            InitializeComponent();
+        }
+
+        private void option_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            if (e.ChangedButton == MouseButton.Left)
+            {
+                Image ulOption = sender as Image;
+                ContextMenu cm = ulOption.ContextMenu;
+                cm.PlacementTarget = ulOption;
+                cm.IsOpen = true;
+            }
+        }
+        private void SurroundCommand(object sender, MouseButtonEventArgs e)
+        {
+            SpeakerListViewModel viewModel = SpeakerListViewModel.getInstance();
+            Speaker speaker = viewModel.CurrentSpeaker;
+            viewModel.ExecuteSetSurroundCommandCommand(speaker);
+        }
+        private void GroupCommand(object sender, MouseButtonEventArgs e)
+        {
+            SpeakerListViewModel viewModel = SpeakerListViewModel.getInstance();
+            Speaker speaker = viewModel.CurrentSpeaker;
+            viewModel.ExecuteShowGroupViewCommand(speaker);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WirelessAudio.Services._ServiceBase
+{
+    public interface ILoadableBase
+    {
+        bool IsBusy { get; set; }
+    }
+}

@@ -1,0 +1,72 @@
+/*
+ * Supplies a shared, static command for closing windows. It first restores the main window and
+ * resets state on the main view model, whatever the parameter. It then acts only when the
+ * parameter is a Window: a window whose title contains "Sound Feedback" first cancels sound
+ * feedback on every speaker that allows it, and then the window closes.
+ */
+namespace WirelessAudio.Styles
+{
+    using WirelessAudio.DMS.ViewModels;
+    using WirelessAudio.PrimitivesMVVM;
+    using System.Windows;
+    using System.Windows.Input;
+    using WirelessAudio.Devices;
+	using WirelessAudio.ViewModels;
+
+    public class WindowCommands
+    {
+        /// <summary>
+        /// Closes window
+        /// </summary>
+        public static ICommand CloseCommand = new STARelayCommand(new System.Action<object>(ExecuteCloseCommand));
+
+        /// <summary>
+        /// Executes the Close command
+        /// </summary>
+        /// <param name="parameter">The parameter to be passed.</param>
+        private static void ExecuteCloseCommand(object parameter)
+        {            
+            // Runs before the parameter checks, so even a null or non-window parameter still makes
+            // the main window visible and calls DisposeAddedSpeaker.
+            if (MainViewModel.Instance != null && MainViewModel.Instance.MainAppInstance != null)
+            {
+                MainViewModel.Instance.MainAppInstance.Visibility = Visibility.Visible;
+                MainViewModel.Instance.IsFirstTime = false;
+                MainViewModel.Instance.DisposeAddedSpeaker();
+            }
+
+            if (parameter == null)
+            {
+                return;
+            }
+
+            var window = parameter as Window;
+
+            if (window == null)
+            {
+                return;
+            }
+
+            // A case-sensitive substring test, so the title must contain this exact text.
+            if (window.Title.Contains("Sound Feedback"))
+            {
+                // Only speakers that are BaseSpeakerViewModel instances and whose cancel command
+                // can execute are cancelled; all others are skipped.
+                foreach (IDevice device in SpeakerListViewModel.getInstance().Speakers)
+                {
+                    if (device != null)
+                    {
+                        BaseSpeakerViewModel current = device as BaseSpeakerViewModel;
+                        if (current != null && current.CancelSoundFeedBackStatusCommand.CanExecute(null))
+                        {
+                            current.CancelSoundFeedBackStatusCommand.Execute(null);
+                        }
+                    }
+                }
+            }
+
+            // Closes only after any feedback cancellations have run.
+            window.Close();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WirelessAudio.ViewModels.Abstract
+{
+    public interface ILoadable
+    {
+        void Busy(bool isBusy);
+    }
+}

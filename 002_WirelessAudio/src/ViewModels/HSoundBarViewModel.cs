@@ -1,0 +1,38 @@
+/*
+ * Speaker view model for one soundbar model that caps volume at 30 and sets the master surround
+ * and group indices to 2 and 5. Dispose and DelayedRequests only forward to the base class.
+ */
+using System.Xml.Linq;
+using WirelessAudio.Controllers.Communicators;
+using WirelessAudio.Devices;
+
+namespace WirelessAudio.ViewModels
+{
+    public class HSoundBarViewModel : BaseSpeakerViewModel
+    {
+        /// <summary>
+        /// This limit goes to the base class. GroupVolumeViewModel reads it as MaxVolumeLevel when
+        /// it averages group maxima.
+        /// </summary>
+        private const int MaxVolume = 30;
+
+        //----------------------------> Constructors <----------------------------//
+        public HSoundBarViewModel(ISpeakerCommunicator communicator)
+            :
+            base(communicator, MaxVolume)
+        {
+            _masterSurroundIndex = 2;
+            _masterGroupIndex = 5;
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+        }
+
+        protected override void DelayedRequests(XElement x)
+        {
+            base.DelayedRequests(x);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Input;
+using WirelessAudio.Controllers.Communicators;
+
+namespace WirelessAudio.ViewModels
+{
+    public interface IWirelessAudioModule
+    {
+        ISpeakerCommunicator FindeCommunicatorByMAC(string MAC);
+        ICommand StartModuleCommand { get; }
+    }
+}

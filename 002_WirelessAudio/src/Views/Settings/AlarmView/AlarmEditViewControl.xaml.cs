@@ -1,0 +1,37 @@
+/*
+ * Alarm entry whose button opens a popup holding a scrolling speaker name. The popup is only ever
+ * opened here; because StaysOpen is false, WPF closes it when a click lands outside it.
+ */
+using System.Windows;
+using System.Windows.Controls;
+using WirelessAudio.Resources;
+using WirelessAudio.Helpers.TimerHandlers;
+using WirelessAudio.Controllers.Communicators;
+using WirelessAudio.Controllers.Communicators.WarpReponses.GetPayload;
+using WirelessAudio.Controllers.Communicators.WarpReponses.SetPayload;
+using WirelessAudio.Helpers.WindowsManagers;
+using WirelessAudio.Constants;
+using WirelessAudio.Controls;
+using Hardcodet.Wpf.TaskbarNotification;
+using WirelessAudio.Controllers.Notifications;
+
+namespace WirelessAudio.Views.Settings.AlarmView
+{
+    public partial class AlarmEditViewControl : UserControl
+    {
+        public AlarmEditViewControl()
+        {
+            InitializeComponent();
+        }
+
+        private void ToggleButton_Checked(object sender, RoutedEventArgs e)
+        {
+
+        }
+
+        private void openPopup(object sender, RoutedEventArgs e)
+        {
+            popup.IsOpen = true;
+        }
+    }
+}

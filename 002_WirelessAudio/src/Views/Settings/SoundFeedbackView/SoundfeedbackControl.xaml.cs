@@ -1,0 +1,30 @@
+using System.Windows;
+using System.Windows.Controls;
+using WirelessAudio.Models;
+using WirelessAudio.Models.Enums;
+using WirelessAudio.Helpers;
+using WirelessAudio.Resources;
+using DMS.ViewModels;
+using WirelessAudio.ViewModels;
+using Prm.MVSM.Utility;
+using WirelessAudio.Service.Popup;
+
+
+namespace WirelessAudio.Views.Settings.SoundFeedbackView
+{
+    /// <summary>
+    /// Interaction logic for SoundfeedbackControl.xaml
+    /// </summary>
+    public partial class SoundfeedbackControl : UserControl
+    {
+        public SoundfeedbackControl()
+        {
+            this.InitializeComponent();
+        }
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            var window = Window.GetWindow(this);
+            window.Close();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using WirelessAudio.PrimitivesMVVM;
+using WirelessAudio.Models;
+using WirelessAudio.Models.Enums;
+using WirelessAudio.Helpers;
+using  WirelessAudio.Resources;
+using Prm.MVSM.Utility;
+using WirelessAudio.Services.SetupWizard;
+
+namespace WirelessAudio.Views.SetupWizards.AddSpeaker
+{
+    public class AddSpeakerSearchViewModel : BaseSearchViewModel
+    {
+        private IWizardLauncher _launcher;
+
+        public AddSpeakerSearchViewModel(ViewModelBase connectionModel, INavigationService navigationService, IWizardLauncher launcher)
+            : base(connectionModel, navigationService)
+        {
+            _launcher = launcher;
+        }
+
+        public override void SuccessAction()
+        {
+            _launcher.CloseCommand.Execute(EWizardNavigateRequest.GoToApp);
+        }
+
+        public override void FailedAction()
+        {
+            PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.HTS_SID_FAILED, Common.InitialWizard_Connection_Failed), EPopUpActions.Retry, () =>
+            {
+                Navigate(SlideTypes.AddSpeaker_InstructionsSlide);
+            });
+        }
+    }
+}

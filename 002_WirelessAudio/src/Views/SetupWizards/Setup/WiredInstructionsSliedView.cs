@@ -1,0 +1,48 @@
+namespace WirelessAudio.Views.SetupWizards.Setup
+{
+    using Models;
+    using Models.Enums;
+    using PrimitivesMVVM;
+    using Helpers;
+    using Logging;
+    using WirelessAudio.DMS.ViewModels;
+    using WirelessAudio.ViewModels;
+    using WirelessAudio.DMS;
+    using System.Timers;
+    using System.Windows;
+    using static WirelessAudio.Controllers.ConnectionController;
+    using Resources;
+    using WirelessAudio.Constants;
+    using System.Windows.Threading;
+    using System.Management;
+    using System.Net.NetworkInformation;
+    using WirelessAudio.Views.SetupWizards.SingleSpeakerSetup;
+    using WirelessAudio.Save;
+    using WirelessAudio.Views;
+    using static WirelessAudio.Helpers.AdditionalInfo;
+
+    public class WiredInstructionsSliedView : BaseSearchViewModel
+    {
+        public WiredInstructionsSliedView(ViewModelBase connectionModel, INavigationService navigationService)
+            : base(connectionModel, navigationService)
+        {
+
+        }
+
+        public override void SuccessAction()
+        {
+            CommandNavigate.Execute(SlideTypes.WiFiSetupCompleted);
+        }
+
+        public override void FailedAction()
+        {
+            if (ConnectionModel.ConnectionType == EConnectionType.Tcp)
+                PopUpFactory.CreateMessagePopUp(new PopUpModel(Resources.Common.HTS_SID_FAILED, Resources.Common.InitialWizard_Connection_Failed),
+                    EPopUpActions.OK_ONLY, () =>
+                    {
+                        CommandNavigate.Execute(SlideTypes.WiFiSetupFailed);
+                    });
+        }
+    }
+
+}

@@ -1,0 +1,34 @@
+using System.Windows;
+using System.Windows.Controls;
+using WirelessAudio.ExtensionMethods;
+using WirelessAudio.Views.SetupWizards.Interfaces;
+
+namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
+{
+    /// <summary>
+    /// Interaction logic for WiFiTutorialSlide.xaml
+    /// </summary>
+    public partial class WiFiTutorialSlide : Page, ISlideTitleInfo
+    {
+        public WiFiTutorialSlide()
+        {
+            InitializeComponent();            
+        }
+
+
+        #region ISlideTitleInfo Members
+
+        public int IndexOfSelectedCircle { get { return 0; } }
+
+        public int NumberOfCirclesInProgressbar { get { return 3; } }
+
+        public string SectionTitle { get { return Title; } }
+
+        public bool ShowSecondaryTitle
+        {
+            get { return true; }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,59 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using WirelessAudio.ViewModels;
+using System.Drawing;
+using WirelessAudio.Factory;
+using System.Drawing.Imaging;
+
+namespace WirelessAudio.Views.UserControls.Player._7digital
+{
+    /// <summary>
+    /// Interaction logic for _7digitalPlayer.xaml
+    /// </summary>
+    public partial class _7digitalPlayer : System.Windows.Controls.UserControl
+    {
+        public _7digitalPlayer()
+        {
+            InitializeComponent();
+           
+        }
+
+        private void Image_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+        }
+
+        private void option_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            if (e.ChangedButton == MouseButton.Left)
+            {
+                var image = sender as System.Windows.Controls.Image;
+                var menu = image.ContextMenu;
+                menu.PlacementTarget = image;
+                menu.IsOpen = true;
+            }
+        }
+
+        private void SurroundCommand(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            ViewModels.SpeakerListViewModel speakerListViewModel = ViewModels.SpeakerListViewModel.getInstance();
+
+            speakerListViewModel.ExecuteSetSurroundCommandCommand(speakerListViewModel.CurrentSpeaker);
+        }
+
+        private void GroupCommand(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            ViewModels.SpeakerListViewModel speakerListViewModel = ViewModels.SpeakerListViewModel.getInstance();
+
+            speakerListViewModel.ExecuteShowGroupViewCommand(speakerListViewModel.CurrentSpeaker);
+        }
+
+        private void Slider_PreviewMouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
+        {
+            slider.Value = slider.Value + (e.Delta / 120);
+
+            
+        }
+
+    }
+}
