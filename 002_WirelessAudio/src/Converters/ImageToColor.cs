@@ -5,8 +5,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
-using WirelessAudio.Extensions;
-using WirelessAudio.Tools;
 
 namespace WirelessAudio.Converters
 {

@@ -743,7 +743,7 @@ namespace WirelessAudio.Devices
         public WirelessAudio.ViewModels.SleepTimerViewModel SleepTimerViewModel { get { return _sleepTimerViewModel; } }
         public WirelessAudio.ViewModels.IVolumeViewModel VolumeViewModel { get { return _volumeViewModel; } }
 
-        public List<SpeakerInfo> SpeakerInfoList
+        public List<WirelessAudio.Helpers.SpeakerInfo> SpeakerInfoList
         {
             get
             {

@@ -8,17 +8,11 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
-using WirelessAudio.BaseSpeaker.BaseSpeakerService;
-using WirelessAudio.BaseSpeaker.BaseSpeakerService._Helpers;
-using WirelessAudio.Configs;
-using WirelessAudio.Configs.ConfigProviders;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
-using WirelessAudio.DeviceService.DMSCore.DEHelpers;
 using WirelessAudio.Devices.HTSDevice;
 using WirelessAudio.Devices.Views;
 using WirelessAudio.Helpers;
-using WirelessAudio.Helpers.DMSWrappers;
 using WirelessAudio.Helpers.DispatcherWrapper;
 using WirelessAudio.Logging;
 using WirelessAudio.Models;
@@ -27,9 +21,7 @@ using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Properties;
 using WirelessAudio.Resources;
 using WirelessAudio.Services._Helpers;
-using WirelessAudio.SpeakerGroup;
 using WirelessAudio.ViewModels;
-using WirelessAudio.ViewModels.Pages;
 
 namespace WirelessAudio.Devices
 {

@@ -6,7 +6,6 @@ using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._Helpers;
-using WirelessAudio.Services.Servers.Servers;
 using WirelessAudio.ViewModels;
 using MessageBox = System.Windows.MessageBox;
 

@@ -2,7 +2,6 @@ using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Services._Helpers;
-using WirelessAudio.Services.Servers.Servers;
 using WirelessAudio.ViewModels;
 
 namespace WirelessAudio.Devices

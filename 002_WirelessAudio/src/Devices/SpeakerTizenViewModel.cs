@@ -1,8 +1,6 @@
 using System.IO.Ports;
-using WirelessAudio.Configs;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
-using WirelessAudio.Helpers.Graphics;
 using WirelessAudio.Logging;
 using WirelessAudio.Properties;
 using WirelessAudio.Services._Helpers;

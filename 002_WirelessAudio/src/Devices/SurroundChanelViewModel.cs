@@ -10,7 +10,6 @@ using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Models;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._Helpers;
-using WirelessAudio.Utilities;
 using WirelessAudio.ViewModels;
 
 namespace WirelessAudio.Devices

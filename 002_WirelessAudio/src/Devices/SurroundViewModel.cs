@@ -1612,7 +1612,7 @@ namespace WirelessAudio.Devices
                 OnPropertyChanged("IsEditMode");
             }
         }
-        public List<SpeakerInfo> SpeakerInfoList
+        public List<WirelessAudio.Helpers.SpeakerInfo> SpeakerInfoList
         {
             get
             {

@@ -4,16 +4,13 @@
  * the class. GetMyPcDmsUuid rereads the registry on every call, adds a "uuid:" prefix and logs
  * what it found.
  */
-using Quavilor.Multiroom.Api.Common;
 using System;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using MRLogger = WirelessAudio.Logging.Logger;
-using studio.dms;
 using Microsoft.Win32;
-using WirelessAudio.Model.Device;
 using System.Diagnostics;
 
 namespace WirelessAudio.Helpers

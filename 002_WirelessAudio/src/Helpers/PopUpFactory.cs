@@ -231,7 +231,7 @@ namespace WirelessAudio.Helpers
         /// With a parent, it takes that parent as owner, its size and a black tint. With neither a
         /// parent nor a main window, it has no owner and keeps the default size and background.
         /// </summary>
-        internal static void TransparentWindowOverlay(EPopUpActions ePopUpActions, Action okAction, Window parent = null) 
+        internal static void TransparentWindowOverlay(EPopUpActions ePopUpActions = EPopUpActions.None, Action okAction = null, Window parent = null) 
         { 
             // create a transparent window 
             var transparentWnd = new Window();

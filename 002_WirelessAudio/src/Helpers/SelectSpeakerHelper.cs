@@ -1,6 +1,5 @@
 namespace WirelessAudio.Helpers {
     using System.Windows.Input;
-    using DMS.Utility;
     using DMSLibWrapper;
     using System.Collections.ObjectModel;
     using System;

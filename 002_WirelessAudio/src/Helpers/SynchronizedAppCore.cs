@@ -13,17 +13,12 @@ using System.Collections.Generic;
 using System.Net.NetworkInformation;
 
 using System.Threading;
-using log4net;
 
-using WirelessAudio.Controllers.ConnectionControllers;
 using WirelessAudio.Devices;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.ViewModels;
-using HttpSocket;
-using HttpSocket.Common;
 using WirelessAudio.Services._Helpers;
 using System.Windows.Input;
-using WirelessAudio.MVVM.Base;
 using System.Windows.Controls;
 
 namespace WirelessAudio.Helpers

@@ -12,7 +12,6 @@ using System.Windows.Input;
 using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
-using WirelessAudio.Controllers.Diagnostics;
 using WirelessAudio.Devices;
 using WirelessAudio.Helpers;
 using WirelessAudio.Models.Enums;

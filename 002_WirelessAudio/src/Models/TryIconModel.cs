@@ -1,21 +1,9 @@
-using WirelessAudio.DMS.Moduls.CFGSerializer;
 using WirelessAudio.Helpers;
 using MVVM.Base;
-using WirelessAudio.Controllers.Communicators.Base;
 using WirelessAudio.Services._ChiefViewModels;
-using WirelessAudio.Services._Managers;
 using WirelessAudio.Services._ServiceBase;
-using WirelessAudio.Services._UPnPServices;
-using WirelessAudio.Services.InternetRadio;
-using WirelessAudio.Services.Managers;
-using WirelessAudio.Services.MediaServer;
-using WirelessAudio.Services.MonitorStreaming;
 using WirelessAudio.Services.Pandora;
-using WirelessAudio.Services.Spotify;
-using WirelessAudio.Views.Control;
-using WirelessAudio.DMS.Moduls.HistorySerializer;
 using WirelessAudio.DMS.Moduls.ApplicationInfoSerializer;
-using log4net;
 
 using WirelessAudio.Services.iHeartRadio;
 

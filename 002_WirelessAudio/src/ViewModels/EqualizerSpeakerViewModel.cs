@@ -10,15 +10,13 @@ using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Controllers;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
-using WirelessAudio.MVVM.Base;
-using WirelessAudio.Resources.Services;
+using MVVM.Base;
 using WirelessAudio.Resources;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.Helpers;
 using WirelessAudio.Models;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Views.PopUp;
-using WirelessAudio.Views.Base;
 
 namespace WirelessAudio.ViewModels
 {

@@ -16,7 +16,6 @@ using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Devices;
 using WirelessAudio.Devices.HTSDevice;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.Models.Helpers;
 using WirelessAudio.Helpers;
 using WirelessAudio.Services._Helpers;
 

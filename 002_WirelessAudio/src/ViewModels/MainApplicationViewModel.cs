@@ -11,13 +11,8 @@ using System.Windows.Interop;
 using System.Linq;
 
 using MVVM.Base;
-using WirelessAudio.ContentSources;
-using WirelessAudio.Data.Xmls;
-using WirelessAudio.DLNA;
 using WirelessAudio.DMS;
 using WirelessAudio.DMS.ViewModels;
-using WirelessAudio.Core.NetworkCommunication;
-using WirelessAudio.Benchmark.ViewModels;
 using WirelessAudio.Helpers;
 using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
@@ -28,21 +23,17 @@ using WirelessAudio.Services;
 using WirelessAudio.Services._ChiefViewModels;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services.MyPC.ViewModels;
-using WirelessAudio.USP;
 using WirelessAudio.Views.Menu.TermConditionView;
 using WirelessAudio.Views.NetworkLost;
-using WirelessAudio.Views.NowPlaying;
 using WirelessAudio.Views.Settings;
 using WirelessAudio.Views.SetupWizards;
 using WirelessAudio.Views.TrayIcon;
 using WirelessAudio.Views.TutorialView;
 using WirelessAudio.Views.UserControls;
-using Microsoft.Windows.Shell;
 using Microsoft.Win32;
 using Control = System.Windows.Controls.Control;
 using WirelessAudio.Views.Settings.AlarmView;
 using WirelessAudio.Services._PlayerViewModels;
-using log4net;
 using System.Windows.Controls;
 
 namespace WirelessAudio.ViewModels
@@ -721,7 +712,7 @@ namespace WirelessAudio.ViewModels
 
         private void OnMinimize(object obj)
         {
-            Microsoft.Windows.Shell.SystemCommands.MinimizeWindow(obj as Window);
+            System.Windows.SystemCommands.MinimizeWindow(obj as Window);
         }
 
         #endregion

@@ -11,7 +11,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
-using WirelessAudio.Constants;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Devices;
 using WirelessAudio.Helpers;
@@ -87,7 +86,7 @@ namespace WirelessAudio.ViewModels
                 _communicator = communicator;
                 _communicator.SpeakerResponseEventProvider.OnSleepTimeResponse += OnSleepTimeResponse;
                 _communicator.SpeakerResponseEventProvider.OnSleepTimeEventResponse += OnSleepTimeEventResponse;
-                _communicator.RequestsQueueManager.EnqueueRequest(UicCpm.RequestsFactoryUic.GetSleepTimer());
+                _communicator.RequestsQueueManager.EnqueueRequest(Controllers.Communicators.UicCpm.RequestsFactoryUic.GetSleepTimer());
             }
         }
 
@@ -248,11 +247,11 @@ namespace WirelessAudio.ViewModels
                     // sends 300 seconds, while 12 minutes sends 720.
                     if ( this.NewSleeptimeValue == 0 )
                     {
-                       SendRequest(UicCpm.RequestsFactoryUic.SetSleepTimer(this._sleepOptionStatus, DEFAULT_SLEEP_TIMER_VALUE * 60));
+                       SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryUic.SetSleepTimer(this._sleepOptionStatus, DEFAULT_SLEEP_TIMER_VALUE * 60));
                     }
                     else
                     {
-                       SendRequest(UicCpm.RequestsFactoryUic.SetSleepTimer(this._sleepOptionStatus, NewSleeptimeValue * 60));
+                       SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryUic.SetSleepTimer(this._sleepOptionStatus, NewSleeptimeValue * 60));
                     }
                     // Every property derived from the status is re-notified, because their getters
                     // compute from it on each read.

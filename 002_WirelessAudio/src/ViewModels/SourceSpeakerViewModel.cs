@@ -21,13 +21,11 @@ using CefSharp;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IoC;
-using WirelessAudio.Consts._Common;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Models;
 using WirelessAudio.Helpers;
-using WirelessAudio.Controllers.Responses;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Services;
@@ -35,16 +33,8 @@ using WirelessAudio.Services._ChiefViewModels;
 using WirelessAudio.Logging;
 using System.Windows.Controls.Primitives;
 using WirelessAudio.Devices;
-using WirelessAudio.ViewModels.SpeakerSetup;
 using WirelessAudio.Views.SourceWindow;
-using WirelessAudio.Views.SoundAdjusting;
-using WirelessAudio.Views.SPK_Menu.SpeakerSetup;
-using WirelessAudio.Views.SourceWindow.Config.Config_Wifi;
 using WirelessAudio.Helpers.DispatcherWrapper;
-using WirelessAudio.Capability.Data;
-using WirelessAudio.CapabilityManager;
-using WirelessAudio.Models.CEC;
-using WirelessAudio.Services.CEC;
 
 namespace WirelessAudio.ViewModels
 {

@@ -1,5 +1,4 @@
 using AppCoreSpace;
-using MVVM;
 using MVVM.Behaviors.Helpers;
 using System;
 using System.Collections.Generic;
@@ -17,7 +16,6 @@ using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.DMS.Controller;
 using WirelessAudio.DMS.Server.Enums;
 using WirelessAudio.Devices;
-using WirelessAudio.Devices.Enums;
 using WirelessAudio.Devices.HTSDevice;
 using WirelessAudio.Devices.HUBDevice;
 using WirelessAudio.Devices.Views;

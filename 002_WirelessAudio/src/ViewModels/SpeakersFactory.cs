@@ -7,8 +7,6 @@
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Devices;
 using WirelessAudio.Helpers;
-using WirelessAudio.Infrastructure;
-using WirelessAudio.IoC;
 using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
 

@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
 using System.Windows.Shell;
-using Hardcodet.Wpf.TaskbarNotification;
 using System.Windows.Interop;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -20,24 +19,16 @@ using System.Net.Sockets;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;
 using System.Xml.Linq;
-using WirelessAudio.HttpSocketLibrary;
 using WirelessAudio.ViewModels;
-using WirelessAudio.IoC;
 using WirelessAudio.Devices;
 using WirelessAudio.Services;
 using WirelessAudio.Controllers.Communicators;
-using WirelessAudio.Views.Shared;
 using WirelessAudio.Views.Menu.TermConditionView;
 using WirelessAudio.Helpers;
-using WirelessAudio.Infrastructure;
-using WirelessAudio.Infrastructure.Sound;
 using WirelessAudio.Models;
 using WirelessAudio.Resources;
 using WirelessAudio.Controllers;
-using WirelessAudio.Controls;
 using WirelessAudio.Models.Enums;
-using WirelessAudio.Views.UserControls.Group;
-using WirelessAudio.Controllers.Xml;
 
 namespace WirelessAudio.Views
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
-using WirelessAudio.Helpers.StaticObjects;
 using WirelessAudio.Models;
 using WirelessAudio.Properties;
 

@@ -4,7 +4,6 @@ using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Helpers;
 using WirelessAudio.Helpers.DispatcherWrapper;
-using WirelessAudio.Helpers.TraceUtil;
 
 namespace WirelessAudio.Services.Devices
 {

@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Helpers;
 using System.Windows;
-using WirelessAudio.Helpers.TraceUtil;
 using WirelessAudio.Helpers.DispatcherWrapper;
 using System;
 

@@ -7,7 +7,6 @@
  */
 using System.Collections.Generic;
 using System.Xml.Linq;
-using WirelessAudio.Services.Music;
 
 namespace WirelessAudio.Services.Devices
 {

@@ -4,11 +4,9 @@ using System.Linq;
 using System.Windows.Input;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Helpers.DispatcherWrapper;
-using WirelessAudio.Helpers.StringExtensions;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Helpers;
-using WirelessAudio.Helpers.TraceUtil;
 using MVVM.Base;
 
 namespace WirelessAudio.Services.Devices

@@ -3,7 +3,6 @@ namespace WirelessAudio.Services.Devices {
 
 	using ExtensionMethods;
 	using MVVM.Base;
-	using MyPC.ViewModels.Playlists;
 	using PrimitivesMVVM;
 	using System;
 	using System.Collections.Generic;

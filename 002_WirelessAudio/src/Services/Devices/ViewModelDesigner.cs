@@ -6,9 +6,6 @@
  * receive a null navigation service.
  */
 using WirelessAudio.Controllers.Communicators;
-using WirelessAudio.Services.Devices.ListItems;
-using WirelessAudio.Services.Music;
-using WirelessAudio.Services.Music.ListItems;
 
 namespace WirelessAudio.Services.Devices
 {
@@ -54,7 +51,7 @@ namespace WirelessAudio.Services.Devices
             _navigationService = navigationService;
         }
 
-        public ListItems.BaseListItem CreateListItem(MusicModel model)
+        public BaseListItem CreateListItem(MusicModel model)
         {
             if (model == null)
                 return null;
@@ -73,7 +70,7 @@ namespace WirelessAudio.Services.Devices
                 return new AudioListViewItem(model, _navigationService.CurrentPage, _searchService);
         }
 
-        public ListItems.BaseListItem CreateListItem(DeviceModel model)
+        public BaseListItem CreateListItem(DeviceModel model)
         {
             // Device items need only the navigate command.
             return new DeviceListViewItem(model, _navigationService.NavigateCommand);

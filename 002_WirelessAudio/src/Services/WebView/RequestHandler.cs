@@ -43,7 +43,7 @@ namespace WirelessAudio.Services.WebView
 					var endIndex = url.Length;
 					var code = url.Substring(startIndex + lengthIndex, endIndex - startIndex - lengthIndex);
 					
-					DispatcherWrapper.DispatcherWrapper.STASyncInvoke((Action)(() =>
+					Helpers.DispatcherWrapper.DispatcherWrapper.STASyncInvoke((Action)(() =>
 					{
 						OnAuthCodeReceivedEvent(code);
 					}));

@@ -11,7 +11,6 @@ namespace WirelessAudio.Services._ChiefViewModels {
     using System.Xml.Linq;
     using WirelessAudio.Services._ServiceBase;
     using WirelessAudio.Services._Helpers;
-    using WirelessAudio.ChiefViewModels;
 
     /// <summary>
     /// ViewModel class for AmazonSignIn process

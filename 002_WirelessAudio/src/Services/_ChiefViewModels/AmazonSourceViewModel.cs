@@ -72,18 +72,18 @@ namespace WirelessAudio.Services._ChiefViewModels
             this.RegisterCallBack("SubMenu", new STARelayCommand(this.OnSubMenuEvent));
 
             // Keeps IsActive in step with the selected service; Dispose removes this handler.
-            this.aer.ServiceChanged += this.OnServiceChanged;
+            this.communicator.ServiceChanged += this.OnServiceChanged;
 
-            // The sign-in view model shares the same aer; its three events are the only path by
+            // The sign-in view model shares the same communicator; its three events are the only path by
             // which sign-in results reach this class.
-            this._amazonSignInViewModel = new AmazonSignInViewModel(this.aer);
+            this._amazonSignInViewModel = new AmazonSignInViewModel(this.communicator);
             this._amazonSignInViewModel.OnPopupClosedEvent += this.OnPopupClosedEvent;
             this._amazonSignInViewModel.OnSignedInEvent += this.OnSignedInEvent;
             this._amazonSignInViewModel.OnSignedInErrorEvent += this.OnSignedInErrorEvent;
 
             // Holds the sub-service list that OnSubMenuEvent fills and that the IsSignIn setter
             // clears.
-            this._amazonServiceViewModel = new AmazonServiceViewModel(this.aer);
+            this._amazonServiceViewModel = new AmazonServiceViewModel(this.communicator);
         }
 
 
@@ -117,9 +117,9 @@ namespace WirelessAudio.Services._ChiefViewModels
         {
             // Handlers are detached before the child view models are disposed, so no event can run
             // against a child that has already been disposed.
-            if (this.aer != null)
+            if (this.communicator != null)
             {
-                this.aer.ServiceChanged -= this.OnServiceChanged;                
+                this.communicator.ServiceChanged -= this.OnServiceChanged;                
 
                 this.UnRegisterCallBack("SubMenu");
             }
@@ -327,7 +327,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                 if (this.IsActive && this.IsSignIn)
                 {
                     this._amazonServiceViewModel.Services.Clear();
-                    this.aer.RequestsQueueManager.EnqueueRequest(
+                    this.communicator.RequestsQueueManager.EnqueueRequest(
                         RequestsFactoryAmazon.GetCpSubmenu(),
                         ActionPriority.Normal,
                         false);

@@ -11,12 +11,6 @@ using System.Windows.Input;
 using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Helpers.DispatcherWrapper;
-using WirelessAudio.Helpers.InteractiveMessageBox;
-using WirelessAudio.Managers;
-using WirelessAudio.Models.Configs;
-using WirelessAudio.Models.InteractiveMessageBoxes;
-using WirelessAudio.Models.LogManager;
-using WirelessAudio.Models.SpeakersProvider;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services._ServiceBase;
@@ -85,7 +79,7 @@ namespace WirelessAudio.Services._ChiefViewModels {
 			RegisterCallBack(SERVICE_NAME, new RelayCommand(GlobalSearchResponse));
 			RegisterCallBack("Browse", new RelayCommand(GlobalBrowseResponse));
 
-			aer.SpeakerResponseEventProvider.OnUniversalSearchResponse += OnUniversalSearchResponse;
+			communicator.SpeakerResponseEventProvider.OnUniversalSearchResponse += OnUniversalSearchResponse;
 
 			WaitCursorworker.DoWork += WaitCursor_DoWork;
 			WaitCursorworker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(WaitCursor_Completed);
@@ -328,11 +322,11 @@ namespace WirelessAudio.Services._ChiefViewModels {
 						Thread.Sleep(1000);
 					} else if (servicesToSearch[0] is DevicesSourceViewModel) {
 						nearbyDevices.Add(servicesToSearch[0] as DevicesSourceViewModel);
-						aer.RequestsQueueManager.EnqueueRequest(GetNerbyDevicesQueryString(servicesToSearch, Category.all), ActionPriority.Normal, true);
+						communicator.RequestsQueueManager.EnqueueRequest(GetNerbyDevicesQueryString(servicesToSearch, Category.all), ActionPriority.Normal, true);
 					} else {
 						cpServices.Add(servicesToSearch[0]);
 						for (int i = 0; i < 4; i++) {
-							aer.RequestsQueueManager.EnqueueRequest(GetCPQueryString(servicesToSearch, (Category)i), ActionPriority.Normal, true);
+							communicator.RequestsQueueManager.EnqueueRequest(GetCPQueryString(servicesToSearch, (Category)i), ActionPriority.Normal, true);
 							Thread.Sleep(1000);
 						}
 					}
@@ -349,11 +343,11 @@ namespace WirelessAudio.Services._ChiefViewModels {
 					}
 
 					if(nearbyDevices.Count > 0)
-						aer.RequestsQueueManager.EnqueueRequest(GetNerbyDevicesQueryString(nearbyDevices, Category.all), ActionPriority.Normal, true);
+						communicator.RequestsQueueManager.EnqueueRequest(GetNerbyDevicesQueryString(nearbyDevices, Category.all), ActionPriority.Normal, true);
 
 					if (cpServices.Count > 0) {
 						for (int i = 0; i < 4; i++) {
-							aer.RequestsQueueManager.EnqueueRequest(GetCPQueryString(servicesToSearch, (Category)i), ActionPriority.Normal, true);
+							communicator.RequestsQueueManager.EnqueueRequest(GetCPQueryString(servicesToSearch, (Category)i), ActionPriority.Normal, true);
 							Thread.Sleep(1000);
 						}
 					}
@@ -486,7 +480,7 @@ namespace WirelessAudio.Services._ChiefViewModels {
 		private void ExecuteHideCommand(object parameter) {
 			_speakers = SpeakerListViewModel.getInstance().Speakers;
 			foreach (var speaker in _speakers) {
-				if (speaker.Communicator != null && aer.Equals(speaker.Communicator)) {
+				if (speaker.Communicator != null && communicator.Equals(speaker.Communicator)) {
 					if (speaker is GroupedSpeakerViewModel) {
 						(((speaker as GroupedSpeakerViewModel).Master) as BaseSpeakerViewModel).IsGlobalSearch = false;
 						(((speaker as GroupedSpeakerViewModel).Master) as BaseSpeakerViewModel).WindowState = SearchWindowState.Queue;

@@ -109,7 +109,7 @@ namespace WirelessAudio.Services._ChiefViewModels
             
             // The subscription comes after the items are added, so a response always finds the
             // list filled.
-            Communicator.SpeakerResponseEventProvider.OnReturnDmsResponse += OnReturnRmsResponse;
+            communicator.SpeakerResponseEventProvider.OnReturnDmsResponse += OnReturnRmsResponse;
         }
         private void OnReturnRmsResponse(object obj)
         {
@@ -138,7 +138,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                             // A startup playlist is used only when this view model's communicator
                             // is the one the shared playlist store targets. It is cleared
                             // afterwards whether it was found or not, so it is tried once.
-                            if (!string.IsNullOrEmpty(MyPcPlaylists.Instance.SturtUpPlaylist) && Communicator.Equals(MyPcPlaylists.Instance.CurrentCommunicator))
+                            if (!string.IsNullOrEmpty(MyPcPlaylists.Instance.SturtUpPlaylist) && communicator.Equals(MyPcPlaylists.Instance.CurrentCommunicator))
                             {
                                 MyPcPlaylist playList = MyPcPlaylists.Instance.PlaylistItems.FirstOrDefault(p => p.ObjectID == MyPcPlaylists.Instance.SturtUpPlaylist);
                                 if (playList != null)

@@ -8,10 +8,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 
-using HttpSocket;
-using HttpSocket.Common;
 using WirelessAudio.Devices;
-using WirelessAudio.Extentions;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.MenuItems;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;

@@ -11,9 +11,6 @@ using WirelessAudio.Helpers;
 using WirelessAudio.Helpers.DispatcherWrapper;
 using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
-using WirelessAudio.Models.Helpers;
-using WirelessAudio.Models.PortableSourceModels;
-using WirelessAudio.Models.SearchableList;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services._ServiceBase;
@@ -80,7 +77,7 @@ namespace WirelessAudio.Services._ChiefViewModels
         private void Initialize()
         {
             ServiceState = PandoraServiceState.Login;
-            _communicator.ServiceChanged += OnServiceChanged;
+            communicator.ServiceChanged += OnServiceChanged;
 
             _serviceItems = new ObservableCollection<BaseMenuItem>();
 
@@ -94,7 +91,7 @@ namespace WirelessAudio.Services._ChiefViewModels
             RegisterCallBack("QueryList", new STARelayCommand(CategoryListResponse));
             RegisterCallBack("CreateStationStatus", new STARelayCommand(CreateStationStatusResponse));
             RegisterCallBack("BookmarkSong", new RelayCommand(OnBookMarkSongResponse));
-            _communicator.Register("DeleteStationStatus", new STARelayCommand(OnDeleteStationStatusResponse));
+            communicator.Register("DeleteStationStatus", new STARelayCommand(OnDeleteStationStatusResponse));
             for (byte i = 0; i < 2; i++)
                 addServiceItem(i);
 
@@ -768,7 +765,7 @@ namespace WirelessAudio.Services._ChiefViewModels
 
                 if (stations.Count > 0)
                 {
-                    _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryPandora.SetDeleteStations(stations.ToArray()), ActionPriority.Normal, false);
+                    communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryPandora.SetDeleteStations(stations.ToArray()), ActionPriority.Normal, false);
                     IsAllSelected = false;
                     OnPropertyChanged("Items");
                 }

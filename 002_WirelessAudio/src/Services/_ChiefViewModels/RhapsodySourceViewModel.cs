@@ -11,7 +11,6 @@ namespace WirelessAudio.Services._ChiefViewModels
     using System;
     using System.Windows;
     using WirelessAudio.Controllers.Communicators;
-    using WirelessAudio.Controllers.Entities;
     using WirelessAudio.PrimitivesMVVM;
     using WirelessAudio.Services;
     using WirelessAudio.Services._ChiefViews;
@@ -20,10 +19,7 @@ namespace WirelessAudio.Services._ChiefViewModels
     using WirelessAudio.Services.Pandora;
     using WirelessAudio.Services.Rhapsody;
     using WirelessAudio.Services.Rhapsody.ViewModels;
-    using WirelessAudio.Services.Rhapsody.Views;
-    using WirelessAudio.Services.Rhapsody.Models;
     using WirelessAudio.Services._ServiceBase.MenuItems;
-    using log4net;
 
     #region Rhapsody
 

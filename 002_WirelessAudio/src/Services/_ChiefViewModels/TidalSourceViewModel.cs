@@ -1,5 +1,4 @@
 using WirelessAudio.Controllers.Communicators;
-using WirelessAudio.Models.Configs;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.MenuItems;

@@ -51,7 +51,7 @@ namespace WirelessAudio.Services._ChiefViewModels
 
             InitSourceMenuItemsList();
 
-            aer.ServiceChanged += ActivateResponse;
+            communicator.ServiceChanged += ActivateResponse;
         }
         #endregion C-tor
 

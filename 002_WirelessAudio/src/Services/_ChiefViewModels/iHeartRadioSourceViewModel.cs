@@ -13,19 +13,12 @@ using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.Services._ServiceBase.MenuItems;
 using WirelessAudio.Controllers;
-using WirelessAudio.Controllers.Communicators.PresetCommunicator.PresetCommands;
 using WirelessAudio.Helpers;
-using WirelessAudio.Helpers.PresetControllHelper.PresetSetters;
 using WirelessAudio.Resources;
-using WirelessAudio.Resources.Resourcer;
 using System.Windows.Input;
-using WirelessAudio.Controllers.Communicators.PresetCommunicator;
-using WirelessAudio.Talkback;
 using System.Windows.Threading;
 using System.Threading;
 
-using WirelessAudio.Models.Speakers.PresetsAbstract;
-using WirelessAudio.Controllers.EventsHandlers.EventRouters;
 using WirelessAudio.Services.iHeartRadio;
 using System.Timers;
 using WirelessAudio.Services.iHeartRadio.ViewModels;
@@ -66,7 +59,7 @@ namespace WirelessAudio.Services._ChiefViewModels
         void Initialize()
         {
             ServiceState = iHeartRadioServiceState.Login;
-            AudioService.ServiceChanged += OnServiceChanged;
+            communicator.ServiceChanged += OnServiceChanged;
 
             this._serviceItems = new ObservableCollection<BaseMenuItem>();
 

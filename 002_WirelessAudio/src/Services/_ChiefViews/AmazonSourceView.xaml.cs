@@ -7,7 +7,6 @@ namespace WirelessAudio.Services._ChiefViews
     using MVVM.Base;
     using System.Windows;
     using System.Windows.Controls;
-    using WirelessAudio.InfoManager;
     using WirelessAudio.Properties;
     using WirelessAudio.PrimitivesMVVM;
     using WirelessAudio.Services._ChiefViewModels;

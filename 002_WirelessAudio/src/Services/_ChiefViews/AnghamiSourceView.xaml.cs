@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Markup;
-using Services.TrackResult;
-using DMS.Web;
 
 namespace WirelessAudio.Services._ChiefViews
 {

@@ -15,7 +15,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using Wpf.Controls;
 
 using WirelessAudio.Services.MyPC.ViewModels;
 using WirelessAudio.Services._ChiefViewModels;

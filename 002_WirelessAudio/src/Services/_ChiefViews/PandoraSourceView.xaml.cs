@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using MVVM.ViewModel.Services;
 
 namespace WirelessAudio.Services._ChiefViews
 {

@@ -4,10 +4,8 @@
  */
 namespace WirelessAudio.Services._ChiefViews
 {
-    using log4net;
     using System.Windows;
     using System.Windows.Controls;
-    using WirelessAudio.InfoManager;
     using WirelessAudio.Properties;
     using WirelessAudio.Services._ChiefViewModels;
 

@@ -10,7 +10,7 @@ using System.Text;
 #endregion
 
 namespace WirelessAudio.Services._Helpers {
-    internal class ServiceHelper {
+    internal static class ServiceHelper {
         #region Public Methods (3)
 
         public static string GetLeadCharFromWord(string word) {
@@ -34,7 +34,7 @@ namespace WirelessAudio.Services._Helpers {
             return Encoding.Unicode.GetString(targetBytes);
         }
 
-        public static string MillisecondsToPlaytime(ulong milliseconds) {
+        public static string MillisecondsToPlaytime(this ulong milliseconds) {
             TimeSpan time = TimeSpan.FromMilliseconds(milliseconds);
 
             // Hours is the hours part of a day, so days are dropped: 3,725,000 ms gives 01:02:05,

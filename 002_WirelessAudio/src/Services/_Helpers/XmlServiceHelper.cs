@@ -20,7 +20,7 @@ namespace WirelessAudio.Services._Helpers {
     /// Searches at any depth, so a name used at several levels returns the first one met in
     /// document order, such as an outer &lt;title&gt; before a nested one.
     /// </summary>
-    public static string GetElementValue(XElement root, string name) {
+    public static string GetElementValue(this XElement root, string name) {
       var returnCollection = from el in root.Descendants(name)
                              select el;
       return returnCollection.Any() ? returnCollection.First().Value : string.Empty;
@@ -33,7 +33,7 @@ namespace WirelessAudio.Services._Helpers {
     /// <summary>
     /// Accepts any object; anything that is not an XElement, including null, gives an empty string.
     /// </summary>
-    public static string GetElementValue(object element, string name) {
+    public static string GetElementValue(this object element, string name) {
       var xElement = element as XElement;
       if (xElement != null) {
         var returnCollection = from el in xElement.Descendants(name)
@@ -46,13 +46,13 @@ namespace WirelessAudio.Services._Helpers {
       return string.Empty;
     }
 
-    public static string GetElementAttrValue(XElement root, string attribute) {
+    public static string GetElementAttrValue(this XElement root, string attribute) {
       var attributes = root.Attributes(attribute);
 
       return attributes.Any() ? root.Attributes(attribute).First().Value : string.Empty;
     }
 
-    public static string GetElementAttrValue(XElement root, string element, string attribute) {
+    public static string GetElementAttrValue(this XElement root, string element, string attribute) {
       var elements = root.Descendants(element).Select(el => el);
 
       if (elements.Any()) {
@@ -82,7 +82,7 @@ namespace WirelessAudio.Services._Helpers {
       return result;
     }
 
-    public static int GetIntValue(XElement root, string name) {
+    public static int GetIntValue(this XElement root, string name) {
       var value = GetElementValue(root, name);
       return string.IsNullOrEmpty(value) ? 0 : Convert.ToInt32(value);
     }

@@ -1,3 +1,4 @@
+using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.ViewModels;
 using MVVM.Base;
 using System.Windows.Input;

@@ -19,7 +19,6 @@ using WirelessAudio.Services;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services.MyPC.Models;
 using WirelessAudio.Services.MyPC.ViewModels;
-using WirelessAudio.Utils.Compatibility;
 using WirelessAudio.ViewModels;
 using WirelessAudio.Views.UserControls.Player;
 using WirelessAudio.Services._ChiefViewModels;

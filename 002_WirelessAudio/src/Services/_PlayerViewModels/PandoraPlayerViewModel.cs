@@ -130,7 +130,7 @@ namespace WirelessAudio.Services._PlayerViewModels
 
             // Queued at normal priority with filterSameRequests false, the defaults of
             // SendRequest.
-            this.SendRequest(UicCpm.RequestsFactoryPandora.GetRadioInfo());
+            this.SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.GetRadioInfo());
         }
 
         private void RegisterCallBack(string key, ICommand command)
@@ -430,13 +430,13 @@ namespace WirelessAudio.Services._PlayerViewModels
             switch (this._playStatus)
             {
                 case PlayStatuses.play:
-                    SendRequest(UicCpm.RequestsFactoryPandora.SetPlaybackControl("pause"));
+                    SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.SetPlaybackControl("pause"));
                     this.PlayStatus = PlayStatuses.pause;
                     break;
 
                 case PlayStatuses.pause:
                 case PlayStatuses.stop:
-                    SendRequest(UicCpm.RequestsFactoryPandora.SetPlaybackControl("play"));
+                    SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.SetPlaybackControl("play"));
                     this.PlayStatus = PlayStatuses.play;
                     break;
             }
@@ -446,7 +446,7 @@ namespace WirelessAudio.Services._PlayerViewModels
         {
             // IsBusy stays true until IsInfoResponse handles the SkipInfo reply.
             IsBusy = true;
-            SendRequest(UicCpm.RequestsFactoryPandora.SetSkipCurrentTrack());
+            SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.SetSkipCurrentTrack());
         }
 
 
@@ -510,7 +510,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                 {
                     this.ShowMenu = false;
 
-                    this.SendRequest(UicCpm.RequestsFactoryPandora.AddSongBookmark());
+                    this.SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.AddSongBookmark());
 
                 }));
             }
@@ -524,7 +524,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                 {
                     this.ShowMenu = false;
                     // The explanation arrives in WhyThisTrackResponseHandler.
-                    this.SendRequest(UicCpm.RequestsFactoryPandora.WhyThisTrack());
+                    this.SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.WhyThisTrack());
                 }));
             }
         }
@@ -815,14 +815,14 @@ namespace WirelessAudio.Services._PlayerViewModels
                 {
                     if (this._isAdsRunning)
                     {
-                        this.SendRequest(UicCpm.RequestsFactoryPandora.SetLikeStatus(1));
+                        this.SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.SetLikeStatus(1));
                     }
                 }
                 else if (value.HasValue && value.Value == false)
                 {
                     if (this._isAdsRunning)
                     {
-                        this.SendRequest(UicCpm.RequestsFactoryPandora.SetLikeStatus(0));
+                        this.SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.SetLikeStatus(0));
                     }
                 }
 

@@ -3,7 +3,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using DataModel;
 using System.Windows.Input;
 using System.Windows.Media;
 #endregion

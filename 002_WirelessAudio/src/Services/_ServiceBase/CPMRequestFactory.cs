@@ -113,7 +113,7 @@ namespace WirelessAudio.Services._ServiceBase
         /// object. Too few elements for the template's placeholders makes string.Format throw a
         /// FormatException.
         /// </summary>
-        public static string Get(string key, object[] args=null)
+        public static string Get(string key, params object[] args)
         {
             if (_requests.ContainsKey(key))
             {

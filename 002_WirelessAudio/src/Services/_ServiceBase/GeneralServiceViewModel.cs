@@ -57,7 +57,7 @@ namespace WirelessAudio.Services._ServiceBase
             RegisterCallBack("Equalizer", new XSTARelayCommand(OnEqualizerResponse));
             RegisterCallBack("FavoriteRemoved", new XSTARelayCommand(OnFavoriteRemovedResponse));
             RegisterCallBack("FavoriteAdded", new XSTARelayCommand(OnFavoriteAddedResponse));
-            _communicator.ServiceChanged += activateResponse;
+            communicator.ServiceChanged += activateResponse;
         }
 
         public virtual void Dispose()
@@ -68,7 +68,7 @@ namespace WirelessAudio.Services._ServiceBase
             UnRegisterCallBack("SubMenu");
             UnRegisterCallBack("RadioList");
             UnRegisterCallBack("QueryList");
-            _communicator.ServiceChanged -= activateResponse;
+            communicator.ServiceChanged -= activateResponse;
         }
 
         public override bool IsSignIn

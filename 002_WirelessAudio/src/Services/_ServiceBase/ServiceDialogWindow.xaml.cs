@@ -6,7 +6,6 @@ namespace WirelessAudio.Services._ServiceBase
 {
     using System.Windows;
     using System.Windows.Input;
-    using WirelessAudio.Networking.Infrastructure;
     using WirelessAudio.PrimitivesMVVM;
 
     public partial class ServiceDialogWindow : Window

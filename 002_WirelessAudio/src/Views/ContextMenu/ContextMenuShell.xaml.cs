@@ -7,7 +7,6 @@ using WirelessAudio.Devices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using WirelessAudio.Views.UserControls.Group;
 using WirelessAudio.Models;
 using WirelessAudio.DMS;
 

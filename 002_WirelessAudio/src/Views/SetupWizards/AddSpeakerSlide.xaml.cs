@@ -3,19 +3,11 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using WirelessAudio.Models;
-using WirelessAudio.Models.SearchFolders;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.Views.Base;
 using WirelessAudio.Views.SetupWizards.Interfaces;
 using WirelessAudio.Models.Enums;
 using MVVM.Base;
-using Core;
-using WirelessAudio.BLL.Service.FileSystem;
 using IoC;
-using WirelessAudio.Views.Dialogs;
-using WirelessAudio.Views.NotSearchDialog;
-using WirelessAudio.Models.WirelessAudioCommands;
-using WirelessAudio.Models.Technical;
 using System.Windows.Threading;
 
 namespace WirelessAudio.Views.SetupWizards

@@ -1,19 +1,13 @@
 using System.Timers;
 using System.Windows;
 using WirelessAudio.Models;
-using WirelessAudio.Models.Commands;
-using WirelessAudio.Models.SearchFolders;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Models.Enums;
 using System.Media;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using MVVM.Base;
-using Core;
-using WirelessAudio.BLL.Service.FileSystem;
 using IoC;
-using WirelessAudio.Views.NotSearchDialog;
-using WirelessAudio.Models.WirelessAudioCommands;
 
 namespace WirelessAudio.Views.SetupWizards
 {

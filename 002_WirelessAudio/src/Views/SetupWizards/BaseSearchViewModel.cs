@@ -9,19 +9,14 @@ using MVVM.Base;
 using WirelessAudio.Helpers;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.PrimitivesMVVM;
-using DMS.ViewModels;
-using DMS.ViewModels.Speaker;
 using System.Windows.Controls;
 using WirelessAudio.Views.SetupWizards.Setup;
 using AppCoreSpace;
 using WirelessAudio.ViewModels;
 using System.Windows.Threading;
-using WirelessAudio.Logger;
 using WirelessAudio.Resources;
 using WirelessAudio.Models;
 using WirelessAudio.Devices;
-using WirelessAudio.Services.SetupWizard;
-using Prm.MVSM.Utility;
 
 namespace WirelessAudio.Views.SetupWizards
 {

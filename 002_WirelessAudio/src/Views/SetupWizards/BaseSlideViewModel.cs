@@ -7,15 +7,9 @@ using WirelessAudio.PrimitivesMVVM;
 using System.Windows;
 using WirelessAudio.Helpers;
 using System.Net.NetworkInformation;
-using DMS.ViewModels;
 using WirelessAudio.Models;
 using System.Windows.Controls;
-using WirelessAudio.Services.SetupWizard;
-using DotNetConfigFileInterface;
-using WirelessAudio.Helpers.ConfigFile;
-using DMS.Models;
 using WirelessAudio.Views.SetupWizards.Setup;
-using Prm.MVSM.Utility;
 
 namespace WirelessAudio.Views.SetupWizards
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using WirelessAudio.PrimitivesMVVM;
 using System.Windows.Input;
-using log4net;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Views.SetupWizards;
 

@@ -3,7 +3,6 @@ namespace WirelessAudio.Views.SourceWindow
     #region usings
 
     using System.Windows;
-    using Common;
 
     #endregion
 

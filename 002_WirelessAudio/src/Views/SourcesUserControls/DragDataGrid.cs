@@ -4,14 +4,12 @@ namespace WirelessAudio.Views.SourcesUserControls
 
     using System.Windows;
     using System.Windows.Input;
-    using appCore;
     using System;
     using System.Windows.Controls;
     using System.Windows.Media;
     using System.Windows.Documents;
     using Helpers;
     using MVVM.Behaviors.Helpers;
-    using AppCore.Observable;
 
     #endregion
 

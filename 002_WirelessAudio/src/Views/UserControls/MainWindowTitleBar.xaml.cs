@@ -4,7 +4,6 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using WirelessAudio.Views.Windows;
 
 namespace WirelessAudio.Views.UserControls
 {

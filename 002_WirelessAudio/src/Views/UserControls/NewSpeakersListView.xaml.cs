@@ -9,15 +9,11 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Devices;
-using Devices.SpeakerSource;
 using WirelessAudio.ViewModels;
 using System.Xml.Serialization;
 using WirelessAudio.Devices;
-using WirelessAudio.Views.Windows;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
-using Devices.AudioSupportManager;
 
 
 namespace WirelessAudio.Views.UserControls

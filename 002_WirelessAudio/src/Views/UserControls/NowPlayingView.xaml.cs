@@ -10,7 +10,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Microsoft.Windows.Shell;
+using System.Windows.Shell;
 
 namespace WirelessAudio.Views.UserControls
 {

@@ -6,7 +6,6 @@
  */
 using System.Windows;
 using System.Windows.Input;
-using MVVM;
 using MVVM.Base;
 using MVVM.Behaviors.Helpers;
 using WirelessAudio.DMS.Models;

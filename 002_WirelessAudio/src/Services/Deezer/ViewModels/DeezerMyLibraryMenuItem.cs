@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Xml.Linq;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.Services._ExternalProviders;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;

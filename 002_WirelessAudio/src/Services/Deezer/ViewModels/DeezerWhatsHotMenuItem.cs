@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.Services._ExternalProviders;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;

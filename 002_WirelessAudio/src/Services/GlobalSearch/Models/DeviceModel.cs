@@ -1,3 +1,4 @@
+using WirelessAudio.Services.Devices;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using WirelessAudio.Services._ServiceBase;

@@ -1,3 +1,4 @@
+using WirelessAudio.Services.Devices;
 using System;
 using System.Xml.Linq;
 using System.Windows.Input;

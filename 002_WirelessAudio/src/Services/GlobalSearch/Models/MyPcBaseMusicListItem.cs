@@ -1,3 +1,4 @@
+using CategoryInfo = WirelessAudio.Services.MyPC.Models.CategoryInfo;
 using System.Windows;
 using System.Windows.Input;
 using WirelessAudio.Controllers.Communicators;

@@ -4,7 +4,6 @@ using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Helpers;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.PrimitivesMVVM.Interfaces;
 using WirelessAudio.Services._PlayerViewModels;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services.MyPC.ViewModels;

@@ -1,3 +1,4 @@
+using CategoryInfo = WirelessAudio.Services.MyPC.Models.CategoryInfo;
 #region
 
 using System;

@@ -7,11 +7,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml.Linq;
 using DMSLibWrapper;
-using WirelessAudio.Adapters;
-using WirelessAudio.BS.PrimitivesMVVM;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
-using WirelessAudio.DataStore;
 using WirelessAudio.DMS.Controller;
 using WirelessAudio.DMS.Server;
 using WirelessAudio.Helpers;
@@ -277,7 +274,7 @@ namespace WirelessAudio.Services.MyPC.Models {
                 MyPcPlaylists.Instance.QueuePlaylist.SetFocuSong(item.ObjectID, true);
                 ISpeakerCommunicator currCommunicator = MyPcPlaylists.Instance.CurrentCommunicator;
                 if (currCommunicator != null) {
-                    currCommunicator.RequestsQueueManager.EnqueueRequest(UicCpm.RequestsFactoryDms.ScrollPlay(selectIndex ,item.Dmsuid), ActionPriority.Normal);
+                    currCommunicator.RequestsQueueManager.EnqueueRequest(Controllers.Communicators.UicCpm.RequestsFactoryDms.ScrollPlay(selectIndex ,item.Dmsuid), ActionPriority.Normal);
                 }
             }
         }

@@ -29,7 +29,7 @@ namespace WirelessAudio.Services.MyPC.Models {
         }
         #region Private Methods
         private void PlaySongExecute() {
-            this._serviceBaseViewModel.SendRequest(UicCpm.RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, 1, _dmsUid, _objectId, DmsHelper.DMSDeviceName(), this.Title, this.Thumbnail, this.Artist), ActionPriority.Normal);
+            this._serviceBaseViewModel.SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, 1, _dmsUid, _objectId, DmsHelper.DMSDeviceName(), this.Title, this.Thumbnail, this.Artist), ActionPriority.Normal);
             IsPlaying = true;
             if (_noticeViewModelCommand != null) {
                 _noticeViewModelCommand.Execute(this);

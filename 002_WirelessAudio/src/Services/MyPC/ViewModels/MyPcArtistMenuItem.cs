@@ -2,7 +2,6 @@ using System.Windows.Input;
 using DMSLibWrapper;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
-using WirelessAudio.DataStore;
 using WirelessAudio.DMS.Controller;
 using WirelessAudio.DMS.Models;
 using WirelessAudio.DMS.Server;

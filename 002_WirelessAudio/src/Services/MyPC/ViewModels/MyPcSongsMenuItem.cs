@@ -1,10 +1,10 @@
+using WirelessAudio.Services.MyPC.Models;
 using System;
 using System.Threading;
 using System.Windows;
 using DMSLibWrapper;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
-using WirelessAudio.DataStore;
 using WirelessAudio.DMS.Controller;
 using WirelessAudio.DMS.Models;
 using WirelessAudio.DMS.Server;

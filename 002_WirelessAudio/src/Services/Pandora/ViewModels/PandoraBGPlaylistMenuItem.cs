@@ -4,7 +4,6 @@ using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;
 using WirelessAudio.Services._ServiceBase.MenuItems;
-using WirelessAudio.Services._ServiceBase.StatusModels;
 
 namespace WirelessAudio.Services.Pandora.ViewModels
 {

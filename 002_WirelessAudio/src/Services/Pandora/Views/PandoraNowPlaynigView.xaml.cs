@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
-using WirelessAudio.Services.Views;
 using WirelessAudio.PrimitivesMVVM;
 
 namespace WirelessAudio.Services.Pandora.Views

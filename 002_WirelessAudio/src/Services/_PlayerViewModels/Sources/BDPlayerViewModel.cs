@@ -55,7 +55,7 @@ namespace WirelessAudio.Services._PlayerViewModels.Sources
 
                 // CurrentSpeaker must be a BaseSpeakerViewModel, or the next line throws on null;
                 // it is asked to update its queue visibility after the notification above.
-                var player = speakerLocator.CurrentSpeaker as Devices.BaseSpeakerViewModel;
+                var player = speakerLocator.CurrentSpeaker as WirelessAudio.Devices.BaseSpeakerViewModel;
                 player.ChangeQueueVisibility();
             }
         }

@@ -74,7 +74,7 @@ namespace WirelessAudio.Services._PlayerViewModels.Sources
                 // The current speaker must be a BaseSpeakerViewModel, or the cast gives null and
                 // the next line throws; it is told to update its queue visibility after the
                 // notification above.
-                var player = speakerLocator.CurrentSpeaker as Devices.BaseSpeakerViewModel;
+                var player = speakerLocator.CurrentSpeaker as WirelessAudio.Devices.BaseSpeakerViewModel;
                 player.ChangeQueueVisibility();
             }
         }

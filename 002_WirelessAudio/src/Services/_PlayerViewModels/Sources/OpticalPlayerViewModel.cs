@@ -5,7 +5,6 @@ using WirelessAudio.Resources;
 using WirelessAudio.Models.Enums;
 using System.Xml.Linq;
 using WirelessAudio.Services._Helpers;
-using WirelessAudio.Commands;
 using System.Windows.Input;
 
 namespace WirelessAudio.Services._PlayerViewModels.Sources
@@ -75,7 +74,7 @@ namespace WirelessAudio.Services._PlayerViewModels.Sources
                 _isPlayListVisible = value;
                 OnPropertyChanged("IsPlayListVisible");
                 var locator = System.Windows.Application.Current.FindResource("SpeakerLocator") as WirelessAudio.Helpers.SpeakerLocator;
-                Devices.BaseSpeakerViewModel speaker = locator.CurrentSpeaker as Devices.BaseSpeakerViewModel;
+                WirelessAudio.Devices.BaseSpeakerViewModel speaker = locator.CurrentSpeaker as WirelessAudio.Devices.BaseSpeakerViewModel;
                 speaker.ChangeQueueVisibility();
             }
 

@@ -103,7 +103,7 @@ namespace WirelessAudio.Services._PlayerViewModels.Sources
                 // throws.
                 var speakerLocator = System.Windows.Application.Current.FindResource("SpeakerLocator") as Helpers.SpeakerLocator;
 
-                var player = speakerLocator.CurrentSpeaker as Devices.BaseSpeakerViewModel;
+                var player = speakerLocator.CurrentSpeaker as WirelessAudio.Devices.BaseSpeakerViewModel;
                 player.ChangeQueueVisibility();
             }
         }

@@ -3,7 +3,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using DataModel;
 using System.Windows.Input;
 using WirelessAudio.ViewModels;
 
@@ -35,13 +34,13 @@ namespace WirelessAudio.Services._PlayerViews.Sources
         private void SurroundCommand(object sender, MouseButtonEventArgs e)
         {
             SpeakerListViewModel viewModel = SpeakerListViewModel.getInstance();
-            Speaker speaker = viewModel.CurrentSpeaker;
+            var speaker = viewModel.CurrentSpeaker;
             viewModel.ExecuteSetSurroundCommandCommand(speaker);
         }
         private void GroupCommand(object sender, MouseButtonEventArgs e)
         {
             SpeakerListViewModel viewModel = SpeakerListViewModel.getInstance();
-            Speaker speaker = viewModel.CurrentSpeaker;
+            var speaker = viewModel.CurrentSpeaker;
             viewModel.ExecuteShowGroupViewCommand(speaker);
         }
     }

@@ -16,7 +16,6 @@ using WirelessAudio.PrimitivesMVVM;
 using System.Security.Cryptography;
 using System.Windows.Input;
 using System.Windows;
-using WirelessAudio.APIProviders;
 using WirelessAudio.Services._Helpers;
 
 namespace WirelessAudio.Services._ServiceBase.ListItemsModels

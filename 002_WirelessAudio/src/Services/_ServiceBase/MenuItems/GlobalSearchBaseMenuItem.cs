@@ -10,7 +10,6 @@ using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Models.SourceModels;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;
-using WirelessAudio.Services._ServiceContext;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services.GlobalSearch.Models;
 using WirelessAudio.ViewModels;

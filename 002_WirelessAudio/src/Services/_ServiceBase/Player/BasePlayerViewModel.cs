@@ -9,7 +9,6 @@ using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Devices;
-using WirelessAudio.Devices.SpeakerInformation;
 using WirelessAudio.Helpers;
 using WirelessAudio.Helpers.DispatcherWrapper;
 using WirelessAudio.Models;
@@ -18,7 +17,6 @@ using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Resources;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.ViewModels;
-using WirelessAudio.ViewModels.ServiceViewModels.Spotify;
 using WirelessAudio.Views.UserControls.Player;
 
 namespace WirelessAudio.Services._ServiceBase.Player

@@ -10,7 +10,6 @@ using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services._ServiceBase;
 using System.Windows.Input;
 using WirelessAudio.Services._ServiceBase.MenuItems;
-using WirelessAudio.Services._Services;
 using WirelessAudio.Services._ChiefViewModels;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;
 using System;

@@ -6,9 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using WirelessAudio.Helpers;
-using WirelessAudio.Views.Shared;
 using WirelessAudio.Resources;
-using WirelessAudio.Views.Examples;
 
 namespace WirelessAudio.Views.Menu.TermConditionView
 {

@@ -5,15 +5,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using WirelessAudio.Resources;
-using WirelessAudio.Helpers.TimerHandlers;
 using WirelessAudio.Controllers.Communicators;
-using WirelessAudio.Controllers.Communicators.WarpReponses.GetPayload;
-using WirelessAudio.Controllers.Communicators.WarpReponses.SetPayload;
-using WirelessAudio.Helpers.WindowsManagers;
-using WirelessAudio.Constants;
-using WirelessAudio.Controls;
-using Hardcodet.Wpf.TaskbarNotification;
-using WirelessAudio.Controllers.Notifications;
 
 namespace WirelessAudio.Views.Settings.AlarmView
 {

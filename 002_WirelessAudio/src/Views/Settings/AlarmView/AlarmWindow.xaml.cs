@@ -10,7 +10,6 @@ using System.Windows.Data;
 
 using WirelessAudio.Helpers.DispatcherWrapper;
 using WirelessAudio.ViewModels;
-using Wpf.TabControl;
 
 namespace WirelessAudio.Views.Settings.AlarmView
 {

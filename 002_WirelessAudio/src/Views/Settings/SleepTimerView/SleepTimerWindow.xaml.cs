@@ -1,12 +1,8 @@
 using System.Windows;
 using WirelessAudio.Models;
 using WirelessAudio.ViewModels;
-using WirelessAudio.ViewModels.Settings.SleepTimerViewModel;
 using WirelessAudio.Helpers;
 using WirelessAudio.Resources;
-using DMS.ViewModels;
-using HcoTrackingNamespace;
-using HcoTrackingNamespace.ViewModel;
 
 namespace WirelessAudio.Views.Settings.SleepTimerView
 {

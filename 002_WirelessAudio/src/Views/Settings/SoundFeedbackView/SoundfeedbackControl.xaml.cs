@@ -4,10 +4,7 @@ using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.Helpers;
 using WirelessAudio.Resources;
-using DMS.ViewModels;
 using WirelessAudio.ViewModels;
-using Prm.MVSM.Utility;
-using WirelessAudio.Service.Popup;
 
 
 namespace WirelessAudio.Views.Settings.SoundFeedbackView

@@ -1,8 +1,6 @@
-using DMS.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using WirelessAudio.Helpers;
-using WirelessAudio.Logger;
 using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.Resources;

@@ -3,8 +3,6 @@ using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.Helpers;
 using  WirelessAudio.Resources;
-using Prm.MVSM.Utility;
-using WirelessAudio.Services.SetupWizard;
 
 namespace WirelessAudio.Views.SetupWizards.AddSpeaker
 {

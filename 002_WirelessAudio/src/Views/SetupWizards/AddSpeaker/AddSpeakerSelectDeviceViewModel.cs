@@ -3,7 +3,6 @@ using MVVM.Base;
 using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.PrimitivesMVVM;
-using Prm.MVSM.Utility;
 
 
 namespace WirelessAudio.Views.SetupWizards.AddSpeaker

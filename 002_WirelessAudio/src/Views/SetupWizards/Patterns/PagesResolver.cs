@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using WirelessAudio.Views.SetupWizards.Adapters;
 using WirelessAudio.Views.SetupWizards.Interfaces;
 using WirelessAudio.Views.SetupWizards.SingleSpeakerSetup;
 

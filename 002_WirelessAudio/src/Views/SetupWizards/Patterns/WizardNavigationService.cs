@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Navigation;
 using WirelessAudio.Helpers.DispatcherWrapper;
-using WirelessAudio.MVVM.Base;
+using MVVM.Base;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Views.SetupWizards.Interfaces;
 using WirelessAudio.Views.SetupWizards.SingleSpeakerSetup;

@@ -10,16 +10,12 @@ namespace WirelessAudio.Views.SetupWizards.Setup
     using WirelessAudio.DMS;
     using System.Timers;
     using System.Windows;
-    using static WirelessAudio.Controllers.ConnectionController;
     using Resources;
-    using WirelessAudio.Constants;
     using System.Windows.Threading;
     using System.Management;
     using System.Net.NetworkInformation;
     using WirelessAudio.Views.SetupWizards.SingleSpeakerSetup;
-    using WirelessAudio.Save;
     using WirelessAudio.Views;
-    using static WirelessAudio.Helpers.AdditionalInfo;
 
     public class WiredInstructionsSliedView : BaseSearchViewModel
     {

@@ -2,7 +2,6 @@ using System.Windows.Input;
 using MVVM.Base;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.Views.Base;
 
 namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
 {

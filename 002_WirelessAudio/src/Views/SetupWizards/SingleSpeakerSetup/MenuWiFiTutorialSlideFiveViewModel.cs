@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using MVVM.Base;
-using WirelessAudio.Models.Commands;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.PrimitivesMVVM;
 

@@ -1,11 +1,7 @@
-using PrimitivesMVVM;
+using WirelessAudio.PrimitivesMVVM;
 using System.Windows;
 using System.Windows.Input;
 using MVVM.Base;
-using PageSwitcherMVVM;
-using ViewModels;
-using VolumeSliderFactoryMVVM;
-using Views.Base;
 using WirelessAudio.ExtensionMethods;
 using WirelessAudio.Helpers;
 using WirelessAudio.DMS;

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using DMS;
-using WirelessAudio.Models.Events;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.Factory;
 using System.Windows.Controls.Primitives;
 
 namespace WirelessAudio.Views.UserControls.QueueList

@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DMS;
-using WirelessAudio.Models.Events;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.Factory;
 using System.Windows.Controls.Primitives;
 
 namespace WirelessAudio.Views.UserControls.QueueList

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using WirelessAudio.Services.SecondSource;
 using WirelessAudio.Helpers;
 using WirelessAudio.PrimitivesMVVM;
 

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Services._Helpers;
 using WirelessAudio.Services._ServiceBase;
-using WirelessAudio.Services.Amazon.Messages;
 using WirelessAudio.Services.Amazon.Models;
 using WirelessAudio.Services.Amazon.Types;
 using WirelessAudio.Services.Amazon.Views;

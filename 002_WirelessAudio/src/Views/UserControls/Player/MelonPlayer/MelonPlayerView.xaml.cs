@@ -4,22 +4,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Security.Principal;
-using log4net;
 
 using WirelessAudio.ViewModels;
 using WirelessAudio.Views;
-using WirelessAudio.Views.UserControls.Bases.Player;
-using WirelessAudio.Models.Speakers;
 using WirelessAudio.Models.Players;
-using WirelessAudio.Models.Controls;
-using WirelessAudio.Messages.Listeners;
-using WirelessAudio.Models.Music;
 
-using appCore;
-using appCore.DB;
-using appCore.DB.Service;
-using appCore.DMS;
-using appCore.buffer;
 
 
 namespace WirelessAudio.Views.UserControls.Player.MelonPlayer
@@ -39,7 +28,7 @@ namespace WirelessAudio.Views.UserControls.Player.MelonPlayer
       if (e.ChangedButton == MouseButton.Left)
       {
         Image thisImage = sender as Image;
-        ContextMenu contextMenu = thisImage.ContextMenu;
+        System.Windows.Controls.ContextMenu contextMenu = thisImage.ContextMenu;
         contextMenu.PlacementTarget = thisImage;
         contextMenu.IsOpen = true;
       }

@@ -5,22 +5,11 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Security.Principal;
-using log4net;
 
 using WirelessAudio.ViewModels;
 using WirelessAudio.Views;
-using WirelessAudio.Views.UserControls.Bases.Player;
-using WirelessAudio.Models.Speakers;
 using WirelessAudio.Models.Players;
-using WirelessAudio.Models.Controls;
-using WirelessAudio.Messages.Listeners;
-using WirelessAudio.Models.Music;
 
-using appCore;
-using appCore.DB;
-using appCore.DB.Service;
-using appCore.DMS;
-using appCore.buffer;
 
 namespace WirelessAudio.Views.UserControls.Player.MilkMusic
 {
@@ -44,7 +33,7 @@ namespace WirelessAudio.Views.UserControls.Player.MilkMusic
       if (e.ChangedButton == MouseButton.Left)
       {
         Image thisImage = sender as Image;
-        ContextMenu contextMenu = thisImage.ContextMenu;
+        System.Windows.Controls.ContextMenu contextMenu = thisImage.ContextMenu;
         contextMenu.PlacementTarget = thisImage;
         contextMenu.IsOpen = true;
         MenuItem menu = (MenuItem)contextMenu.Items[0];

@@ -4,7 +4,6 @@ namespace WirelessAudio.Views.UserControls.Player.PandoraPlayer {
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using System.Windows.Media;
-    using WirelessAudio.Notifications;
     using WirelessAudio.ViewModels;
 
     /// <summary>

@@ -24,7 +24,7 @@ namespace WirelessAudio.Views.UserControls.Player.RhapsodyPlayer
             if (e.ChangedButton == MouseButton.Left)
             {
                 Image img = sender as Image;
-                ContextMenu menu = img.ContextMenu;
+                System.Windows.Controls.ContextMenu menu = img.ContextMenu;
                 menu.PlacementTarget = img;
                 menu.IsOpen = true;
             }

@@ -13,7 +13,6 @@ namespace WirelessAudio.Views.UserControls.Player.TuneInPlayer {
     using PrimitivesMVVM;
     using Resources;
     using Services._Helpers;
-    using Services.Models;
     using ViewModels;
 
     public class TuneInPlayerViewModel : ViewModelBase, ICommonPlayer {
@@ -68,7 +67,7 @@ namespace WirelessAudio.Views.UserControls.Player.TuneInPlayer {
             if (ok == "ok") {
                 IsFavorite = !IsFavorite;
                 IsPreset = !IsPreset;
-                SendRequest(UicCpm.RequestsFactoryTuneIn.GetPresetList(0,100));
+                SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryTuneIn.GetPresetList(0,100));
             }
             else {
                 var error = XmlServiceHelper.GetElementValue(root, "errmessage");
@@ -211,12 +210,12 @@ namespace WirelessAudio.Views.UserControls.Player.TuneInPlayer {
             IsBusy = true;
             switch (_playStatus) {
                 case PlayStatuses.play:
-                    SendRequest(UicCpm.RequestsFactoryTuneIn.SetPlaybackControl("pause"));
+                    SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryTuneIn.SetPlaybackControl("pause"));
                     PlayStatus = PlayStatuses.pause;
                     break;
                 case PlayStatuses.stop:
                 case PlayStatuses.pause:
-                    SendRequest(UicCpm.RequestsFactoryTuneIn.SetPlaybackControl("play"));
+                    SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryTuneIn.SetPlaybackControl("play"));
                     PlayStatus = PlayStatuses.play;
                     break;
             }
@@ -229,10 +228,10 @@ namespace WirelessAudio.Views.UserControls.Player.TuneInPlayer {
         private void ExecuteFavoriteCommand(object parameter)
         {
             if (IsFavorite == false) {
-                SendRequest(UicCpm.RequestsFactoryTuneIn.SetSavePreset());
+                SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryTuneIn.SetSavePreset());
             }
             else {
-                SendRequest(UicCpm.RequestsFactoryTuneIn.SetRemovePreset(_mediaId));
+                SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryTuneIn.SetRemovePreset(_mediaId));
             }
 
         }
@@ -244,10 +243,10 @@ namespace WirelessAudio.Views.UserControls.Player.TuneInPlayer {
         private void ExecutePresetCommand(object parameter)
         {
             if (IsPreset == false) {
-                SendRequest(UicCpm.RequestsFactoryTuneIn.SetSavePreset());
+                SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryTuneIn.SetSavePreset());
             }
             else {
-                SendRequest(UicCpm.RequestsFactoryTuneIn.SetRemovePreset(_presetValue
+                SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryTuneIn.SetRemovePreset(_presetValue
                     ));
             }
         }

@@ -2,26 +2,12 @@ using System.ComponentModel;
 using System.Windows.Input;
 using System.Xml.Linq;
 using WirelessAudio.ViewModels;
-using WirelessAudio.Service;
-using WirelessAudio.Service.SharedServices;
 using WirelessAudio.Helpers;
 using WirelessAudio.PrimitivesMVVM;
-using WirelessAudio.Models.Keys;
-using WirelessAudio.Models.Events;
 using WirelessAudio.Models.Enums;
-using WirelessAudio.Models.Devices.Commads;
-using WirelessAudio.Models.Devices.Url;
-using WirelessAudio.Models.Devices.Url.DMS;
-using WirelessAudio.Models.Devices.Url.WDI;
-using WirelessAudio.Models.Devices.DMS.Browse;
-using WirelessAudio.Models.Devices.DMS;
-using WirelessAudio.Models.Devices.WDI;
-using WirelessAudio.Models.Devices.DMR;
 using System.Windows;
-using HttpSocketLibrary.Datagram;
 using WirelessAudio.Models.SourceModels.MyPc;
 using WirelessAudio.Devices;
-using WirelessAudio.Views.UserControls.Player._7digital.Models;
 
 
 namespace WirelessAudio.Views.UserControls.Player.UnKnownPlayer

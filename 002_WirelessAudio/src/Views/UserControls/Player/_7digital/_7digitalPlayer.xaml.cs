@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using WirelessAudio.ViewModels;
 using System.Drawing;
-using WirelessAudio.Factory;
 using System.Drawing.Imaging;
 
 namespace WirelessAudio.Views.UserControls.Player._7digital

@@ -4,10 +4,7 @@ using System.Windows.Input;
 using WirelessAudio.ViewModels;
 using WirelessAudio.Views.UserControls.Player._7digital;
 using System.Drawing;
-using WirelessAudio.Server;
-using WirelessAudio.Factory;
 using System.Drawing.Imaging;
-using WirelessAudio.Views.UserControls.TreeView;
 
 namespace WirelessAudio.Views.UserControls.Player._8Tracks
 {

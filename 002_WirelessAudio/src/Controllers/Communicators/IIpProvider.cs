@@ -1,0 +1,7 @@
+namespace WirelessAudio.Controllers.Communicators
+{
+    public interface IIpProvider
+    {
+        string Ip { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace WirelessAudio.Controllers.Communicators
+{
+    public interface IRequestSender
+    {
+        void SendRequest(string request);
+    }
+}
