@@ -133,13 +133,13 @@ namespace WirelessAudio.Controllers.Communicators
 
         public void Dispose()
         {
-            _requestsQueueManager.Dispose();
-            _speakerResponseEventProvider.Dispose();
             if (!_isHub)
             {
                 _httpSocket.XMLResponse -= OnXmlResponse;
                 _httpSocket.Dispose();
             }
+            _speakerResponseEventProvider.Dispose();
+            _requestsQueueManager.Dispose();
         }
 
         /// <summary>Runs on the transport's reading thread; HttpSocketImpl logs what throws here.</summary>

@@ -1,0 +1,64 @@
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using WirelessAudio.Controllers.Communicators.UicCpm;
+using Xunit;
+using static WirelessAudio.Tests.Communication.Speaker;
+
+namespace WirelessAudio.Tests.Communication
+{
+    /// <summary>What the communicator does with replies it has no handler for, and with failed ones.</summary>
+    [Collection("Speakers")]
+    public class ReplyRoutingTests
+    {
+        [Fact]
+        public async Task Reply_with_unknown_method_reaches_no_event()
+        {
+            using var s = new Speaker("127.0.0.1");
+            var methods = new ConcurrentQueue<string>();
+            foreach (var e in typeof(ISpeakerResponseEventProvider).GetEvents())
+                e.AddEventHandler(s.Events, new System.Action<XElement>(root => methods.Enqueue(root.Element("method")?.Value)));
+            s.Send("UIC?cmd=<name>NoSuchThing</name>");                      // the speaker answers "ng" under the command's name
+            var volume = Next(h => s.Events.OnVolumeLevelResponse += h);
+            s.Send(RequestsFactoryUic.GetVolume());
+            await volume;                                                       // a later reply still gets through
+            Assert.DoesNotContain("NoSuchThing", methods);
+        }
+
+        [Fact]
+        public async Task Reply_naming_another_speaker_is_dropped()
+        {
+            // Reached under another name than the one the speaker puts in <speakerip>: nothing is handed on.
+            using var s = new Speaker("127.0.0.1");
+            var other = new WirelessAudio.Controllers.Communicators.SpeakerCommunicator(new AppCoreSpace.DeviceInfo { IP = "localhost" });
+            try
+            {
+                Assert.False(other._mainInfoLoadedHandle.Wait(1000));
+                var volume = Next(h => other.SpeakerResponseEventProvider.OnVolumeLevelResponse += h);
+                var own = Next(h => s.Events.OnVolumeLevelResponse += h);
+                other.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetVolume());
+                s.Send(RequestsFactoryUic.GetVolume());
+                await own;
+                await Task.Delay(200);
+                Assert.False(volume.IsCompleted);
+            }
+            finally
+            {
+                try { other.Dispose(); } catch (System.PlatformNotSupportedException) { }
+            }
+        }
+
+        [Fact]
+        public async Task Failed_reply_reaches_its_event_and_command_as_ng()
+        {
+            using var s = new Speaker("127.0.0.1");
+            var mode = Next(h => s.Events.OnSet7bandEQModeResponse += h);
+            var registered = s.Registered("7bandEQMode");
+            s.Send(RequestsFactoryUic.Set7bandEQMode(99));                     // no such preset
+            Assert.Equal("ng", Result(await mode));
+            Assert.Equal("ng", Result(await registered));
+        }
+    }
+}
