@@ -4,8 +4,9 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators.UicCpm;
+using WirelessAudio.Tests.Speaker;
 using Xunit;
-using static WirelessAudio.Tests.Communication.Speaker;
+using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.Communication
 {
@@ -16,7 +17,7 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Reply_with_unknown_method_reaches_no_event()
         {
-            using var s = new Speaker("127.0.0.1");
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var methods = new ConcurrentQueue<string>();
             foreach (var e in typeof(ISpeakerResponseEventProvider).GetEvents())
                 e.AddEventHandler(s.Events, new System.Action<XElement>(root => methods.Enqueue(root.Element("method")?.Value)));
@@ -31,7 +32,7 @@ namespace WirelessAudio.Tests.Communication
         public async Task Reply_naming_another_speaker_is_dropped()
         {
             // Reached under another name than the one the speaker puts in <speakerip>: nothing is handed on.
-            using var s = new Speaker("127.0.0.1");
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var other = new WirelessAudio.Controllers.Communicators.SpeakerCommunicator(new AppCoreSpace.DeviceInfo { IP = "localhost" });
             try
             {
@@ -53,7 +54,7 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Failed_reply_reaches_its_event_and_command_as_ng()
         {
-            using var s = new Speaker("127.0.0.1");
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var mode = Next(h => s.Events.OnSet7bandEQModeResponse += h);
             var registered = s.Registered("7bandEQMode");
             s.Send(RequestsFactoryUic.Set7bandEQMode(99));                     // no such preset
