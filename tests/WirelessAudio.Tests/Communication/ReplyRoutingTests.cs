@@ -10,7 +10,7 @@ using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.Communication
 {
-    /// <summary>What the communicator does with replies it has no handler for, and with failed ones.</summary>
+    /// <summary>What the communicator does with replies it has no handler for, with failed ones, and with a speaker it cannot reach.</summary>
     [Collection("Speakers")]
     public class ReplyRoutingTests
     {
@@ -60,6 +60,14 @@ namespace WirelessAudio.Tests.Communication
             s.Send(RequestsFactoryUic.Set7bandEQMode(99));                     // no such preset
             Assert.Equal("ng", Result(await mode));
             Assert.Equal("ng", Result(await registered));
+        }
+
+        [Fact]
+        public void Speaker_that_cannot_be_reached_fails_the_communicator_with_a_socket_error()
+        {
+            // SpeakerListViewModel.Discovered catches this and logs "Can't create SpeakerCommunicator object".
+            Assert.ThrowsAny<System.Net.Sockets.SocketException>(() =>
+                new WirelessAudio.Controllers.Communicators.SpeakerCommunicator(new AppCoreSpace.DeviceInfo { IP = "127.0.0.254" }));
         }
     }
 }

@@ -31,9 +31,9 @@ namespace WirelessAudio.Tests.Communication
             Assert.Equal("key-1", s.Communicator.Key);
 
             var name = Next(h => s.Events.OnSpkNameResponse += h);
-            s.Send(RequestsFactoryUic.SetSpkName("Kitchen"));
-            Assert.Equal("Kitchen", Value(await name, "spkname"));
-            Assert.Equal("Kitchen", s.Communicator.SpeakerName);
+            s.Send(RequestsFactoryUic.SetSpkName("Küche & Bad"));
+            Assert.Equal("Küche & Bad", Value(await name, "spkname"));
+            Assert.Equal("Küche & Bad", s.Communicator.SpeakerName);
             Assert.NotEmpty(s.Communicator.TizenSpeakerFeatureModel.NotAVSources);   // GetFeature was answered before
         }
 
