@@ -161,6 +161,10 @@ namespace SpeakerStandIn
                     S["volume"] = Math.Clamp(v, 0, MaxVolume).ToString();
                     a.Push("VolumeLevel", F("volume"));
                     break;
+                case "GetConnectionInfo":
+                    string fn = r["function"] ?? S["function"];
+                    a.Reply("ConnectionStatus", E("function", fn), E("connection", fn == "wifi" ? "on" : "off"));
+                    break;
                 case "SetEqualizeVolMultich": a.Push("VolumeLevel", F("volume")); break;
                 case "SetTesttoneChVolMultich": a.Reply("TesttoneChVolMultich"); break;
                 case "SetFunc":
@@ -216,13 +220,19 @@ namespace SpeakerStandIn
                     break;
                 case "SetNewPlaylistPlaybackControl":
                 case "SetNewFolderPlaybackControl":
+                case "SetFolderPlaybackByArtistControl":
+                case "SetMultiPlaybackControl":
+                case "SetSharePlaybackControl":
+                case "SetPlaylistPlaybackControl":
                     var songs = Songs(r);
                     if (songs.Count == 0) { a.Ng("MusicInfo", "NO_CONTENT"); break; }
-                    if (r["type"] == "last") _queue.AddRange(songs); else { _queue.Clear(); _queue.AddRange(songs); _index = 0; }
+                    // "last" appends (a playlist sent one song at a time); anything else replaces the queue and plays
+                    if (r["type"] == "last") _queue.AddRange(songs); else { _queue.Clear(); _queue.AddRange(songs); _index = Math.Clamp(r.Int("playindex"), 0, songs.Count - 1); }
                     foreach (var k in new[] { "playertype", "sourcename", "parentid" }) if (r[k] != null) S[k] = r[k];
                     S["device_udn"] = songs[0]["device_udn"];
                     _seq++;
-                    if (r["type"] != "last" || Track == null) { _index = Math.Max(0, Math.Min(_index, _queue.Count - 1)); Play(a, r.Int("playtime")); }
+                    if (Track == null) _index = 0;
+                    if (r["type"] != "last") Play(a, r.Int("playtime"));
                     break;
                 case "AddSongsToMultiQueue":
                     _queue.AddRange(Songs(r));
@@ -369,35 +379,42 @@ namespace SpeakerStandIn
         private void Tick()
         {
             var pushes = new List<XElement>();
-            lock (_lock)
-            {
-                if (S["sleepoption"] == "start")
-                {
-                    int left = Request.ToInt(S["sleeptime"]) - 1;
-                    S["sleeptime"] = Math.Max(0, left).ToString();
-                    if (left <= 0)
-                    {
-                        S["sleepoption"] = "off";
-                        SetStatus("stop");
-                        pushes.Add(Env("UIC", "StopPlaybackEvent", true, null));
-                    }
-                    if (left <= 0 || left % 60 == 0) pushes.Insert(0, Env("UIC", "SleepTimeEvent", true, new object[] { F("sleeptime") }));
-                }
-                if (Track != null && _station == null && S["playstatus"] == "play" && TimeSpan.TryParse(Track["timelength"], out var length)
-                    && length > TimeSpan.Zero && Position >= length.TotalSeconds)
-                {
-                    var a = new Answer(this, "UIC");
-                    a.Push("EndPlaybackEvent");
-                    if (_index + 1 < _queue.Count || S["repeat"] != "off")
-                    {
-                        _index = S["repeat"] == "one" ? _index : (_index + 1) % _queue.Count;
-                        Play(a);
-                    }
-                    else SetStatus("stop", 0);
-                    pushes.AddRange(a.List.Select(x => x.Reply));
-                }
-            }
+            try { lock (_lock) Countdown(pushes); }
+            catch (Exception) { } // keep the timer alive
             foreach (var p in pushes) Broadcast(p);
+        }
+
+        private void Countdown(List<XElement> pushes)
+        {
+            if (S["sleepoption"] == "start")
+            {
+                int left = Request.ToInt(S["sleeptime"]) - 1;
+                S["sleeptime"] = Math.Max(0, left).ToString();
+                if (left <= 0)
+                {
+                    S["sleepoption"] = "off";
+                    SetStatus("stop");
+                    pushes.Add(Env("UIC", "StopPlaybackEvent", true, null));
+                }
+                if (left <= 0 || left % 60 == 0) pushes.Insert(0, Env("UIC", "SleepTimeEvent", true, new object[] { F("sleeptime") }));
+            }
+            if (Track != null && _station == null && S["playstatus"] == "play" && TimeSpan.TryParse(Track["timelength"], out var length)
+                && length > TimeSpan.Zero && Position >= length.TotalSeconds)
+            {
+                var a = new Answer(this, "UIC");
+                a.Push("EndPlaybackEvent");
+                if (_index + 1 < _queue.Count || S["repeat"] != "off")
+                {
+                    _index = S["repeat"] == "one" ? _index : (_index + 1) % _queue.Count;
+                    Play(a);
+                }
+                else
+                {
+                    SetStatus("stop", 0);
+                    a.Push("LastMusicEvent");
+                }
+                pushes.AddRange(a.List.Select(x => x.Reply));
+            }
         }
     }
 }

@@ -71,28 +71,32 @@ namespace SpeakerStandIn
         private void ServeClient(TcpClient client)
         {
             var s = client.GetStream();
+            var input = new BufferedStream(s);
             lock (_clients) _clients.Add(s);
             try
             {
                 string line;
-                while ((line = ReadLine(s)) != null)
+                while ((line = ReadLine(input)) != null)
                 {
                     int length = 0;
-                    for (string h; !string.IsNullOrEmpty(h = ReadLine(s));)
-                        if (h.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(h.Substring(15).Trim());
-                    for (int i = 0; i < length; i++) s.ReadByte();
+                    for (string h; !string.IsNullOrEmpty(h = ReadLine(input));)
+                        if (h.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) int.TryParse(h.Substring(15).Trim(), out length);
+                    for (int i = 0; i < length; i++) input.ReadByte();
                     if (line.Length == 0) continue;
                     // the path may hold spaces when the fragment is not URL-encoded: take all between the method and the version
                     int from = line.IndexOf(' ') + 1, to = line.LastIndexOf(" HTTP/", StringComparison.Ordinal);
-                    string path = line.Substring(from, (to > from ? to : line.Length) - from).TrimStart('/');
+                    string path = line.Substring(from, (to > from ? to : line.Length) - from).TrimStart('/'), fragment;
                     int q = path.IndexOf("?cmd=", StringComparison.Ordinal);
-                    if (q < 0) { Write(s, 404, ""); continue; }
-                    var req = new Request(path.Substring(0, q), Uri.UnescapeDataString(path.Substring(q + 5)));
-                    foreach (var (reply, all) in Handle(req))
+                    if (q >= 0) fragment = path.Substring(q + 5);
+                    else if ((q = (path = Uri.UnescapeDataString(path)).IndexOf("?cmd=", StringComparison.Ordinal)) >= 0) fragment = path.Substring(q + 5);
+                    else { Write(s, 404, ""); continue; }
+                    // percent-encoded: a '+' can only be a form-encoded space; unencoded fragments pass unchanged
+                    if (fragment.Contains('%')) fragment = Uri.UnescapeDataString(fragment.Replace('+', ' '));
+                    foreach (var (reply, all) in Handle(new Request(path.Substring(0, q), fragment)))
                         if (all) Broadcast(reply); else Write(s, 200, reply.ToString(SaveOptions.DisableFormatting));
                 }
             }
-            catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException) { }
+            catch (Exception) { } // connection closed or broken: the speaker just drops it
             finally { lock (_clients) _clients.Remove(s); client.Close(); }
         }
 

@@ -1,4 +1,5 @@
 // Speaker stand-in: reply envelope, dispatch, and the streaming services (CPM commands) browsed from the data file.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -27,8 +28,16 @@ namespace SpeakerStandIn
         private List<(XElement Reply, bool All)> Handle(Request r)
         {
             var a = new Answer(this, r.Prefix);
-            lock (_lock)
-                if (!(r.Prefix == "CPM" ? Cpm(r, a) : Uic(r, a))) a.Ng(r.Name, "UNKNOWN_COMMAND");
+            try
+            {
+                lock (_lock)
+                    if (!(r.Prefix == "CPM" ? Cpm(r, a) : Uic(r, a))) a.Ng(r.Name, "UNKNOWN_COMMAND");
+            }
+            catch (Exception e) // a parameter the command can't take (e.g. a date out of range)
+            {
+                a = new Answer(this, r.Prefix);
+                a.Ng(r.Name, e.GetType().Name);
+            }
             return a.List;
         }
 
@@ -94,6 +103,9 @@ namespace SpeakerStandIn
                 case "SetLocale":
                     a.Reply(r.Name);
                     return true;
+                case "GetRadioInfo":
+                    if (_station == null) a.Ng("RadioInfo", "NOT_PLAYING"); else a.Reply("RadioInfo", RadioInfo());
+                    return true;
             }
             if (_cp == null) { a.Ng(r.Name, "NO_SERVICE_SELECTED"); return true; }
             var cpname = E("cpname", A(_cp, "cpname"));
@@ -143,9 +155,6 @@ namespace SpeakerStandIn
                     if (item == null) { a.Ng(r.Name == "GetStationData" ? "StationData" : "RadioInfo", "NO_SUCH_ITEM"); break; }
                     if (r.Name == "SetPlaySelect") PlayStation(a, item);
                     else a.Reply("StationData", "title description thumbnail stationurl".Split(' ').Select(k => E(k, (string)item.Element(k) ?? "")));
-                    break;
-                case "GetRadioInfo":
-                    if (_station == null) a.Ng("RadioInfo", "NOT_PLAYING"); else a.Reply("RadioInfo", RadioInfo());
                     break;
                 case "GetPlayStatus": a.Reply("PlaybackStatus", cpname, F("playstatus")); break;
                 case "SetPlaybackControl":
