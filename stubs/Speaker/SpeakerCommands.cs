@@ -42,7 +42,7 @@ namespace SpeakerStandIn
         private int _preset;
         private int[] _eq = new int[7];
         private readonly Dictionary<int, Dictionary<string, string>> _alarms = new Dictionary<int, Dictionary<string, string>>();
-        private static readonly string[] AlarmKeys = "hour min week volume title description thumbnail stationurl soundenable sound duration alarm".Split(' ');
+        private static readonly string[] AlarmKeys = "hour min week volume title description thumbnail stationurl soundenable sound duration".Split(' ');
         private readonly List<(string Ip, string Mac, string Channel)> _members = new List<(string, string, string)>();
         private readonly List<Dictionary<string, string>> _queue = new List<Dictionary<string, string>>();
         private int _index = -1, _seq;
@@ -125,7 +125,9 @@ namespace SpeakerStandIn
         private object[] Eq(int index) => new object[] { E("presetindex", index), E("presetname", _eqPresets.TryGetValue(index, out var p) ? p.Name : ""),
             _eq.Select((v, i) => E("eqvalue" + (i + 1), v)) };
 
-        private XElement Alarm(int i) => new XElement("alarm", new XAttribute("index", i), E("index", i), AlarmKeys.Select(k => E(k, _alarms[i][k])));
+        // on/off as an attribute: a child <alarm> would be taken for another alarm by the app's Descendants("alarm")
+        private XElement Alarm(int i) => new XElement("alarm", new XAttribute("index", i), new XAttribute("alarm", _alarms[i]["alarm"]), E("index", i),
+            AlarmKeys.Select(k => E(k, _alarms[i][k])));
 
         private object[] Group(bool multich) => new object[]
         {
