@@ -48,7 +48,15 @@ namespace SpeakerStandIn
             _timer?.Dispose();
             _listener?.Stop();
             _hubListener?.Stop();
-            lock (_clients) { foreach (var c in _clients) c.Socket.Close(); _clients.Clear(); }
+            lock (_clients)
+            {
+                foreach (var c in _clients)
+                {
+                    try { c.Socket.Shutdown(SocketShutdown.Both); } catch (SocketException) { }
+                    c.Socket.Close();
+                }
+                _clients.Clear();
+            }
             _listener = _hubListener = null;
         }
 
@@ -57,7 +65,6 @@ namespace SpeakerStandIn
         private TcpListener Listen(int port, Action<TcpClient> serve)
         {
             var l = new TcpListener(IPAddress.Parse(Ip), port);
-            l.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             l.Start();
             new Thread(() =>
             {
