@@ -35,6 +35,10 @@ namespace SpeakerStandIn
         // Commands the speaker takes without a reply of its own: answered "ok" under their own name.
         private static readonly string[] Accepted = "SpkInGroup EditSpkName SelectSpk StartTesttoneGroupInMultich StopTesttoneGroupInMultich PositionedSpkInGroupMultiCh GetAlarmSoundList GetValidAppVersion SetContinueListen".Split(' ');
 
+        // Commands that need what the stand-in lacks (another media server to browse, a USB stick): "ng" under their reply's name.
+        private static readonly Dictionary<string, string> Unable = "PCGetMusicListBySongs>PCMusicList PCGetMusicListByID>PCMusicList PCGetMusicListByMultiID>PCMusicList PCGetMusicListByCategory>PCMusicList PCSearchQuery>PCSearchMusicList SearchUniversalQuery>UniversalSearchMusicList SetUsbPlaybackControl>UsbPlaybackStatus SetUsbTrickMode>UsbTrickMode"
+            .Split(' ').Select(x => x.Split('>')).ToDictionary(x => x[0], x => x[1]);
+
         private int MaxVolume => Model.StartsWith("HW-MS") ? 100 : Model.StartsWith("HW-") ? 50 : 30;
 
         private readonly SortedDictionary<int, (string Name, int[] Values)> _eqPresets = new SortedDictionary<int, (string, int[])>();
@@ -149,6 +153,7 @@ namespace SpeakerStandIn
                 return true;
             }
             if (Accepted.Contains(r.Name)) { a.Reply(r.Name); return true; }
+            if (Unable.TryGetValue(r.Name, out var reply)) { a.Ng(reply, "NOT_AVAILABLE"); return true; }
             int idx;
             switch (r.Name)
             {
