@@ -94,8 +94,8 @@ namespace SpeakerStandIn
 
         private object[] MusicInfo() => new object[]
         {
-            F("device_udn playertype sourcename parentid"), E("playbacktype", "playlist"), E("playindex", _index), E("objectid", Track["objectid"]),
-            "title artist album thumbnail timelength".Split(' ').Select(k => E(k, Track[k])), E("playtime", (long)(Position * 1000)),
+            F("playertype sourcename parentid"), E("playbacktype", "playlist"), E("playindex", _index), E("objectid", Track["objectid"]),
+            "device_udn title artist album thumbnail timelength".Split(' ').Select(k => E(k, Track[k])), E("playtime", (long)(Position * 1000)),
         };
 
         private XElement Music(Dictionary<string, string> t) => new XElement("music", new XAttribute("object_id", t["objectid"]),
@@ -191,7 +191,7 @@ namespace SpeakerStandIn
                 case "SetPlaybackControl":
                     string pc = r["playbackcontrol"];
                     if (Track == null) { a.Ng("PlaybackStatus", "NO_CONTENT"); break; }
-                    SetStatus(pc == "pause" ? "pause" : pc == "stop" ? "stop" : "play");
+                    if (pc == "stop") SetStatus("stop", 0); else SetStatus(pc == "pause" ? "pause" : "play");
                     a.Push("PlaybackStatus", F("playstatus"));
                     a.Push(pc == "pause" ? "PausePlaybackEvent" : pc == "stop" ? "StopPlaybackEvent" : "StartPlaybackEvent", E("playtime", (int)Position));
                     break;
@@ -236,7 +236,6 @@ namespace SpeakerStandIn
                     // "last" appends (a playlist sent one song at a time); anything else replaces the queue and plays
                     if (r["type"] == "last") _queue.AddRange(songs); else { _queue.Clear(); _queue.AddRange(songs); _index = Math.Clamp(r.Int("playindex"), 0, songs.Count - 1); }
                     foreach (var k in new[] { "playertype", "sourcename", "parentid" }) if (r[k] != null) S[k] = r[k];
-                    S["device_udn"] = songs[0]["device_udn"];
                     _seq++;
                     if (Track == null) _index = 0;
                     if (r["type"] != "last") Play(a, r.Int("playtime"));
