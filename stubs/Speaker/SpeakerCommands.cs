@@ -119,7 +119,7 @@ namespace SpeakerStandIn
 
         private void Play(Answer a, double at = 0)
         {
-            _station = null;
+            _station = null; _stationCp = null;
             S["function"] = "wifi"; S["submode"] = "dlna";
             SetStatus("play", at);
             a.Push("StartPlaybackEvent", E("playtime", (int)at));

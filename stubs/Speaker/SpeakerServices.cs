@@ -44,7 +44,8 @@ namespace SpeakerStandIn
         // Services: <service cpname cpid signinstatus username> holding <list id title [type]> (nested lists are folders)
         // with <menuitem> entries, and one <search title> of <menuitem>s (see services.xml).
         private List<XElement> _services = new List<XElement>();
-        private XElement _cp, _station;                       // active service, the item it plays
+        private XElement _cp, _station;                       // active service, the item playing
+        private string _stationCp;                            // the service of the item playing
         private readonly List<XElement> _path = new List<XElement>();   // browse position in the active service
         private readonly List<XElement> _presets = new List<XElement>();
 
@@ -68,15 +69,16 @@ namespace SpeakerStandIn
         private void Browse(Answer a, Request r) => List(a, r, "RadioList", _path.Count > 0 ? A(_path[0], "title") : A(_cp, "cpname"),
             _path.Count > 0 ? A(_path[^1], "title") : A(_cp, "cpname"), Level());
 
-        private object[] RadioInfo() => new object[] { E("cpname", A(_cp, "cpname")), F("playstatus"), _station.Elements().Select(e => new XElement(e)) };
+        private object[] RadioInfo() => new object[] { E("cpname", _stationCp), F("playstatus"), _station.Elements().Select(e => new XElement(e)) };
 
         private void PlayStation(Answer a, XElement item)
         {
             _station = item;
+            _stationCp = A(_cp, "cpname");
             S["function"] = "wifi"; S["submode"] = "cp";
             SetStatus("play", 0);
             a.Push("RadioInfo", RadioInfo());
-            a.Push("PlaybackStatus", E("cpname", A(_cp, "cpname")), F("playstatus"));
+            a.Push("PlaybackStatus", E("cpname", _stationCp), F("playstatus"));
         }
 
         private bool Cpm(Request r, Answer a)
@@ -156,12 +158,12 @@ namespace SpeakerStandIn
                     if (r.Name == "SetPlaySelect") PlayStation(a, item);
                     else a.Reply("StationData", "title description thumbnail stationurl".Split(' ').Select(k => E(k, (string)item.Element(k) ?? "")));
                     break;
-                case "GetPlayStatus": a.Reply("PlaybackStatus", cpname, F("playstatus")); break;
+                case "GetPlayStatus": a.Reply("PlaybackStatus", E("cpname", _stationCp ?? A(_cp, "cpname")), F("playstatus")); break;
                 case "SetPlaybackControl":
                     if (_station == null) { a.Ng("PlaybackStatus", "NOT_PLAYING"); break; }
                     string pc = r["playbackcontrol"];
                     SetStatus(pc == "pause" ? "pause" : pc == "stop" ? "stop" : "play");
-                    a.Push("PlaybackStatus", cpname, F("playstatus"));
+                    a.Push("PlaybackStatus", E("cpname", _stationCp), F("playstatus"));
                     break;
                 case "GetPresetList":
                     a.Reply("PresetList", cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))));
