@@ -34,7 +34,8 @@ namespace WirelessAudio.Tests.Communication
             s.Send(RequestsFactoryUic.SetSpkName("Küche & Bad"));
             Assert.Equal("Küche & Bad", Value(await name, "spkname"));
             Assert.Equal("Küche & Bad", s.Communicator.SpeakerName);
-            Assert.NotEmpty(s.Communicator.TizenSpeakerFeatureModel.NotAVSources);   // GetFeature was answered before
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => s.Communicator.TizenSpeakerFeatureModel != null, 5000));   // GetFeature is answered after the name
+            Assert.NotEmpty(s.Communicator.TizenSpeakerFeatureModel.NotAVSources);
         }
 
         [Fact]
