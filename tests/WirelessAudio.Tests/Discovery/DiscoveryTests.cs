@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
+using AppCoreSpace;
+using SpeakerStandIn;
+using WirelessAudio.Controllers.Communicators;
+using WirelessAudio.Devices.HUBDevice;
+using WirelessAudio.Helpers;
+using Xunit;
+
+namespace WirelessAudio.Tests.Discovery
+{
+    /// <summary>
+    /// Discovery from the app's side: stubs/AppCore asks the hosts of App.config's SpeakerHosts
+    /// (127.0.0.1-4 and a silent 127.0.0.9), and the first commit's SynchronizedAppCore hands what it
+    /// finds to a listener that, like SpeakerListViewModel, builds a SpeakerCommunicator per speaker.
+    /// </summary>
+    [Collection("Speakers")]
+    public class DiscoveryTests
+    {
+        private readonly SpeakersFixture _speakers;
+
+        public DiscoveryTests(SpeakersFixture speakers)
+        {
+            _speakers = speakers;
+        }
+
+        /// <summary>Records what SynchronizedAppCore reports; Discovered blocks like the app's listener.</summary>
+        private class Listener : ISynchronizedAppCoreListener
+        {
+            public readonly ConcurrentDictionary<string, SpeakerCommunicator> Speakers = new ConcurrentDictionary<string, SpeakerCommunicator>();
+            public readonly ConcurrentBag<string> DiscoveredIps = new ConcurrentBag<string>();
+            public readonly ConcurrentBag<string> UndiscoveredIps = new ConcurrentBag<string>();
+            public readonly ConcurrentDictionary<string, DeviceInfo> Hubs = new ConcurrentDictionary<string, DeviceInfo>();
+
+            public void Discovered(DeviceInfo coreDevice, CancellationToken cancelToken)
+            {
+                DiscoveredIps.Add(coreDevice.IP);
+                var communicator = new SpeakerCommunicator(coreDevice);
+                communicator._mainInfoLoadedHandle.Wait(cancelToken);
+                communicator._spkNameLoadedHandle.Wait(cancelToken);
+                Speakers[coreDevice.MAC] = communicator;
+            }
+
+            public void UnDiscovered(DeviceInfo coreDevice)
+            {
+                UndiscoveredIps.Add(coreDevice.IP);
+                SpeakerCommunicator communicator;
+                if (Speakers.TryRemove(coreDevice.MAC, out communicator)) communicator.Dispose();
+            }
+
+            public void HubDiscovered(DeviceInfo coreDevice, CancellationToken cancelToken)
+            {
+                Hubs[coreDevice.IP] = coreDevice;
+            }
+
+            public void RemoveAllDevices()
+            {
+            }
+        }
+
+        private static void WaitFor(Func<bool> condition, string what)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(20);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < deadline, "timed out waiting for " + what);
+                Thread.Sleep(100);
+            }
+        }
+
+        [Fact]
+        public void Job14_BothStandInsAreFoundAsSpeakersWithMacAndModel_AndASilentHostIsNot()
+        {
+            var listener = new Listener();
+            using (var core = new SynchronizedAppCore(listener))
+            {
+                foreach (var speaker in new[] { _speakers.First, _speakers.Second })
+                {
+                    WaitFor(() => listener.Speakers.ContainsKey(speaker.Mac), "speaker " + speaker.Ip);
+                    var communicator = listener.Speakers[speaker.Mac];
+                    Assert.Equal(speaker.Ip, communicator.Ip);
+                    Assert.Equal(speaker.Mac, communicator.Key);
+                    Assert.Equal(speaker.Model, communicator.ModelName);
+                }
+                // The wizard's search looks the added speaker up in the same list.
+                var devices = core._appCore.GetDeviceList();
+                Assert.Contains(devices, d => d.MAC == _speakers.First.Mac && d.IP == _speakers.First.Ip);
+                Assert.DoesNotContain(devices, d => d.IP == "127.0.0.9");
+                foreach (var communicator in listener.Speakers.Values) communicator.Dispose();
+            }
+        }
+
+        [Fact]
+        public void Job14_AStandInFoundOnceIsReportedOnce_AndUndiscoveredWhenItStops()
+        {
+            var listener = new Listener();
+            var third = new SpeakerDevice("127.0.0.3");
+            third.Start();
+            using (var core = new SynchronizedAppCore(listener))
+            {
+                WaitFor(() => listener.Speakers.ContainsKey(third.Mac), "speaker 127.0.0.3");
+                Thread.Sleep(1500); // a few more polls find it again
+                Assert.Single(listener.DiscoveredIps, "127.0.0.3");
+
+                third.Stop();
+                WaitFor(() => listener.UndiscoveredIps.Contains("127.0.0.3"), "127.0.0.3 undiscovered");
+                Assert.False(listener.Speakers.ContainsKey(third.Mac));
+                Assert.DoesNotContain(listener.UndiscoveredIps, ip => ip == _speakers.First.Ip);
+                foreach (var communicator in listener.Speakers.Values) communicator.Dispose();
+            }
+        }
+
+        [Fact]
+        public void Job89_AHubIsFoundAsHub_AndItsBandIsReadAndSetOverPort60000()
+        {
+            var listener = new Listener();
+            using (var hub = new SpeakerDevice("127.0.0.4", SpeakerDevice.HubModel))
+            {
+                hub.Start();
+                using (new SynchronizedAppCore(listener))
+                {
+                    WaitFor(() => listener.Hubs.ContainsKey("127.0.0.4"), "hub 127.0.0.4");
+                }
+                Assert.Equal(hub.Mac, listener.Hubs["127.0.0.4"].MAC);
+
+                // One socket object per hub, as HubDeviceViewModel keeps it: read, set, read again.
+                var socket = new HubDeviceSocketClass();
+                socket.ClientSockGetMode(hub.Ip);
+                Assert.Equal(WifiHubMode.WifiAutoMode, socket._wifimode);
+                socket.ClientSockSetFiveMode(hub.Ip);
+                socket.ClientSockGetMode(hub.Ip);
+                Assert.Equal(WifiHubMode.WifiFiveMode, socket._wifimode);
+            }
+        }
+    }
+}
