@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using AppCoreSpace;
 using SpeakerStandIn;
+using WirelessAudio.Tests.Speaker;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Devices.HUBDevice;
 using WirelessAudio.Helpers;
@@ -47,7 +48,7 @@ namespace WirelessAudio.Tests.Discovery
             {
                 UndiscoveredIps.Add(coreDevice.IP);
                 SpeakerCommunicator communicator;
-                if (Speakers.TryRemove(coreDevice.MAC, out communicator)) communicator.Dispose();
+                if (Speakers.TryRemove(coreDevice.MAC, out communicator)) Close(communicator);
             }
 
             public void HubDiscovered(DeviceInfo coreDevice, CancellationToken cancelToken)
@@ -58,6 +59,12 @@ namespace WirelessAudio.Tests.Discovery
             public void RemoveAllDevices()
             {
             }
+        }
+
+        private static void Close(SpeakerCommunicator communicator)
+        {
+            // The queue's thread ends by Thread.Abort, which only .NET Framework has: the socket is closed before.
+            try { communicator.Dispose(); } catch (PlatformNotSupportedException) { }
         }
 
         private static void WaitFor(Func<bool> condition, string what)
@@ -88,7 +95,7 @@ namespace WirelessAudio.Tests.Discovery
                 var devices = core._appCore.GetDeviceList();
                 Assert.Contains(devices, d => d.MAC == _speakers.First.Mac && d.IP == _speakers.First.Ip);
                 Assert.DoesNotContain(devices, d => d.IP == "127.0.0.9");
-                foreach (var communicator in listener.Speakers.Values) communicator.Dispose();
+                foreach (var communicator in listener.Speakers.Values) Close(communicator);
             }
         }
 
@@ -108,7 +115,7 @@ namespace WirelessAudio.Tests.Discovery
                 WaitFor(() => listener.UndiscoveredIps.Contains("127.0.0.3"), "127.0.0.3 undiscovered");
                 Assert.False(listener.Speakers.ContainsKey(third.Mac));
                 Assert.DoesNotContain(listener.UndiscoveredIps, ip => ip == _speakers.First.Ip);
-                foreach (var communicator in listener.Speakers.Values) communicator.Dispose();
+                foreach (var communicator in listener.Speakers.Values) Close(communicator);
             }
         }
 
