@@ -62,7 +62,6 @@ namespace WirelessAudio.Devices.HUBDevice
 
 
 
-                connectionDone.Reset();
                 // Connect to the remote endpoint.
                 hubclient.BeginConnect(remoteEP,
             new AsyncCallback(ConnectCallback), hubclient);
@@ -81,14 +80,12 @@ namespace WirelessAudio.Devices.HUBDevice
                 command[6] = 0x00;
                 command[7] = 0x00;
                 Thread.Sleep(500);
-                sendingDone.Reset();
                 Send(hubclient, command);
                 
                 sendingDone.WaitOne();
                 Thread.Sleep(1000);
                 
 
-                receivingDone.Reset();
                 Receive(hubclient);
                 receivingDone.WaitOne();
                 Console.WriteLine("Response received : {0}", response);
