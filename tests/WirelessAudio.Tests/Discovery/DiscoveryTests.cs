@@ -33,7 +33,7 @@ namespace WirelessAudio.Tests.Discovery
             public readonly ConcurrentDictionary<string, SpeakerCommunicator> Speakers = new ConcurrentDictionary<string, SpeakerCommunicator>();
             public readonly ConcurrentBag<string> DiscoveredIps = new ConcurrentBag<string>();
             public readonly ConcurrentBag<string> UndiscoveredIps = new ConcurrentBag<string>();
-            public readonly ConcurrentDictionary<string, DeviceInfo> Hubs = new ConcurrentDictionary<string, DeviceInfo>();
+            public readonly ConcurrentDictionary<string, SpeakerCommunicator> Hubs = new ConcurrentDictionary<string, SpeakerCommunicator>();
 
             public void Discovered(DeviceInfo coreDevice, CancellationToken cancelToken)
             {
@@ -53,7 +53,7 @@ namespace WirelessAudio.Tests.Discovery
 
             public void HubDiscovered(DeviceInfo coreDevice, CancellationToken cancelToken)
             {
-                Hubs[coreDevice.IP] = coreDevice;
+                Hubs[coreDevice.IP] = new SpeakerCommunicator(coreDevice);
             }
 
             public void RemoveAllDevices()
@@ -130,14 +130,18 @@ namespace WirelessAudio.Tests.Discovery
                 {
                     WaitFor(() => listener.Hubs.ContainsKey("127.0.0.4"), "hub 127.0.0.4");
                 }
-                Assert.Equal(hub.Mac, listener.Hubs["127.0.0.4"].MAC);
+                // HubDeviceViewModel takes the hub's MAC and address from its communicator's DeviceInfo.
+                var communicator = listener.Hubs["127.0.0.4"];
+                Assert.Equal(hub.Mac, communicator.DeviceInfo.MAC);
+                var hubIp = communicator.DeviceInfo.IP;
+                Close(communicator);
 
                 // One socket object per hub, as HubDeviceViewModel keeps it: read, set, read again.
                 var socket = new HubDeviceSocketClass();
-                socket.ClientSockGetMode(hub.Ip);
+                socket.ClientSockGetMode(hubIp);
                 Assert.Equal(WifiHubMode.WifiAutoMode, socket._wifimode);
-                socket.ClientSockSetFiveMode(hub.Ip);
-                socket.ClientSockGetMode(hub.Ip);
+                socket.ClientSockSetFiveMode(hubIp);
+                socket.ClientSockGetMode(hubIp);
                 Assert.Equal(WifiHubMode.WifiFiveMode, socket._wifimode);
             }
         }
