@@ -1,12 +1,10 @@
-// Stand-in of the discovery library's device record: the address, MAC and model of a found device.
+// Replaces the UPnP discovery library: a found device, as its GetMainInfo reply describes it.
 namespace AppCoreSpace
 {
     public class DeviceInfo
     {
         public string IP { get; set; }
-
         public string MAC { get; set; }
-
         public string ModelName { get; set; }
     }
 }
