@@ -13,7 +13,7 @@ namespace DMSLibWrapper
 
     public class LMC_Info
     {
-        public enum LMC_Type { LMCTYPE_CONTAINER, LMCTYPE_ITEM } public int count;
+        public enum LMC_Type { LMCTYPE_CONTAINER = 1, LMCTYPE_ITEM } public int count;
         public List<LMC_ObjectInfo> lmcList;
         public LMC_Info()
         {

@@ -348,7 +348,7 @@ namespace WirelessAudio.Services.MyPC.Models
         /// </summary>
         private void PlaySongExecute()
         {
-            Request req = RequestsFactoryDms.SetFolderPlaybackControl(_dmsUid, _parentId1, _objectId, PlayIndex);
+            string req = RequestsFactoryDms.SetFolderPlaybackControl(_dmsUid, _parentId1, _objectId, PlayIndex);
             _serviceBaseViewModel.SendRequest(req, ActionPriority.Normal, false);
         }
 

@@ -57,7 +57,7 @@ namespace WirelessAudio.Services.MyPC.Models
                 if (firstObject.type == 2)
                 {
                     // Unlike single-song play, this request passes no play index.
-                    Request req = RequestsFactoryDms.SetFolderPlaybackControl(_dmsUid, _objectId, ((LMC_ItemInfo)firstObject.@object).browseID);
+                    string req = RequestsFactoryDms.SetFolderPlaybackControl(_dmsUid, _objectId, ((LMC_ItemInfo)firstObject.@object).browseID);
                     _serviceBaseViewModel.SendRequest(req, ActionPriority.Normal , false );
                 }
                 

@@ -90,8 +90,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                         foreach (MyPcBaseMusicListItem obj in pl.SongList)
                         {
                             string oid = obj.ObjectID.Substring(6);
-                            var mytest = DmsServerController.Instance.LMC_GetObjectInfo(oid);
-                            if (mytest != null)
+                            if (DmsServerController.Instance.LMC_GetObjectInfo(oid) is LMC_ItemInfo mytest)
                             {
                                 obj.Thumbnail = EncodingHelper.ToNormalEncoding(mytest.albumArtUri).Split('/').ToList().LastOrDefault();
                             }
@@ -103,8 +102,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     foreach (MyPcBaseMusicListItem obj in _favoritePlaylist.SongList)
                     {
                         string oid = obj.ObjectID.Substring(6);
-                        var mytest = DmsServerController.Instance.LMC_GetObjectInfo(oid);
-                        if (mytest != null)
+                        if (DmsServerController.Instance.LMC_GetObjectInfo(oid) is LMC_ItemInfo mytest)
                         {
                             obj.Thumbnail = EncodingHelper.ToNormalEncoding(mytest.albumArtUri).Split('/').ToList().LastOrDefault();
                         }
@@ -115,8 +113,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     foreach (MyPcBaseMusicListItem obj in _queuePlaylist.SongList)
                     {
                         string oid = obj.ObjectID.Substring(6);
-                        var mytest = DmsServerController.Instance.LMC_GetObjectInfo(oid);
-                        if (mytest != null)
+                        if (DmsServerController.Instance.LMC_GetObjectInfo(oid) is LMC_ItemInfo mytest)
                         {
                             obj.Thumbnail = EncodingHelper.ToNormalEncoding(mytest.albumArtUri).Split('/').ToList().LastOrDefault();
                         }
@@ -594,8 +591,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     if(string.IsNullOrWhiteSpace(obj.TimeLength))
                     {
                         string oid = obj.ObjectID.Substring(6);
-                        var mytest = DmsServerController.Instance.LMC_GetObjectInfo(oid);
-                        if(mytest != null)
+                        if (DmsServerController.Instance.LMC_GetObjectInfo(oid) is LMC_ItemInfo mytest)
                         {
                             obj.TimeLength = ServiceHelper.MillisecondsToPlaytime(mytest.duration);
                             obj.Album = EncodingHelper.ToNormalEncoding(mytest.album);
@@ -1939,8 +1935,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                         if (songListItem.ObjectID.Count() > 6)
                         {
                             oid = songListItem.ObjectID.Substring(6);
-                            var mytest = DmsServerController.Instance.LMC_GetObjectInfo(oid);
-                            if (mytest != null)
+                            if (DmsServerController.Instance.LMC_GetObjectInfo(oid) is LMC_ItemInfo mytest)
                             {
                                 songListItem.TimeLength = ServiceHelper.MillisecondsToPlaytime(mytest.duration);
                                 songListItem.Album = EncodingHelper.ToNormalEncoding(mytest.album);
