@@ -10,14 +10,14 @@ using Xunit;
 namespace WirelessAudio.Tests.Communication
 {
     /// <summary>A SpeakerCommunicator on a speaker stand-in, and ways to wait for what it hands on.</summary>
-    internal sealed class Speaker : IDisposable
+    internal sealed class SpeakerSession : IDisposable
     {
         public static readonly TimeSpan Timeout = TimeSpan.FromSeconds(5);
 
         public readonly SpeakerCommunicator Communicator;
 
         /// <summary>Connects as discovery would and waits for the speaker's main info and name.</summary>
-        public Speaker(string ip, string mac = null, string model = null)
+        public SpeakerSession(string ip, string mac = null, string model = null)
         {
             Communicator = new SpeakerCommunicator(new DeviceInfo { IP = ip, MAC = mac, ModelName = model });
             Assert.True(Communicator._mainInfoLoadedHandle.Wait(Timeout), "no MainInfo from " + ip);
