@@ -27,9 +27,13 @@ namespace WirelessAudio.Tests.Discovery
             _speakers = speakers;
         }
 
-        /// <summary>Records what SynchronizedAppCore reports; Discovered blocks like the app's listener.</summary>
-        private class Listener : ISynchronizedAppCoreListener
+        /// <summary>Records what SynchronizedAppCore reports; Discovered blocks like the app's listener.
+        /// Dispose closes every communicator it made, also those a late event makes afterwards.</summary>
+        private class Listener : ISynchronizedAppCoreListener, IDisposable
         {
+            private readonly ConcurrentBag<SpeakerCommunicator> _made = new ConcurrentBag<SpeakerCommunicator>();
+            private volatile bool _disposed;
+
             public readonly ConcurrentDictionary<string, SpeakerCommunicator> Speakers = new ConcurrentDictionary<string, SpeakerCommunicator>();
             public readonly ConcurrentBag<string> DiscoveredIps = new ConcurrentBag<string>();
             public readonly ConcurrentBag<string> UndiscoveredIps = new ConcurrentBag<string>();
@@ -38,7 +42,7 @@ namespace WirelessAudio.Tests.Discovery
             public void Discovered(DeviceInfo coreDevice, CancellationToken cancelToken)
             {
                 DiscoveredIps.Add(coreDevice.IP);
-                var communicator = new SpeakerCommunicator(coreDevice);
+                var communicator = Make(coreDevice);
                 communicator._mainInfoLoadedHandle.Wait(cancelToken);
                 communicator._spkNameLoadedHandle.Wait(cancelToken);
                 Speakers[coreDevice.MAC] = communicator;
@@ -53,11 +57,25 @@ namespace WirelessAudio.Tests.Discovery
 
             public void HubDiscovered(DeviceInfo coreDevice, CancellationToken cancelToken)
             {
-                Hubs[coreDevice.IP] = new SpeakerCommunicator(coreDevice);
+                Hubs[coreDevice.IP] = Make(coreDevice);
             }
 
             public void RemoveAllDevices()
             {
+            }
+
+            private SpeakerCommunicator Make(DeviceInfo device)
+            {
+                var communicator = new SpeakerCommunicator(device);
+                _made.Add(communicator);
+                if (_disposed) Close(communicator);
+                return communicator;
+            }
+
+            public void Dispose()
+            {
+                _disposed = true;
+                foreach (var communicator in _made) Close(communicator);
             }
         }
 
@@ -80,7 +98,7 @@ namespace WirelessAudio.Tests.Discovery
         [Fact]
         public void Job14_BothStandInsAreFoundAsSpeakersWithMacAndModel_AndASilentHostIsNot()
         {
-            var listener = new Listener();
+            using var listener = new Listener();
             using (var core = new SynchronizedAppCore(listener))
             {
                 foreach (var speaker in new[] { _speakers.First, _speakers.Second })
@@ -95,15 +113,14 @@ namespace WirelessAudio.Tests.Discovery
                 var devices = core._appCore.GetDeviceList();
                 Assert.Contains(devices, d => d.MAC == _speakers.First.Mac && d.IP == _speakers.First.Ip);
                 Assert.DoesNotContain(devices, d => d.IP == "127.0.0.9");
-                foreach (var communicator in listener.Speakers.Values) Close(communicator);
             }
         }
 
         [Fact]
         public void Job14_AStandInFoundOnceIsReportedOnce_AndUndiscoveredWhenItStops()
         {
-            var listener = new Listener();
-            var third = new SpeakerDevice("127.0.0.3");
+            using var listener = new Listener();
+            using var third = new SpeakerDevice("127.0.0.3");
             third.Start();
             using (var core = new SynchronizedAppCore(listener))
             {
@@ -115,14 +132,13 @@ namespace WirelessAudio.Tests.Discovery
                 WaitFor(() => listener.UndiscoveredIps.Contains("127.0.0.3"), "127.0.0.3 undiscovered");
                 Assert.False(listener.Speakers.ContainsKey(third.Mac));
                 Assert.DoesNotContain(listener.UndiscoveredIps, ip => ip == _speakers.First.Ip);
-                foreach (var communicator in listener.Speakers.Values) Close(communicator);
             }
         }
 
         [Fact]
         public void Job89_AHubIsFoundAsHub_AndItsBandIsReadAndSetOverPort60000()
         {
-            var listener = new Listener();
+            using var listener = new Listener();
             using (var hub = new SpeakerDevice("127.0.0.4", SpeakerDevice.HubModel))
             {
                 hub.Start();
@@ -134,7 +150,6 @@ namespace WirelessAudio.Tests.Discovery
                 var communicator = listener.Hubs["127.0.0.4"];
                 Assert.Equal(hub.Mac, communicator.DeviceInfo.MAC);
                 var hubIp = communicator.DeviceInfo.IP;
-                Close(communicator);
 
                 // One socket object per hub, as HubDeviceViewModel keeps it: read, set, read again.
                 var socket = new HubDeviceSocketClass();
