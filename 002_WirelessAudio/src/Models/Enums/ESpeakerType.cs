@@ -15,6 +15,7 @@ namespace WirelessAudio.Models.Enums
         Linkmate,
         Soundbar,
         Tizen,
+        M1,
         Unknown = -1
     }
 }

@@ -21,9 +21,9 @@ namespace WirelessAudio.Views.SetupWizards.Patterns
 
         public PageViewModelsResolver(ISocketService socketService, IWizardLauncher launcher, INavigationService navigation, ViewModelBase model)
         {
-            _pageMVs.Add(SlideTypes.HubSearchSlide,
+            _pageMVs.Add(SlideTypes.Setup_AutoSearchSlide,
                 parameter => new BaseSearchViewModel(model, navigation, SlideTypes.SetupCompleted, SlideTypes.Setup_HubDetectionSlide));
-            _pageMVs.Add(SlideTypes.Setup_SearchTypeASlide,
+            _pageMVs.Add(SlideTypes.Setup_AutoSearchSlideTypeA,
                 parameter => new AutoSearchTypeAViewModel(model, navigation));
 
             _pageMVs.Add(SlideTypes.Setup_HubDetectionSlide,
@@ -31,61 +31,61 @@ namespace WirelessAudio.Views.SetupWizards.Patterns
                 #region SetupGuide
 
             _pageMVs.Add(SlideTypes.Guide_SelectDeviceSlide, parameter => new SelectDeviceViewModel(model, navigation)); 
-            _pageMVs.Add(SlideTypes.Guide_ConnectAsDevice,parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.Guide_FirstSlide,parameter => new BaseSlideViewModel(model, navigation));
             #endregion
             #region Setup
 
 
-            _pageMVs.Add(SlideTypes.Setup_SelectDeviceSlide, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.Setup_WirelessInstructionsSlide, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.Setup_WiredInstructionsSlide,
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WPSInstructionsSlide, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiFirstSlide, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiredInstructionsSlide,
                 parameter => new WiredInstructionsSliedView(model, navigation));
-            _pageMVs.Add(SlideTypes.Setup_CompleteStatusSlide, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.Setup_SetupCancelledSlide, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiTutorialSlide, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.MenuSingleSpeaker_WiFiTutorialSlide, parameter => new BaseSlideViewModel(model, navigation));
             #endregion
 
             #region SingleSpeaker
-                _pageMVs.Add(SlideTypes.SS_ConnectionChoice, parameter => GetViewModelFor_SingleSpeaker_ConnectionChoice(model, navigation, parameter));
+                _pageMVs.Add(SlideTypes.SingleSpeaker_ConnectionChoice, parameter => GetViewModelFor_SingleSpeaker_ConnectionChoice(model, navigation, parameter));
             #endregion
             _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage1, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage2,
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiThirdSlide,
                             parameter => Get_WiFiThirdSlide(model, navigation, socketService,parameter));
-            _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage2_TypeB,
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiThirdTypeBSlide,
                  parameter => new WiFiThirdTypeBSlideViewModel(model, navigation, socketService));
-            _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage3,
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiFourthSlide,
                 parameter => new WiFiFourthViewModel(model, navigation,socketService));
-            _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage3_TypeB,
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiFourthTypeBSlide,
                parameter => new WiFiFourthTypeBViewModel(model, navigation, socketService));
-            _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage4,
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiFifthSlide,
                 parameter => new WiFiFifthViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WifiAudioConnectingSetupPage, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WifiAudioCompletedSetupPage,parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WiFi_NotConnected, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WiFi_TutorialSlideThree, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WiFi_TutorialSlideFour, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WiFi_TutorialSlideFive,
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiSecondSlide, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiTutorialSlideTwo,parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.Not_ConnectedWiFi, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiTutorialSlideThree, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiTutorialSlideFour, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiTutorialSlideFive,
                 parameter => new WiFiTutorialSlideFiveViewModel(model, navigation,socketService,launcher));
-            _pageMVs.Add(SlideTypes.HWPlus_ConnectedAsWireless, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.HWPlus_ConnectedWireless, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.Menu_TutorialSlideFive, parameter => new MenuWiFiTutorialSlideFiveViewModel(model, navigation, socketService, launcher));
-            _pageMVs.Add(SlideTypes.WifiAudioInitialSetupPage, parameter => new WiFiAudioInitialSetupViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.Guide_CompleteStatusHW_ConnectedWireless, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.Failed_WifAudioSetup, 
+            _pageMVs.Add(SlideTypes.Guide_SecondSlide, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiInitTutorial, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.MenuSingleSpeaker_WiFiTutorialSlideFive, parameter => new MenuWiFiTutorialSlideFiveViewModel(model, navigation, socketService, launcher));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiAudioInitialSetup, parameter => new WiFiAudioInitialSetupViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.Guide_ThirdSlide, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.WiFiSetupFailed, 
                 parameter => new WifiSetupFailedViewModel(model, navigation, socketService, launcher));
-            _pageMVs.Add(SlideTypes.WifiAudioNewSpeaker,
+            _pageMVs.Add(SlideTypes.WiFiNewSpeaker,
                 parameter => Get_WiFiNewSpeaker(model, navigation, socketService, parameter));
-            _pageMVs.Add(SlideTypes.WifiAudioSetupCompleted,
+            _pageMVs.Add(SlideTypes.WiFiSetupCompleted,
                 parameter => Get_WiFiSetupCompleted(model, navigation, socketService, launcher, parameter));
-            _pageMVs.Add(SlideTypes.RetryConnectionSlide, parameter => new RetryConnectViewModel(model, navigation, socketService, launcher));
-            _pageMVs.Add(SlideTypes.WifiCantJoinNetwork,parameter => new WifiAudioSelectSetupViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WifiAudioMenuSetupCompleted, parameter => new WifiAudioSelectSetupViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage, parameter => new WifiAudioSelectSetupViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.WifiTestMode, parameter => new BaseSlideViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.CompleteSlide, parameter => new AddSpeakerViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.RetryConnect, parameter => new RetryConnectViewModel(model, navigation, socketService, launcher));
+            _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage2,parameter => new WifiAudioSelectSetupViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.WifiAudioSelectSetupPage3, parameter => new WifiAudioSelectSetupViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiAudioSelectSetup, parameter => new WifiAudioSelectSetupViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.MenuSingleSpeaker_WiFiTutorialSlideTwo, parameter => new BaseSlideViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.AddSpeaker, parameter => new AddSpeakerViewModel(model, navigation));
             #region Settings
-            _pageMVs.Add(SlideTypes.SelectDeviceSlide, parameter => new AddSpeakerSelectDeviceViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.InstructionsSlide, parameter => new AddSpeakerInstructionsViewModel(model, navigation));
-            _pageMVs.Add(SlideTypes.AddSpeakerSlide, parameter => new AddSpeakerSearchViewModel(model, navigation, launcher));
+            _pageMVs.Add(SlideTypes.AddSpeaker_SelectDeviceSlide, parameter => new AddSpeakerSelectDeviceViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.AddSpeaker_InstructionsSlide, parameter => new AddSpeakerInstructionsViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.AddSpeaker_SearchSlide, parameter => new AddSpeakerSearchViewModel(model, navigation, launcher));
             _pageMVs.Add(SlideTypes.SetupCompleted, parameter => new SetupCompletedViewModel(model, launcher));
             #endregion
         }
@@ -114,7 +114,7 @@ namespace WirelessAudio.Views.SetupWizards.Patterns
 
         private WiFiThirdSlideViewModel Get_WiFiThirdSlide(ViewModelBase connectionModel, INavigationService navigation, ISocketService socketService, object parameter)
         {
-                SlideTypes how = SlideTypes.WifiAudioSelectSetupPage2;
+                SlideTypes how = SlideTypes.SingleSpeaker_WiFiThirdSlide;
             if (parameter != null)
                 if (parameter.GetType() == typeof(SlideTypes))
                     how = (SlideTypes)parameter;
@@ -123,7 +123,7 @@ namespace WirelessAudio.Views.SetupWizards.Patterns
 
         private WiFiNewSpeakerView Get_WiFiNewSpeaker(ViewModelBase connectionModel, INavigationService navigation, ISocketService socketService, object parameter)
         {
-            SlideTypes how = SlideTypes.WifiAudioSelectSetupPage2;
+            SlideTypes how = SlideTypes.SingleSpeaker_WiFiThirdSlide;
             if (parameter != null)
                 if (parameter.GetType() == typeof(SlideTypes))
                     how = (SlideTypes)parameter;

@@ -23,7 +23,7 @@ namespace WirelessAudio.Views.SetupWizards.Setup {
         /// The popup's Back action carries a callback that returns to single-speaker initial setup.
         /// </summary>
         public override void FailedAction() {
-            if (ConnectionModel.ConnectionType == EConnectionType.SingleSpeaker) {
+            if (ConnectionModel.ConnectionType == EConnectionType.WiFi) {
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.HTS_SID_FAILED, Common.InitialWizard_Connection_Failed),
                     EPopUpActions.Back,
                     () => CommandNavigate.Execute(SlideTypes.SingleSpeaker_WiFiAudioInitialSetup));

@@ -32,7 +32,7 @@ namespace WirelessAudio.Views.SetupWizards.Setup
 
         public override void FailedAction()
         {
-            if (ConnectionModel.ConnectionType == EConnectionType.Tcp)
+            if (ConnectionModel.ConnectionType == EConnectionType.Wired)
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Resources.Common.HTS_SID_FAILED, Resources.Common.InitialWizard_Connection_Failed),
                     EPopUpActions.OK_ONLY, () =>
                     {

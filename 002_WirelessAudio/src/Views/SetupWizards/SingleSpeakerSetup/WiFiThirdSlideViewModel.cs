@@ -185,7 +185,7 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
         /// Check whether SSID belongs to speaker AP
         /// </summary>
         /// <param name="SSID">What is SSID value?</param>
-        private bool isSSIDvalid(string SSID)
+        internal static bool isSSIDvalid(string SSID)
         {
             // Returns true if any one fixed speaker network pattern matches as a substring, prefix
             // or suffix. The comparisons are case-sensitive.
