@@ -440,6 +440,7 @@ namespace WirelessAudio.Devices
         private void OnLedStatusResponse(XElement parameter)
         {
             _ledStatus = (XmlServiceHelper.GetElementValue(parameter, "led") == "on") ? true : false;
+            _initialLedStatus = _ledStatus;
             OnPropertyChanged("LedStatus");
         }
 
@@ -1952,6 +1953,7 @@ namespace WirelessAudio.Devices
         }
         private void ExecuteCancelSoundFeedBackStatusCommand(object parameter)
         {
+            InitializeSoundFeedBackStatusCommand();
         }
         public void InitializeSoundFeedBackStatusCommand()
         {

@@ -165,6 +165,7 @@ namespace WirelessAudio.Devices
                 _speakersNames = speakerCore.SpeakerName;
                 speakerCore.IsMaster = 2;
                 speakerCore.GroupSpeakersName = SpeakersNames;
+                speakerCore.GroupVolumeViewModel = new GroupVolumeViewModel(_master);
             }
 
 
@@ -208,7 +209,7 @@ namespace WirelessAudio.Devices
         {
             get
             {
-                return _master.VolumeViewModel;
+                return (_master as BaseSpeakerViewModel)?.GroupVolumeViewModel ?? _master.VolumeViewModel;
             }
         }
         
@@ -479,6 +480,7 @@ namespace WirelessAudio.Devices
                     }
                 }
             }
+            ((_master as BaseSpeakerViewModel)?.GroupVolumeViewModel as GroupVolumeViewModel)?.AddSlaveSpeker(device);
         }
 
         public void RemoveSpeaker(IDevice device)
@@ -501,6 +503,7 @@ namespace WirelessAudio.Devices
                     }
                 }
                 _speakers.Remove(device);
+                ((_master as BaseSpeakerViewModel)?.GroupVolumeViewModel as GroupVolumeViewModel)?.RemoveSleaveSpeaker(device);
                 SpeakersCount--;
                 SpeakersNames = string.Join(" + ", _speakers.ToList().Select(o => o.SpeakerName));
             }

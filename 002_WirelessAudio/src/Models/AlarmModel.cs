@@ -108,7 +108,8 @@ namespace WirelessAudio.Models
 
         private void TuneinLoop()
         {
-            while (true)
+            // Waits up to 30 s for the speaker's TuneIn service to be listed.
+            for (int wait = 0; wait < 300; wait++, Thread.Sleep(100))
                 if (Speaker != null)
                     if (Speaker.Sources != null)
                         if (Speaker.Sources.Services != null)

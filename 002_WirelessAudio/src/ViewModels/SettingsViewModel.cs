@@ -178,7 +178,7 @@ namespace WirelessAudio.ViewModels
             {
                 foreach (var speaker in SpeakerListViewModel.getInstance().AllSpeakers)
                 {
-                    if (!(speaker is GroupedSpeakerViewModel) && !(speaker is SurroundViewModel))
+                    if (!(speaker is GroupedSpeakerViewModel) && !(speaker is SurroundViewModel) && !_editNameSpeakers.Contains(speaker))
                     {
                         _editNameSpeakers.Add(speaker);
                     }
@@ -503,6 +503,7 @@ namespace WirelessAudio.ViewModels
             {
                     this.IsBusyWait = true;
                     
+                    _timer.Elapsed -= TimerElapsed;
                     _timer.Elapsed += new System.Timers.ElapsedEventHandler(TimerElapsed);
 
                     _timer.Start();
