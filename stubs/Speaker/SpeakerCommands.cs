@@ -35,6 +35,10 @@ namespace SpeakerStandIn
         // Commands the speaker takes without a reply of its own: answered "ok" under their own name.
         private static readonly string[] Accepted = "SpkInGroup EditSpkName SelectSpk StartTesttoneGroupInMultich StopTesttoneGroupInMultich PositionedSpkInGroupMultiCh GetAlarmSoundList GetValidAppVersion SetContinueListen".Split(' ');
 
+        // Commands that need what the stand-in lacks (another media server to browse, a USB stick): "ng" under their reply's name.
+        private static readonly Dictionary<string, string> Unable = "PCGetMusicListBySongs>PCMusicList PCGetMusicListByID>PCMusicList PCGetMusicListByMultiID>PCMusicList PCGetMusicListByCategory>PCMusicList PCSearchQuery>PCSearchMusicList SearchUniversalQuery>UniversalSearchMusicList SetUsbPlaybackControl>UsbPlaybackStatus SetUsbTrickMode>UsbTrickMode"
+            .Split(' ').Select(x => x.Split('>')).ToDictionary(x => x[0], x => x[1]);
+
         private int MaxVolume => Model.StartsWith("HW-MS") ? 100 : Model.StartsWith("HW-") ? 50 : 30;
 
         private readonly SortedDictionary<int, (string Name, int[] Values)> _eqPresets = new SortedDictionary<int, (string, int[])>();
@@ -42,7 +46,7 @@ namespace SpeakerStandIn
         private int _preset;
         private int[] _eq = new int[7];
         private readonly Dictionary<int, Dictionary<string, string>> _alarms = new Dictionary<int, Dictionary<string, string>>();
-        private static readonly string[] AlarmKeys = "hour min week volume title description thumbnail stationurl soundenable sound duration alarm".Split(' ');
+        private static readonly string[] AlarmKeys = "hour min week volume title description thumbnail stationurl soundenable sound duration".Split(' ');
         private readonly List<(string Ip, string Mac, string Channel)> _members = new List<(string, string, string)>();
         private readonly List<Dictionary<string, string>> _queue = new List<Dictionary<string, string>>();
         private int _index = -1, _seq;
@@ -90,8 +94,8 @@ namespace SpeakerStandIn
 
         private object[] MusicInfo() => new object[]
         {
-            F("device_udn playertype sourcename parentid"), E("playbacktype", "playlist"), E("playindex", _index), E("objectid", Track["objectid"]),
-            "title artist album thumbnail timelength".Split(' ').Select(k => E(k, Track[k])), E("playtime", (long)(Position * 1000)),
+            F("playertype sourcename parentid"), E("playbacktype", "playlist"), E("playindex", _index), E("objectid", Track["objectid"]),
+            "device_udn title artist album thumbnail timelength".Split(' ').Select(k => E(k, Track[k])), E("playtime", (long)(Position * 1000)),
         };
 
         private XElement Music(Dictionary<string, string> t) => new XElement("music", new XAttribute("object_id", t["objectid"]),
@@ -115,7 +119,7 @@ namespace SpeakerStandIn
 
         private void Play(Answer a, double at = 0)
         {
-            _station = null;
+            _station = null; _stationCp = null;
             S["function"] = "wifi"; S["submode"] = "dlna";
             SetStatus("play", at);
             a.Push("StartPlaybackEvent", E("playtime", (int)at));
@@ -125,7 +129,9 @@ namespace SpeakerStandIn
         private object[] Eq(int index) => new object[] { E("presetindex", index), E("presetname", _eqPresets.TryGetValue(index, out var p) ? p.Name : ""),
             _eq.Select((v, i) => E("eqvalue" + (i + 1), v)) };
 
-        private XElement Alarm(int i) => new XElement("alarm", new XAttribute("index", i), E("index", i), AlarmKeys.Select(k => E(k, _alarms[i][k])));
+        // on/off as an attribute: a child <alarm> would be taken for another alarm by the app's Descendants("alarm")
+        private XElement Alarm(int i) => new XElement("alarm", new XAttribute("index", i), new XAttribute("alarm", _alarms[i]["alarm"]), E("index", i),
+            AlarmKeys.Select(k => E(k, _alarms[i][k])));
 
         private object[] Group(bool multich) => new object[]
         {
@@ -147,6 +153,7 @@ namespace SpeakerStandIn
                 return true;
             }
             if (Accepted.Contains(r.Name)) { a.Reply(r.Name); return true; }
+            if (Unable.TryGetValue(r.Name, out var reply)) { a.Ng(reply, "NOT_AVAILABLE"); return true; }
             int idx;
             switch (r.Name)
             {
@@ -160,6 +167,10 @@ namespace SpeakerStandIn
                     int v = r.Name == "SetVolume" ? r.Int("volume") : Request.ToInt(S["volume"]) + (r["updown"] == "down" ? -1 : 1) * MaxVolume * r.Int("percentage") / 100;
                     S["volume"] = Math.Clamp(v, 0, MaxVolume).ToString();
                     a.Push("VolumeLevel", F("volume"));
+                    break;
+                case "GetConnectionInfo":
+                    string fn = r["function"] ?? S["function"];
+                    a.Reply("ConnectionStatus", E("function", fn), E("connection", fn == "wifi" ? "on" : "off"));
                     break;
                 case "SetEqualizeVolMultich": a.Push("VolumeLevel", F("volume")); break;
                 case "SetTesttoneChVolMultich": a.Reply("TesttoneChVolMultich"); break;
@@ -180,7 +191,7 @@ namespace SpeakerStandIn
                 case "SetPlaybackControl":
                     string pc = r["playbackcontrol"];
                     if (Track == null) { a.Ng("PlaybackStatus", "NO_CONTENT"); break; }
-                    SetStatus(pc == "pause" ? "pause" : pc == "stop" ? "stop" : "play");
+                    if (pc == "stop") SetStatus("stop", 0); else SetStatus(pc == "pause" ? "pause" : "play");
                     a.Push("PlaybackStatus", F("playstatus"));
                     a.Push(pc == "pause" ? "PausePlaybackEvent" : pc == "stop" ? "StopPlaybackEvent" : "StartPlaybackEvent", E("playtime", (int)Position));
                     break;
@@ -216,13 +227,18 @@ namespace SpeakerStandIn
                     break;
                 case "SetNewPlaylistPlaybackControl":
                 case "SetNewFolderPlaybackControl":
+                case "SetFolderPlaybackByArtistControl":
+                case "SetMultiPlaybackControl":
+                case "SetSharePlaybackControl":
+                case "SetPlaylistPlaybackControl":
                     var songs = Songs(r);
                     if (songs.Count == 0) { a.Ng("MusicInfo", "NO_CONTENT"); break; }
-                    if (r["type"] == "last") _queue.AddRange(songs); else { _queue.Clear(); _queue.AddRange(songs); _index = 0; }
+                    // "last" appends (a playlist sent one song at a time); anything else replaces the queue and plays
+                    if (r["type"] == "last") _queue.AddRange(songs); else { _queue.Clear(); _queue.AddRange(songs); _index = Math.Clamp(r.Int("playindex"), 0, songs.Count - 1); }
                     foreach (var k in new[] { "playertype", "sourcename", "parentid" }) if (r[k] != null) S[k] = r[k];
-                    S["device_udn"] = songs[0]["device_udn"];
                     _seq++;
-                    if (r["type"] != "last" || Track == null) { _index = Math.Max(0, Math.Min(_index, _queue.Count - 1)); Play(a, r.Int("playtime")); }
+                    if (Track == null) _index = 0;
+                    if (r["type"] != "last") Play(a, r.Int("playtime"));
                     break;
                 case "AddSongsToMultiQueue":
                     _queue.AddRange(Songs(r));
@@ -369,35 +385,42 @@ namespace SpeakerStandIn
         private void Tick()
         {
             var pushes = new List<XElement>();
-            lock (_lock)
-            {
-                if (S["sleepoption"] == "start")
-                {
-                    int left = Request.ToInt(S["sleeptime"]) - 1;
-                    S["sleeptime"] = Math.Max(0, left).ToString();
-                    if (left <= 0)
-                    {
-                        S["sleepoption"] = "off";
-                        SetStatus("stop");
-                        pushes.Add(Env("UIC", "StopPlaybackEvent", true, null));
-                    }
-                    if (left <= 0 || left % 60 == 0) pushes.Insert(0, Env("UIC", "SleepTimeEvent", true, new object[] { F("sleeptime") }));
-                }
-                if (Track != null && _station == null && S["playstatus"] == "play" && TimeSpan.TryParse(Track["timelength"], out var length)
-                    && length > TimeSpan.Zero && Position >= length.TotalSeconds)
-                {
-                    var a = new Answer(this, "UIC");
-                    a.Push("EndPlaybackEvent");
-                    if (_index + 1 < _queue.Count || S["repeat"] != "off")
-                    {
-                        _index = S["repeat"] == "one" ? _index : (_index + 1) % _queue.Count;
-                        Play(a);
-                    }
-                    else SetStatus("stop", 0);
-                    pushes.AddRange(a.List.Select(x => x.Reply));
-                }
-            }
+            try { lock (_lock) Countdown(pushes); }
+            catch (Exception) { } // keep the timer alive
             foreach (var p in pushes) Broadcast(p);
+        }
+
+        private void Countdown(List<XElement> pushes)
+        {
+            if (S["sleepoption"] == "start")
+            {
+                int left = Request.ToInt(S["sleeptime"]) - 1;
+                S["sleeptime"] = Math.Max(0, left).ToString();
+                if (left <= 0)
+                {
+                    S["sleepoption"] = "off";
+                    SetStatus("stop");
+                    pushes.Add(Env("UIC", "StopPlaybackEvent", true, null));
+                }
+                if (left <= 0 || left % 60 == 0) pushes.Insert(0, Env("UIC", "SleepTimeEvent", true, new object[] { F("sleeptime") }));
+            }
+            if (Track != null && _station == null && S["playstatus"] == "play" && TimeSpan.TryParse(Track["timelength"], out var length)
+                && length > TimeSpan.Zero && Position >= length.TotalSeconds)
+            {
+                var a = new Answer(this, "UIC");
+                a.Push("EndPlaybackEvent");
+                if (_index + 1 < _queue.Count || S["repeat"] != "off")
+                {
+                    _index = S["repeat"] == "one" ? _index : (_index + 1) % _queue.Count;
+                    Play(a);
+                }
+                else
+                {
+                    SetStatus("stop", 0);
+                    a.Push("LastMusicEvent");
+                }
+                pushes.AddRange(a.List.Select(x => x.Reply));
+            }
         }
     }
 }
