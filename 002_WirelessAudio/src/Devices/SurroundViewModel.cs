@@ -180,7 +180,7 @@ namespace WirelessAudio.Devices
             }
         }
 
-        public void AddSpeaker(IDevice speaker, string channelType, int volume, bool isMaster = false)
+        public void AddSpeaker(IDevice speaker, string channelType, int volume = 0, bool isMaster = false)
         {
             SurroundChanelViewModel channel = null;
             switch (channelType)

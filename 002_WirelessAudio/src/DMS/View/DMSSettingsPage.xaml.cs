@@ -2,7 +2,6 @@
  * Code-behind for the settings page: it creates its view model, publishes it through
  * DMSSettingsViewModel.Instance, and scrolls by the raw wheel delta.
  */
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using WirelessAudio.DMS.ViewModels;
@@ -20,11 +19,6 @@ namespace WirelessAudio.DMS.View
             DMSSettingsViewModel.Instance = context;
         }
         #endregion
-
-        private void SharedFolders_Click(object sender, RoutedEventArgs e)
-        {
-            MainViewModel.Instance.NavigateToSharedFolder();
-        }
 
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
