@@ -38,7 +38,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                     ServiceItems.Add(new NapsterGenresItem(this, id, name));
                     break;
                 case "Playlists":
-                    ServiceItems.Add(new NapsterPlaylists(this, id, name));
+                    ServiceItems.Add(new NapsterPlayListMenuItem(this, id, name));
                     break;
                 // Names not matched above fall back to the generic PlaylistMenuItem.
                 default:

@@ -65,7 +65,7 @@ namespace WirelessAudio.Services._ChiefViewModels
         private string _searchString = string.Empty;
         private string _searchWatermark = Resources.Common.Pandora_CreateNewStation;
         private string _itemsCategory = string.Empty;
-        public PandoraSourceViewModel(ISpeakerCommunicator communicator, int serviceID, bool isDefault)
+        public PandoraSourceViewModel(ISpeakerCommunicator communicator, int serviceID, bool isDefault = false)
           : base(communicator, serviceID, isDefault)
         {
             _serviceName = SERVICE_NAME;

@@ -46,7 +46,7 @@ namespace WirelessAudio.Services._ChiefViewModels
         #endregion
 
 
-        public iHeartRadioSourceViewModel(ISpeakerCommunicator communicator, int serviceID, bool isDefault)
+        public iHeartRadioSourceViewModel(ISpeakerCommunicator communicator, int serviceID, bool isDefault = false)
             : base(communicator, serviceID, isDefault)
         {
             _serviceName = SERVICE_NAME;

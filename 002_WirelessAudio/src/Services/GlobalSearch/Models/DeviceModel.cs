@@ -45,12 +45,6 @@ namespace WirelessAudio.Services.GlobalSearch.Models
 
 		#endregion
 
-		public override DeviceModel DMS
-		{
-			get { return this; }
-			protected set { base.DMS = value; }
-		}
-
 		public string ServiceIcon
 		{
 			get { return _serviceIcon; }

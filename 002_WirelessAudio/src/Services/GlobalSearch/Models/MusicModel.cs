@@ -1,3 +1,4 @@
+using BaseListItem = WirelessAudio.Services._ServiceBase.ListItemsModels.BaseListItem;
 using WirelessAudio.Services.Devices;
 using System;
 using System.Xml.Linq;
@@ -11,7 +12,7 @@ using WirelessAudio.Helpers;
 
 namespace WirelessAudio.Services.GlobalSearch.Models
 {
-    public class MusicModel : BaseDeviceModel
+    public class MusicModel : BaseListItem
     {
 	  #region
 
@@ -121,7 +122,7 @@ namespace WirelessAudio.Services.GlobalSearch.Models
             _serviceBaseViewModel.SendRequest(RequestsFactoryDms.SetFolderPlaybackControl(_dmsUid, "songs", ObjectID, int.Parse(PlayIndex), "allshare", "device1"), ActionPriority.Normal, false);
 	   }
 
-	   public override ICommand ItemSelectCommand
+	   public ICommand ItemSelectCommand
 	   {
 		  get
 		  {

@@ -1,3 +1,5 @@
+using MusicModel = WirelessAudio.Services.GlobalSearch.Models.MusicModel;
+using BaseListItem = WirelessAudio.Services._ServiceBase.ListItemsModels.BaseListItem;
 using CategoryInfo = WirelessAudio.Services.MyPC.Models.CategoryInfo;
 #region
 

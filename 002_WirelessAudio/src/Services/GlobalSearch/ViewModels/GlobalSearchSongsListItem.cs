@@ -1,3 +1,4 @@
+using MusicModel = WirelessAudio.Services.GlobalSearch.Models.MusicModel;
 using CategoryInfo = WirelessAudio.Services.MyPC.Models.CategoryInfo;
 #region using
 

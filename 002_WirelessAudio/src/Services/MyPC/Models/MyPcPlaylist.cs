@@ -452,7 +452,7 @@ namespace WirelessAudio.Services.MyPC.Models
                 }));
             }
         }
-        public void SetFocuSong(string Objid, bool val)
+        public void SetFocuSong(string Objid, bool val = false)
         {
             foreach (MyPcBaseMusicListItem song in _songList)
             {

@@ -239,7 +239,7 @@ namespace WirelessAudio.Services.MyPC.Models {
                 return _playPlaylistCommand ?? (_playPlaylistCommand = new RelayCommand(e => this.PlayPlaylistExecute(e)));
             }
         }
-        public void SetFocuSong(string Objid ,bool val) {
+        public void SetFocuSong(string Objid ,bool val = false) {
             
             foreach (MyPcBaseMusicListItem musicItem in this.SongList) {
                 if (musicItem != null) {

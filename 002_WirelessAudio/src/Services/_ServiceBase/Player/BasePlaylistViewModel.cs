@@ -176,7 +176,7 @@ namespace WirelessAudio.Services._ServiceBase.Player
 
                 //set new current item
                 var newCurItem = (from i in _listItems
-                                   where (i as TrackListItem).MediaID == mediaid
+                                   where (i as TrackListItem).Mediaid == mediaid
                                    select i).FirstOrDefault();
                 if (newCurItem is TrackListItem)
                     ((TrackListItem)newCurItem).IsPlaying = true;

@@ -1,0 +1,17 @@
+/*
+ * A Bugs track row (menuitem type 1).
+ */
+using System.Windows.Input;
+using System.Xml.Linq;
+using WirelessAudio.Services._ServiceBase.ListItemsModels;
+
+namespace WirelessAudio.Services.BugsMusic.Model
+{
+    public class BugsTrackListItem : TrackListItem
+    {
+        public BugsTrackListItem(XElement item, ICommand itemSelectCommand, ICommand checkOneCommand = null, ICommand rightClickPlayCommand = null)
+            : base(item, itemSelectCommand, checkOneCommand, rightClickPlayCommand)
+        {
+        }
+    }
+}

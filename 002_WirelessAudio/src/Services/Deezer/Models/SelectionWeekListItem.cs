@@ -1,0 +1,17 @@
+/*
+ * The "Selection of the week" folder of Deezer's What's Hot menu.
+ */
+using System.Windows.Input;
+using System.Xml.Linq;
+using WirelessAudio.Services._ServiceBase.ListItemsModels;
+
+namespace WirelessAudio.Services.Deezer.Models
+{
+    public class SelectionWeekListItem : DefaultListItem
+    {
+        public SelectionWeekListItem(XElement item, ICommand itemSelectCommand)
+            : base(item, itemSelectCommand)
+        {
+        }
+    }
+}
