@@ -2,6 +2,7 @@
  * The Favourites tab of My PC: the favourite songs, kept by MyPcPlaylists as its favourite playlist.
  */
 using WirelessAudio.Services._ServiceBase;
+using WirelessAudio.Services.MyPC.Models;
 
 namespace WirelessAudio.Services.MyPC.ViewModels
 {
@@ -15,6 +16,11 @@ namespace WirelessAudio.Services.MyPC.ViewModels
         public MyPcPlaylists Playlists
         {
             get { return MyPcPlaylists.Instance; }
+        }
+
+        public MyPcPlaylist FavoritePlaylist
+        {
+            get { return MyPcPlaylists.Instance.FavoritePlaylist; }
         }
     }
 }
