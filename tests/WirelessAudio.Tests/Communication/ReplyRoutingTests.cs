@@ -4,19 +4,20 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators.UicCpm;
+using WirelessAudio.Tests.Speaker;
 using Xunit;
-using static WirelessAudio.Tests.Communication.Speaker;
+using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.Communication
 {
-    /// <summary>What the communicator does with replies it has no handler for, and with failed ones.</summary>
+    /// <summary>What the communicator does with replies it has no handler for, with failed ones, and with a speaker it cannot reach.</summary>
     [Collection("Speakers")]
     public class ReplyRoutingTests
     {
         [Fact]
         public async Task Reply_with_unknown_method_reaches_no_event()
         {
-            using var s = new Speaker("127.0.0.1");
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var methods = new ConcurrentQueue<string>();
             foreach (var e in typeof(ISpeakerResponseEventProvider).GetEvents())
                 e.AddEventHandler(s.Events, new System.Action<XElement>(root => methods.Enqueue(root.Element("method")?.Value)));
@@ -31,7 +32,7 @@ namespace WirelessAudio.Tests.Communication
         public async Task Reply_naming_another_speaker_is_dropped()
         {
             // Reached under another name than the one the speaker puts in <speakerip>: nothing is handed on.
-            using var s = new Speaker("127.0.0.1");
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var other = new WirelessAudio.Controllers.Communicators.SpeakerCommunicator(new AppCoreSpace.DeviceInfo { IP = "localhost" });
             try
             {
@@ -53,12 +54,20 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Failed_reply_reaches_its_event_and_command_as_ng()
         {
-            using var s = new Speaker("127.0.0.1");
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var mode = Next(h => s.Events.OnSet7bandEQModeResponse += h);
             var registered = s.Registered("7bandEQMode");
             s.Send(RequestsFactoryUic.Set7bandEQMode(99));                     // no such preset
             Assert.Equal("ng", Result(await mode));
             Assert.Equal("ng", Result(await registered));
+        }
+
+        [Fact]
+        public void Speaker_that_cannot_be_reached_fails_the_communicator_with_a_socket_error()
+        {
+            // SpeakerListViewModel.Discovered catches this and logs "Can't create SpeakerCommunicator object".
+            Assert.ThrowsAny<System.Net.Sockets.SocketException>(() =>
+                new WirelessAudio.Controllers.Communicators.SpeakerCommunicator(new AppCoreSpace.DeviceInfo { IP = "127.0.0.254" }));
         }
     }
 }
