@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using WirelessAudio.Controllers.Communicators.UicCpm;
+using WirelessAudio.Services._ServiceBase;
+using WirelessAudio.Services._ServiceBase.ListItemsModels;
+using WirelessAudio.Services._ServiceBase.MenuItems;
+using WirelessAudio.Services.Deezer.Models;
+using WirelessAudio.Services.GlobalSearch.Models;
+using WirelessAudio.Tests.Communication;
+using WirelessAudio.Tests.Speaker;
+using Xunit;
+
+namespace WirelessAudio.Tests.Services
+{
+    /// <summary>
+    /// The streaming-service, My PC and search jobs at the level below their view models (those use WPF types):
+    /// the request factory builds the request, the communicator sends it to the speaker stand-in, the reply comes
+    /// back to the command registered under service name + reply method (as ServiceBaseViewModel.RegisterCallBack
+    /// registers it), and the list items the menu items build are made from its rows.
+    /// </summary>
+    [Collection("Speakers")]
+    public class ServiceJobsTests
+    {
+        private static List<XElement> Rows(XElement reply) => reply.Descendants("menuitem").ToList();
+
+        private static int Type(XElement row) => (int)row.Attribute("type");
+
+        [Fact]
+        public async Task Deezer_open_browse_play_and_search_through_the_generic_factory()
+        {
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var opened = s.Registered("DeezerSelectCpService");
+            s.Send(CPMRequestFactory.Get("SetCpService", 3));
+            Assert.Equal("Deezer", SpeakerSession.Value(await opened, "cpname"));
+
+            var menu = s.Registered("DeezerSubMenu");
+            s.Send(CPMRequestFactory.Get("GetCpSubmenu", null));
+            var tabs = (await menu).Descendants("submenuitem").Select(e => (string)e.Attribute("text")).ToList();
+            Assert.Equal(new[] { "Charts", "Albums" }, tabs);
+
+            // a tab's list: the track rows (type 1) become Deezer track items, as DeezerWhatsHotMenuItem builds them
+            var list = s.Registered("DeezerRadioList");
+            s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "1", 0, 30));
+            var tracks = Rows(await list).Select(r => new DeezerTrackListItem(r, null, null, null)).ToList();
+            Assert.Equal(new[] { "Morning Light", "Paper Boats", "Slow River" }, tracks.Select(t => t.Title));
+            Assert.Equal(1002, tracks[1].ContentID);
+
+            var playing = s.Registered("DeezerRadioInfo");
+            s.Send(CPMRequestFactory.Get("SetPlaySelect", tracks[1].ContentID));
+            Assert.Equal("Paper Boats", SpeakerSession.Value(await playing, "title"));
+
+            // an album row (type 4) opens its own list
+            list = s.Registered("DeezerRadioList");
+            s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "2", 0, 30));
+            var album = Rows(await list).Single();
+            Assert.Equal((int)ListItemType.Album, Type(album));
+            var albumItem = new AlbumListItem(album, null);
+            list = s.Registered("DeezerRadioList");
+            s.Send(CPMRequestFactory.Get("GetSelectRadioList", albumItem.ContentID, 0, 30));
+            Assert.Equal(2, Rows(await list).Count);
+
+            var found = s.Registered("DeezerQueryList");
+            s.Send(CPMRequestFactory.Get("SearchQuery", "light", 0, 30));
+            Assert.Equal("Morning Light", new TrackListItem(Rows(await found).Single(), null).Title);
+        }
+
+        [Fact]
+        public async Task TuneIn_open_browse_folders_play_and_search_through_its_factory()
+        {
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var opened = s.Registered("TuneInRadioSelected");
+            s.Send(RequestsFactoryTuneIn.SetSelectRadio());
+            await opened;
+
+            var list = s.Registered("TuneInRadioList");
+            s.Send(RequestsFactoryTuneIn.BrowseMain(0, 30));
+            var folders = Rows(await list).Select(r => new DefaultListItem(r, null)).ToList();
+            Assert.Equal(new[] { "Local Radio", "Music" }, folders.Select(f => f.Title));
+
+            list = s.Registered("TuneInRadioList");
+            s.Send(RequestsFactoryTuneIn.GetSelectRadioList(folders[1].ContentID, 0, 30));
+            var rows = Rows(await list);
+            Assert.Equal(new[] { 0, 0, 2 }, rows.Select(Type));           // two sub-folders, then a station
+            var station = new RadioListItem(rows[2], null);
+
+            var playing = s.Registered("TuneInRadioInfo");
+            s.Send(RequestsFactoryTuneIn.SetPlaySelect(station.ContentID));
+            Assert.Equal("Top 40 Now", SpeakerSession.Value(await playing, "title"));
+
+            // the Milk player's factory asks the same speaker for what it plays
+            playing = s.Registered("TuneInRadioInfo");
+            s.Send(RequestFactoryMilk.GetRadioInfo());
+            Assert.Equal("Top 40 Now", SpeakerSession.Value(await playing, "title"));
+
+            var found = s.Registered("TuneInQueryList");
+            s.Send(RequestsFactoryTuneIn.SearchQuery("jazz", 0, 30));
+            Assert.Equal(new[] { "City Jazz 101.1", "Smooth Jazz Lounge" }, Rows(await found).Select(r => new RadioListItem(r, null).Title));
+        }
+
+        [Fact]
+        public async Task MyPc_plays_a_song_and_an_album_from_the_requests_of_the_dms_factory()
+        {
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var song = SpeakerSession.Next(h => s.Events.OnMusicInfoResponse += h, r => SpeakerSession.Value(r, "objectid") == "songs:0007");
+            s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, 1, "uuid:pc", "songs:0007", "PC", "Song", "", "Artist"));
+            Assert.Equal("Song", SpeakerSession.Value(await song, "title"));
+
+            // an album plays from its first song, with the album as the parent (MyPcAlbumListItem.PlayAlbumCommand)
+            var album = SpeakerSession.Next(h => s.Events.OnMusicInfoResponse += h, r => SpeakerSession.Value(r, "objectid") == "songs:0101");
+            s.Send(RequestsFactoryDms.SetFolderPlaybackControl("uuid:pc", "albums:0100", "songs:0101", 0, "myphone", "PC"));
+            await album;
+            var status = SpeakerSession.Next(h => s.Events.OnPlayStatusResponseUic += h);
+            s.Send(RequestsFactoryUic.GetPlayStatus());
+            Assert.Equal("play", SpeakerSession.Value(await status, "playstatus"));
+        }
+
+        [Fact]
+        public async Task Search_across_two_services_groups_the_results_by_service()
+        {
+            // The stand-in does not answer the combined CPM GlobalSearch; each source is asked with its own
+            // SearchQuery, and the rows become the global-search items grouped under their service.
+            using var s = new SpeakerSession(SpeakersFixture.SecondIp);
+            var results = new List<BaseListItem>();
+
+            var opened = s.Registered("TuneInRadioSelected");
+            s.Send(RequestsFactoryTuneIn.SetSelectRadio());
+            await opened;
+            var found = s.Registered("TuneInQueryList");
+            s.Send(RequestsFactoryTuneIn.SearchQuery("jazz", 0, 30));
+            results.AddRange(Rows(await found).Select(r => new GblSearchRadioListItem(r, null) { Category = "TuneIn" }));
+
+            opened = s.Registered("DeezerSelectCpService");
+            s.Send(CPMRequestFactory.Get("SetCpService", 3));
+            await opened;
+            found = s.Registered("DeezerQueryList");
+            s.Send(CPMRequestFactory.Get("SearchQuery", "light", 0, 30));
+            results.AddRange(Rows(await found).Select(r => new GblSearchTrackListItem(r, null) { Category = "Deezer" }));
+
+            Assert.Equal(new[] { "TuneIn", "TuneIn", "Deezer" }, results.Select(r => r.Category));
+            Assert.Equal("s101", results[0].Mediaid);                       // a station is played by its media id (PlayById)
+            Assert.Equal("Morning Light", results[2].Title);
+        }
+    }
+}
