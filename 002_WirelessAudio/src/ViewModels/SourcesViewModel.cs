@@ -732,6 +732,7 @@ namespace WirelessAudio.ViewModels
 
                 _communicator.Register("CpList", new RelayCommand(OnCpListResponce));
                 _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryServices.GetCpList(0, 20), ActionPriority.Normal);
+                _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryDms.GetDmsList(0, 100), ActionPriority.Normal);
 
             }, DispatcherPriority.Send);
 

@@ -100,9 +100,14 @@ namespace WirelessAudio.Tests.Services
         }
 
         [Fact]
-        public async Task MyPc_plays_a_song_and_an_album_from_the_requests_of_the_dms_factory()
+        public async Task MyPc_opens_and_plays_a_song_and_an_album_from_the_requests_of_the_dms_factory()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            // opening My PC points the speaker at this PC's server (MyPcSourceViewModel.ActivateCommand)
+            var dms = SpeakerSession.Next(h => s.Events.OnReturnDmsResponse += h);
+            s.Send(RequestsFactoryDms.SetDMS("uuid:pc"));
+            Assert.Equal("uuid:pc", SpeakerSession.Value(await dms, "device_udn"));
+
             var song = SpeakerSession.Next(h => s.Events.OnMusicInfoResponse += h, r => SpeakerSession.Value(r, "objectid") == "songs:0007");
             s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, 1, "uuid:pc", "songs:0007", "PC", "Song", "", "Artist"));
             Assert.Equal("Song", SpeakerSession.Value(await song, "title"));

@@ -199,6 +199,8 @@ namespace WirelessAudio.Services._ChiefViewModels
                 // The command is built on first read and cached in the base-class field.
                 return _activateCommand ?? (_activateCommand = new RelayCommand((e) =>
                 {
+                    // The speaker is pointed at this PC's server; its ReturnDms reply opens the songs.
+                    SendRequest(RequestsFactoryDms.SetDMS(_dmsUid), ActionPriority.Normal, false);
                     Activate();
                 }));
             }
