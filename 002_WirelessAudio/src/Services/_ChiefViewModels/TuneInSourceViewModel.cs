@@ -61,10 +61,12 @@ namespace WirelessAudio.Services._ChiefViewModels
         {
             _tuneInFavoritesViewModel = new TuneInFavoritesViewModel(this, Common.TuneIn_Title_Favorite);
             _tuneInBrowserViewModel = new TuneInBrowserViewModel(this, Common.TuneIn_Title_Browser);
+            _tuneInSearchViewModel = new TuneInSearchViewModel(this, Common.TuneIn_Title_Search);
             _sourceMenuItems = new List<TuneInBaseMenuItem>
             {
                 _tuneInFavoritesViewModel,
-                _tuneInBrowserViewModel
+                _tuneInBrowserViewModel,
+                _tuneInSearchViewModel
             };
         }
 
