@@ -34,7 +34,8 @@ namespace CefSharp.Wpf
         {
             if (_browser != null && !string.IsNullOrEmpty(url))
             {
-                _browser.Navigate(url);
+                // Source, unlike Navigate, also takes an address before the control is shown.
+                _browser.Source = new Uri(url, UriKind.Absolute);
             }
         }
 
