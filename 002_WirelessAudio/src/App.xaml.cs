@@ -85,6 +85,9 @@ namespace WirelessAudio
         /// <returns>True if the signal from the external command line arguments was successfully handled; otherwise, false.</returns>
         public bool SignalExternalCommandLineArgs(IList<string> args)
         {
+            // The second instance's "-puid <playlist id>" is played here, as a pipe message would be.
+            int puid = args.IndexOf("-puid");
+            OnPipeMesageReceive(puid >= 0 && puid + 1 < args.Count ? args[puid + 1] : string.Empty);
             Current.MainWindow.Activate();
 
             // Suitable pattern for managing Activate() from the current WPF state
@@ -389,7 +392,7 @@ namespace WirelessAudio
 
             switch (e.WizardNavigateRequest)
             {
-                case EWizardNavigateRequest.None:
+                case EWizardNavigateRequest.GoToApp:
                     Application.Current.MainWindow.Visibility = Visibility.Visible;
                     break;
                 default:

@@ -282,7 +282,7 @@ namespace WirelessAudio.Models
                     Speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.SetAlarmOnOff(_id, _isActive), ActionPriority.Normal);
                     OnPropertyChanged("IsActive");
                 }
-                else PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmForGroup), EPopUpActions.OK);
+                else PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmForGroup), EPopUpActions.Ok);
 
             }
         }
@@ -696,7 +696,7 @@ namespace WirelessAudio.Models
                                    }
                                    else
                                    {
-                                       PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmMoreThen3Alarms), EPopUpActions.OK);
+                                       PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmMoreThen3Alarms), EPopUpActions.Ok);
 
                                    }
 

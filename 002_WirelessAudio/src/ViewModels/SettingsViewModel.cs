@@ -577,7 +577,7 @@ namespace WirelessAudio.ViewModels
 
             var popUp = new PopUpModel(Resources.Common.COM_UPDATE_NOW, Resources.Common.COM_UPDATE_STOPPED);
 
-            PopUpFactory.CreateMessagePopUp(popUp, EPopUpActions.PopUpOk,OnSoftwareUpdateCancleCommand);
+            PopUpFactory.CreateMessagePopUp(popUp, EPopUpActions.Ok,OnSoftwareUpdateCancleCommand);
         }
 
         private void OnSoftwareUpdateCancleCommand()
@@ -642,7 +642,7 @@ namespace WirelessAudio.ViewModels
 
             PopUpModel popUp = new PopUpModel(Resources.Common.Base_NOTICE, Resources.Common.COM_UPDATE_FAILED);
 
-            PopUpFactory.CreateMessagePopUp(popUp, EPopUpActions.PopUpOk);
+            PopUpFactory.CreateMessagePopUp(popUp, EPopUpActions.Ok);
 
             foreach (var speaker in Speakers)
             {

@@ -389,7 +389,7 @@ namespace WirelessAudio.ViewModels
                     if (GroupStates())
                     {
                         Helpers.PopUpFactory.CreateMessagePopUp(new PopUpModel(WirelessAudio.Resources.Common.Base_NOTICE,
-                                                                               WirelessAudio.Resources.Common.Group_Notification), EPopUpActions.Close);
+                                                                               WirelessAudio.Resources.Common.Group_Notification), EPopUpActions.Ok);
                     }
                     _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.SetAcmMode(_selectedSourceItem.SourceMac, _selectedSourceItem.SourceName, command), ActionPriority.High);
                 }

@@ -131,7 +131,16 @@ namespace WirelessAudio.ViewModels
             SelectSpeakerHelper.Instance.Initialize(this);
 
             SpeakerLocator speakerLocator = Application.Current.FindResource("SpeakerLocator") as SpeakerLocator;
-            if (speakerLocator != null) speakerLocator.DataContext = this;
+            if (speakerLocator != null)
+            {
+                speakerLocator.DataContext = this;
+                // The locator's readers (players, settings, My PC) see the list's speakers through these bindings.
+                speakerLocator.SetBinding(SpeakerLocator.SpeakersProperty, "Speakers");
+                speakerLocator.SetBinding(SpeakerLocator.LeftSpeakersProperty, "LeftSpeakers");
+                speakerLocator.SetBinding(SpeakerLocator.CurrentSpeakerProperty, "CurrentSpeaker");
+                speakerLocator.SetBinding(SpeakerLocator.CurrentGroupProperty, "CurrentGroup");
+                speakerLocator.SetBinding(SpeakerLocator.CurrentPlayerProperty, "CurrentSpeaker.Player");
+            }
             DmsServerController.Instance.DeviceBlockedEvent += StopPlayerInBlockedSpeaker;
             DmsServerController.Instance.AllDeviceBlockedEvent += StopAllMyPCPlayerInSpeaker;
             DmsServerController.Instance.OnServerStatusChanged += OnDmsServerStatusChanged;
@@ -1049,7 +1058,7 @@ namespace WirelessAudio.ViewModels
                     else
                     {
                         var popup = new PopUpModel(Common.Speaker_UnGroup, Common.SurroundExitMessage);
-                        EPopUpActions popUpKind = EPopUpActions.UngroupQuestion;
+                        EPopUpActions popUpKind = EPopUpActions.Yes | EPopUpActions.No;
 
                         Action okClicked = () =>
                         {
@@ -1814,7 +1823,7 @@ namespace WirelessAudio.ViewModels
             if (CurrentSpeaker.SpeakerMAC != null)
             {
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Menu_Settings_Support_DeviceID,
-                    CurrentSpeaker.SpeakerMAC), EPopUpActions.DeviceID);
+                    CurrentSpeaker.SpeakerMAC), EPopUpActions.Ok);
             }
         }
 

@@ -69,7 +69,7 @@ namespace WirelessAudio.ViewModels
                 default:
                     // The notice names the unmatched model, and the method then returns null, so
                     // no device object exists for that speaker.
-                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Resources.Common.Base_NOTICE, "Speaker " + communicator.ModelName + " could not be added."), EPopUpActions.CLOSE);
+                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Resources.Common.Base_NOTICE, "Speaker " + communicator.ModelName + " could not be added."), EPopUpActions.Ok);
 					return null;
             }
         }     

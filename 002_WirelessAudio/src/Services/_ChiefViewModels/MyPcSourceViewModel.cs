@@ -149,7 +149,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                                 }
                                 else
                                 {
-                                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, "Playlist not found"), EPopUpActions.Close);
+                                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, "Playlist not found"), EPopUpActions.Ok);
                                 }
                                 MyPcPlaylists.Instance.SturtUpPlaylist = null;
                             }

@@ -135,7 +135,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                 {
                     WirelessAudio.Helpers.PopUpFactory.CreateMessagePopUp
                         (new PopUpModel(Resources.Common.Pandora_Notice,
-                                        Resources.Common.iHeartLoginFail), EPopUpActions.OK);
+                                        Resources.Common.iHeartLoginFail), EPopUpActions.Ok);
                     ServiceState = iHeartRadioServiceState.Login;
                     IsBusy = false;
                 }
@@ -156,7 +156,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                     {
                         WirelessAudio.Helpers.PopUpFactory.CreateMessagePopUp
                             (new PopUpModel(Resources.Common.Pandora_Notice,
-                                            Resources.Common.Pandora_InvalidLogin), EPopUpActions.OK);
+                                            Resources.Common.Pandora_InvalidLogin), EPopUpActions.Ok);
                         ServiceState = iHeartRadioServiceState.Login;
                         IsBusy = false;
                         return;
@@ -266,7 +266,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                     IsBusy = false;
                     string errMessage = XmlServiceHelper.GetElementValue(el.Element("response"), "errmessage");
                     PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, @"Station was not added. Error message: " + "\n\n" + errMessage),
-                                                               EPopUpActions.OK);
+                                                               EPopUpActions.Ok);
                     return;
                 }
                 IsBusy = true;
@@ -288,7 +288,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                 }
                 else
                     PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, "Registration is not completed."),
-                                                               EPopUpActions.OK);
+                                                               EPopUpActions.Ok);
             }
 
             IsBusy = false;
@@ -304,13 +304,13 @@ namespace WirelessAudio.Services._ChiefViewModels
                 {
                     IsBusy = false;
                     string errMessage = XmlServiceHelper.GetElementValue(el.Element("response"), "errmessage");
-                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, @"Failed to Set Favorite. Error message: " + "\n\n" + errMessage), EPopUpActions.OK, null);
+                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, @"Failed to Set Favorite. Error message: " + "\n\n" + errMessage), EPopUpActions.Ok, null);
                     return;
                 }
 
                 IsBusy = true;
 
-                PopUpFactory.CreateMessagePopUp(new PopUpModel("SUCCESS", @"Added to Favorite." + "\n\n"), EPopUpActions.OK, null);
+                PopUpFactory.CreateMessagePopUp(new PopUpModel("SUCCESS", @"Added to Favorite." + "\n\n"), EPopUpActions.Ok, null);
                 IsBusy = false;
             }
         }
@@ -324,12 +324,12 @@ namespace WirelessAudio.Services._ChiefViewModels
                 {
                     IsBusy = false;
                     string errMessage = XmlServiceHelper.GetElementValue(el.Element("response"), "errmessage");
-                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, @"Failed to Remove from Favorite. Error message: " + "\n\n" + errMessage), EPopUpActions.OK, null);
+                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, @"Failed to Remove from Favorite. Error message: " + "\n\n" + errMessage), EPopUpActions.Ok, null);
                     return;
                 }
 
                 IsBusy = true;
-                PopUpFactory.CreateMessagePopUp(new PopUpModel("SUCCESS", @"Removed from Favorite." + "\n\n"), EPopUpActions.OK, null);
+                PopUpFactory.CreateMessagePopUp(new PopUpModel("SUCCESS", @"Removed from Favorite." + "\n\n"), EPopUpActions.Ok, null);
                 IsBusy = false;
             }
         }

@@ -120,7 +120,7 @@ namespace WirelessAudio.Services._PlayerViewModels
             var errmesschar = XmlServiceHelper.GetElementValue(root, "errmessage");
 
             if (errmesschar != string.Empty)
-                PopUpFactory.CreateMessagePopUp(new PopUpModel("Message", XmlServiceHelper.GetElementValue(root, "errmessage")), EPopUpActions.ButtonOk);
+                PopUpFactory.CreateMessagePopUp(new PopUpModel("Message", XmlServiceHelper.GetElementValue(root, "errmessage")), EPopUpActions.Ok);
                 
         }
 
@@ -162,7 +162,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                 if (!IsPositiveResponse(root))
                 {
                     var message = XmlServiceHelper.GetElementValue(response, "errmessage");
-                    PopUpFactory.CreateMessagePopUp(new PopUpModel("Message", message), EPopUpActions.ButtonOk);
+                    PopUpFactory.CreateMessagePopUp(new PopUpModel("Message", message), EPopUpActions.Ok);
                 }
             }
         }
@@ -211,7 +211,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                 {
                     response = Common.Pandora_No_WhyThisTrack;
                 }
-                PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Pandora_WhyThisTrack, response), EPopUpActions.ButtonOk);
+                PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Pandora_WhyThisTrack, response), EPopUpActions.Ok);
             }
         }
 

@@ -44,7 +44,7 @@ namespace WirelessAudio.Views.PopUp
             Boolean names = invalidStrings.Any(s => txtName.Text.Contains(s));
             if (names == true)
             {
-                PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, Common.COM_TV_SID_SPECIAL_CHAR_LINUX), EPopUpActions.TheBestLastPopUp);
+                PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, Common.COM_TV_SID_SPECIAL_CHAR_LINUX), EPopUpActions.Ok);
                 return;
             }
 

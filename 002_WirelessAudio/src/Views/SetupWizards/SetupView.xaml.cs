@@ -120,7 +120,7 @@ namespace WirelessAudio.Views.SetupWizards
                 if (DMS.ViewModels.MainViewModel.Instance.IsFirstTime)//i.e. first time setup is running
                 {
                     PopUpModel popupModel = new PopUpModel(Resources.Common.InitialSetup_SetupTitle, Resources.Common.HTS_SID_WANT_TO_EXIT);
-                    PopUpFactory.CreateQuestionDialogPopUp(popupModel, Models.Enums.EPopUpActions.YESNO, new Action(() =>
+                    PopUpFactory.CreateQuestionDialogPopUp(popupModel, Models.Enums.EPopUpActions.Yes | Models.Enums.EPopUpActions.No, new Action(() =>
                         {
                             // The flags are cleared before CloseSetup, so shutdown handlers
                             // already see IsFirstTime as false.

@@ -370,7 +370,7 @@ namespace WirelessAudio.Services.Anghami.ViewModels
             if (IsTrackListItem)
             {
                 PopUpModel popUp = new PopUpModel(Resources.Common.Base_DELETE, "Delete selected Playlist(s)?");
-                PopUpFactory.CreateQuestionDialogPopUp(popUp, EPopUpActions.BtnYES, () =>
+                PopUpFactory.CreateQuestionDialogPopUp(popUp, EPopUpActions.Yes | EPopUpActions.No, () =>
                     {
                         _service.SendRequest(
                             CPMRequestFactory.Get("RemoveFromPlaylist", _listItems.Where(n => n.IsSelected == true).Select(n => (object)n.ContentID).ToArray(), "item"),
@@ -380,7 +380,7 @@ namespace WirelessAudio.Services.Anghami.ViewModels
             else
             {
                 PopUpModel popUp = new PopUpModel(Resources.Common.Base_DELETE, Resources.Common.MyPC_PlaylistDeleteMsgAll);
-                PopUpFactory.CreateQuestionDialogPopUp(popUp, EPopUpActions.BtnYES, () =>
+                PopUpFactory.CreateQuestionDialogPopUp(popUp, EPopUpActions.Yes | EPopUpActions.No, () =>
                     {
                         _service.SendRequest(
                             CPMRequestFactory.Get("DeletePlaylist", _listItems.Where(n => n.IsSelected == true).Select(n => (object)n.ContentID).ToArray(), "item"),

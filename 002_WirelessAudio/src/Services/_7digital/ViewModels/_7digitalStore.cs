@@ -97,7 +97,7 @@ namespace WirelessAudio.Services._7digital.ViewModels
                     catch (Exception ex)
                     {
                         PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, ex.Message),
-                                                        EPopUpActions.OK);
+                                                        EPopUpActions.Ok);
                     }
                 }));
             }

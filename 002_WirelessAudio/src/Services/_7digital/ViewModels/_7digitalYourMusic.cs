@@ -316,7 +316,7 @@ namespace WirelessAudio.Services._7digital.ViewModels {
             itemscount = selected.Count();
             if (IsTrackListItem)
             {
-                PopUpFactory.CreateQuestionDialogPopUp(new PopUpModel(Common.Base_DELETE, "Delete selected Playlist(s)?"), Models.Enums.EPopUpActions.RedOkGreenCancel,
+                PopUpFactory.CreateQuestionDialogPopUp(new PopUpModel(Common.Base_DELETE, "Delete selected Playlist(s)?"), Models.Enums.EPopUpActions.Yes | Models.Enums.EPopUpActions.No,
                     () => _service.SendRequest(_ServiceBase.CPMRequestFactory.Get("RemoveFromPlaylist",
                         _listItems.Where(n => n.IsSelected).Select((n) => n.ContentID).ToArray(), "item"), Controllers.Communicators.ActionPriority.Normal, false)
                     , () => { });   
@@ -324,7 +324,7 @@ namespace WirelessAudio.Services._7digital.ViewModels {
             else
             {
                 PopUpFactory.CreateQuestionDialogPopUp(new PopUpModel(Common.Base_DELETE, Common.MyPC_PlaylistDeleteMsgAll),
-                    Models.Enums.EPopUpActions.RedOkGreenCancel, () => _service.SendRequest(_ServiceBase.CPMRequestFactory.Get("DeletePlaylist",
+                    Models.Enums.EPopUpActions.Yes | Models.Enums.EPopUpActions.No, () => _service.SendRequest(_ServiceBase.CPMRequestFactory.Get("DeletePlaylist",
                         _listItems.Where(n => n.IsSelected).Select((n) => n.ContentID).ToArray(), "item"), Controllers.Communicators.ActionPriority.Normal, false)
                     , () => { }); 
             }

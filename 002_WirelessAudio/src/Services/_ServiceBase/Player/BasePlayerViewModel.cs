@@ -668,7 +668,7 @@ namespace WirelessAudio.Services._ServiceBase.Player
             if (XmlServiceHelper.GetElementValue(root, "errmessage") != string.Empty)
             {
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE
-                    , XmlServiceHelper.GetElementValue(root, "errmessage")), EPopUpActions.Okay);
+                    , XmlServiceHelper.GetElementValue(root, "errmessage")), EPopUpActions.Ok);
             }
         }
 
@@ -684,13 +684,13 @@ namespace WirelessAudio.Services._ServiceBase.Player
             {
                 PopUpFactory.CreateMessagePopUp(
                     new PopUpModel("SUCCESS", "Added to Liked.\n\n"),
-                    EPopUpActions.Okay);
+                    EPopUpActions.Ok);
             }
             else
             {
                 PopUpFactory.CreateMessagePopUp(
                     new PopUpModel("SUCCESS", "Removed from Liked.\n\n"),
-                    EPopUpActions.Okay);
+                    EPopUpActions.Ok);
             }
             OnPropertyChanged("LikeStatus");
         }

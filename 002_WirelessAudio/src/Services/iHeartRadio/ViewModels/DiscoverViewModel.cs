@@ -110,7 +110,7 @@ namespace WirelessAudio.Services.iHeartRadio.ViewModels
                     }
                 case 5:
                     _listItems.Add(new DefaultListItem(item, this.GetSelectRadioListCommand));
-                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Pandora_Notice, "iHeartRadio internal error"), EPopUpActions.PopInStack);
+                    PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Pandora_Notice, "iHeartRadio internal error"), EPopUpActions.Ok);
                     break;
                 case 6:
                     {

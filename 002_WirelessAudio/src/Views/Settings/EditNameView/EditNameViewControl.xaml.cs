@@ -64,7 +64,7 @@ namespace WirelessAudio.Views.Settings.EditNameView
             var count = box.Text.ToString().Trim().Length;
             if (count > 20)
             {
-                PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, "Maximum number of characters exceeded."), EPopUpActions.OK); 
+                PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, "Maximum number of characters exceeded."), EPopUpActions.Ok); 
                 e.Handled = true;
             }
         }
@@ -299,7 +299,7 @@ namespace WirelessAudio.Views.Settings.EditNameView
             var count = box.Text.ToString().Trim().Length;
             if (count > 20)
             {
-                PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, "Maximum number of characters exceeded."), EPopUpActions.OK);
+                PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Base_NOTICE, "Maximum number of characters exceeded."), EPopUpActions.Ok);
                 e.Handled = true;
             }
         }

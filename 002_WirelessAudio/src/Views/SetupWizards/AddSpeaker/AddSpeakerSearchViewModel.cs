@@ -23,7 +23,7 @@ namespace WirelessAudio.Views.SetupWizards.AddSpeaker
 
         public override void FailedAction()
         {
-            PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.HTS_SID_FAILED, Common.InitialWizard_Connection_Failed), EPopUpActions.Retry, () =>
+            PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.HTS_SID_FAILED, Common.InitialWizard_Connection_Failed), EPopUpActions.Ok, () =>
             {
                 Navigate(SlideTypes.AddSpeaker_InstructionsSlide);
             });

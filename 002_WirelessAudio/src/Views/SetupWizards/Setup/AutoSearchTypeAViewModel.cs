@@ -25,7 +25,7 @@ namespace WirelessAudio.Views.SetupWizards.Setup {
         public override void FailedAction() {
             if (ConnectionModel.ConnectionType == EConnectionType.SingleSpeaker) {
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.HTS_SID_FAILED, Common.InitialWizard_Connection_Failed),
-                    EPopUpActions.Back,
+                    EPopUpActions.Ok,
                     () => CommandNavigate.Execute(SlideTypes.SingleSpeaker_WiFiAudioInitialSetup));
             }
         }

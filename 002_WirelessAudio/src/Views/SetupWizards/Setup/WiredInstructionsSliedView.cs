@@ -34,7 +34,7 @@ namespace WirelessAudio.Views.SetupWizards.Setup
         {
             if (ConnectionModel.ConnectionType == EConnectionType.Tcp)
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Resources.Common.HTS_SID_FAILED, Resources.Common.InitialWizard_Connection_Failed),
-                    EPopUpActions.OK_ONLY, () =>
+                    EPopUpActions.Ok, () =>
                     {
                         CommandNavigate.Execute(SlideTypes.WiFiSetupFailed);
                     });
