@@ -512,7 +512,7 @@ namespace WirelessAudio.ViewModels
 							iservice = new RhapsodySourceViewModel(_communicator, Convert.ToInt32(cpId));
 							break;
 						case "Pandora":
-							iservice = new PandoraSourceViewModel(_communicator, Convert.ToInt32(cpId));
+							iservice = new PandoraSourceViewModel(_communicator, Convert.ToInt32(cpId), false);
 							break;
 						case "Spotify":
 							iservice = new SpotifySourceViewModel(_communicator, Convert.ToInt32(cpId));
@@ -533,7 +533,7 @@ namespace WirelessAudio.ViewModels
 							iservice = new BugsMusicSourceViewModel(_communicator, Convert.ToInt32(cpId));
 							break;
 						case "iHeartRadio":
-							iservice = new iHeartRadioSourceViewModel(_communicator, Convert.ToInt32(cpId));
+							iservice = new iHeartRadioSourceViewModel(_communicator, Convert.ToInt32(cpId), false);
 							break;
 						case "Murfie":
 							iservice = new MurfieSourceViewModel(_communicator, Convert.ToInt32(cpId));

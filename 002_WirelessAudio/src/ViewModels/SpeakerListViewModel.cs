@@ -856,7 +856,7 @@ namespace WirelessAudio.ViewModels
                                             _extraSpeakers.Remove(subSpk);
                                             OnPropertyChanged("IsMoreVisible");
                                         }
-                                        surround.AddSpeaker(subSpk, subchanneltype);
+                                        surround.AddSpeaker(subSpk, subchanneltype, XmlServiceHelper.GetIntValue(subSpk.Communicator.MainInfoModel.ChannelVolume));
 
 
                                         if (subSpk is BaseSpeakerViewModel)
