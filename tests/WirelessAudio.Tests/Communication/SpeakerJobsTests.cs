@@ -6,8 +6,9 @@ using System.Xml.Linq;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Devices;
 using WirelessAudio.Models;
+using WirelessAudio.Tests.Speaker;
 using Xunit;
-using static WirelessAudio.Tests.Communication.Speaker;
+using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.Communication
 {
@@ -18,28 +19,29 @@ namespace WirelessAudio.Tests.Communication
     [Collection("Speakers")]
     public class SpeakerJobsTests
     {
-        private const string First = "127.0.0.1", Second = "127.0.0.2";
+        private const string First = SpeakersFixture.FirstIp, Second = SpeakersFixture.SecondIp;
 
         [Fact]
         public async Task Found_speaker_gives_its_info_and_takes_a_new_name()
         {
-            using var s = new Speaker(First, mac: "key-1");
+            using var s = new SpeakerSession(First, mac: "key-1");
             Assert.Equal("N", s.Communicator.MainInfoModel.GroupType);
             Assert.False(string.IsNullOrEmpty(s.Communicator.ModelName));      // from MainInfo when discovery gave none
             Assert.Equal(s.Communicator.MainInfoModel.SpeakerMac, s.Communicator.Mac);
             Assert.Equal("key-1", s.Communicator.Key);
-            Assert.NotNull(s.Communicator.TizenSpeakerFeatureModel.NotAVSources);
 
             var name = Next(h => s.Events.OnSpkNameResponse += h);
-            s.Send(RequestsFactoryUic.SetSpkName("Kitchen"));
-            Assert.Equal("Kitchen", Value(await name, "spkname"));
-            Assert.Equal("Kitchen", s.Communicator.SpeakerName);
+            s.Send(RequestsFactoryUic.SetSpkName("Küche & Bad"));
+            Assert.Equal("Küche & Bad", Value(await name, "spkname"));
+            Assert.Equal("Küche & Bad", s.Communicator.SpeakerName);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => s.Communicator.TizenSpeakerFeatureModel != null, 5000));   // GetFeature is answered after the name
+            Assert.NotEmpty(s.Communicator.TizenSpeakerFeatureModel.NotAVSources);
         }
 
         [Fact]
         public async Task Volume_and_mute_come_back_as_set()
         {
-            using var s = new Speaker(First);
+            using var s = new SpeakerSession(First);
             var volume = Next(h => s.Events.OnVolumeLevelResponse += h, r => Value(r, "volume") == "12");
             var mute = Next(h => s.Events.OnMuteStatusResponse += h);
             s.Send(RequestsFactoryUic.SetVolume(12));
@@ -52,7 +54,7 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Play_control_starts_and_pauses_a_track()
         {
-            using var s = new Speaker(First);
+            using var s = new SpeakerSession(First);
             var started = Next(h => s.Events.OnStartPlaybackEventResponse += h);
             var track = Next(h => s.Events.OnMusicInfoResponse += h);
             s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, 1, "uuid:pc", "object-0001", "PC", "Song", "", "Artist"));
@@ -69,7 +71,7 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Source_change_is_reported_as_the_current_function()
         {
-            using var s = new Speaker(First);
+            using var s = new SpeakerSession(First);
             var bt = Next(h => s.Events.OnCurrentFuncResponse += h, r => Value(r, "function") == "bt");
             s.Send(RequestsFactoryUic.SetFunc("bt"));
             await bt;
@@ -81,7 +83,7 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Equalizer_preset_and_bass()
         {
-            using var s = new Speaker(First);
+            using var s = new SpeakerSession(First);
             var list = Next(h => s.Events.On7BandEQListResponse += h);
             s.Send(RequestsFactoryUic.Get7BandEQList());
             var pop = (await list).Descendants("preset").First(p => p.Element("presetindex").Value == "1").Element("presetname").Value;
@@ -97,8 +99,8 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Two_speakers_group_and_ungroup()
         {
-            using var master = new Speaker(First);
-            using var sub = new Speaker(Second);
+            using var master = new SpeakerSession(First);
+            using var sub = new SpeakerSession(Second);
             var started = Next(h => master.Events.OnMultispkGroupStartEvent += h);
             var group = Next(h => master.Events.OnMultispkGroup += h);
             master.Send(RequestsFactoryUic.SetMultispkGroup(2, master.Communicator.Mac, "A",
@@ -108,7 +110,7 @@ namespace WirelessAudio.Tests.Communication
             var reply = await group;
             Assert.Equal(("M", First, Second), (Value(reply, "grouptype"), Value(reply, "speakerip"), Value(reply, "subspkip")));
 
-            using (var again = new Speaker(Second))                              // found anew: MainInfo tells its master
+            using (var again = new SpeakerSession(Second))                              // found anew: MainInfo tells its master
                 Assert.Equal(("S", First), (again.Communicator.MainInfoModel.GroupType, again.Communicator.MainInfoModel.GroupMainIp));
 
             var ungroup = Next(h => master.Events.OnUngroupResponse += h);
@@ -120,8 +122,8 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Surround_group_carries_channels_and_level()
         {
-            using var master = new Speaker(First);
-            using var rear = new Speaker(Second);
+            using var master = new SpeakerSession(First);
+            using var rear = new SpeakerSession(Second);
             var group = Next(h => master.Events.OnMultichGroup += h);
             master.Send(RequestsFactoryUic.SetMultichGroup(2, master.Communicator.Mac, "Surround", "front", 2,
                 new List<ISurroundChannelInfo> { new SurroundMember(Second, rear.Communicator.Mac, "rl") }, null));
@@ -137,14 +139,14 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Alarm_is_set_listed_and_deleted()
         {
-            using var s = new Speaker(First);
+            using var s = new SpeakerSession(First);
             var set = Next(h => s.Events.OnAlarmInfoResponse += h);
             s.Send(RequestsFactoryUic.SetAlarmInfo(new AlarmModel { Id = 1, Hour = 7, Min = 30, Week = "0x3E", Volume = 10, Title = "Wake" }));
             Assert.Equal("ok", Result(await set));
 
             var all = Next(h => s.Events.OnAllAlarmInfoResponse += h);
             s.Send(RequestsFactoryUic.GetAlarmInfo());
-            var alarm = (await all).Descendants("alarm").Single(a => a.Attribute("index").Value == "1");
+            var alarm = (await all).Descendants("alarm").Single(a => a.Attribute("index")?.Value == "1");
             Assert.Equal(("7", "30", "0x3E"), (alarm.Element("hour").Value, alarm.Element("min").Value, alarm.Element("week").Value));
 
             var deleted = Next(h => s.Events.OnDelAlarmResponse += h);
@@ -155,7 +157,7 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Sleep_timer_is_started_and_stopped()
         {
-            using var s = new Speaker(First);
+            using var s = new SpeakerSession(First);
             var started = Next(h => s.Events.OnSleepTimeResponse += h, r => Value(r, "sleepoption") == "start");
             s.Send(RequestsFactoryUic.SetSleepTimer("start", 600));
             Assert.InRange(int.Parse(Value(await started, "sleeptime")), 590, 600);
@@ -167,7 +169,7 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Software_update_and_led_and_sound_settings()
         {
-            using var s = new Speaker(First);
+            using var s = new SpeakerSession(First);
             var upgrade = Next(h => s.Events.OnManualSpeakerUpgrade += h);
             var led = Next(h => s.Events.OnLedStatusResponse += h, r => Value(r, "led") == "off");
             var sound = Next(h => s.Events.OnAudioUIResponse += h, r => Value(r, "audioui") == "off");
@@ -187,7 +189,7 @@ namespace WirelessAudio.Tests.Communication
         [Fact]
         public async Task Service_list_and_selection_reach_the_registered_commands()
         {
-            using var s = new Speaker(First);
+            using var s = new SpeakerSession(First);
             var list = s.Registered("CpList");
             s.Send(RequestsFactoryServices.GetCpList(0, 20));
             var services = (await list).Descendants("cp").ToList();
