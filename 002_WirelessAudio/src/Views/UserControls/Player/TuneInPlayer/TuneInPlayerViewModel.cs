@@ -71,7 +71,7 @@ namespace WirelessAudio.Views.UserControls.Player.TuneInPlayer {
             }
             else {
                 var error = XmlServiceHelper.GetElementValue(root, "errmessage");
-                PopUpFactory.CreateToastMessagePopUp(new PopUpModel(Common.Base_NOTICE, error));
+                PopUpFactory.CreateToastMessagePopUp(new PopUpModel(Common.Base_NOTICE, error), Models.Enums.EPopUpActions.Ok, null);
 
             }
 
