@@ -131,16 +131,7 @@ namespace WirelessAudio.ViewModels
             SelectSpeakerHelper.Instance.Initialize(this);
 
             SpeakerLocator speakerLocator = Application.Current.FindResource("SpeakerLocator") as SpeakerLocator;
-            if (speakerLocator != null)
-            {
-                speakerLocator.DataContext = this;
-                // The locator's readers (players, settings, My PC) see the list's speakers through these bindings.
-                speakerLocator.SetBinding(SpeakerLocator.SpeakersProperty, "Speakers");
-                speakerLocator.SetBinding(SpeakerLocator.LeftSpeakersProperty, "LeftSpeakers");
-                speakerLocator.SetBinding(SpeakerLocator.CurrentSpeakerProperty, "CurrentSpeaker");
-                speakerLocator.SetBinding(SpeakerLocator.CurrentGroupProperty, "CurrentGroup");
-                speakerLocator.SetBinding(SpeakerLocator.CurrentPlayerProperty, "CurrentSpeaker.Player");
-            }
+            if (speakerLocator != null) speakerLocator.DataContext = this;
             DmsServerController.Instance.DeviceBlockedEvent += StopPlayerInBlockedSpeaker;
             DmsServerController.Instance.AllDeviceBlockedEvent += StopAllMyPCPlayerInSpeaker;
             DmsServerController.Instance.OnServerStatusChanged += OnDmsServerStatusChanged;
