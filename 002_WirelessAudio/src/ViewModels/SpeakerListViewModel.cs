@@ -847,7 +847,7 @@ namespace WirelessAudio.ViewModels
                                             _extraSpeakers.Remove(subSpk);
                                             OnPropertyChanged("IsMoreVisible");
                                         }
-                                        surround.AddSpeaker(subSpk, subchanneltype);
+                                        surround.AddSpeaker(subSpk, subchanneltype, XmlServiceHelper.GetIntValue(subSpk.Communicator.MainInfoModel.ChannelVolume));
 
 
                                         if (subSpk is BaseSpeakerViewModel)
@@ -1049,7 +1049,7 @@ namespace WirelessAudio.ViewModels
                     else
                     {
                         var popup = new PopUpModel(Common.Speaker_UnGroup, Common.SurroundExitMessage);
-                        EPopUpActions popUpKind = EPopUpActions.UngroupQuestion;
+                        EPopUpActions popUpKind = EPopUpActions.Yes | EPopUpActions.No;
 
                         Action okClicked = () =>
                         {
@@ -1814,7 +1814,7 @@ namespace WirelessAudio.ViewModels
             if (CurrentSpeaker.SpeakerMAC != null)
             {
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Menu_Settings_Support_DeviceID,
-                    CurrentSpeaker.SpeakerMAC), EPopUpActions.DeviceID);
+                    CurrentSpeaker.SpeakerMAC), EPopUpActions.Ok);
             }
         }
 
