@@ -8,7 +8,7 @@ namespace WirelessAudio.PrimitivesMVVM
     /// </summary>
     public class RelayCommand : ICommand
     {
-        private readonly Action<Object> _execute;
+        protected readonly Action<Object> _execute;
         private readonly Predicate<Object> _canExecute;
 
         /// <summary>
@@ -31,6 +31,6 @@ namespace WirelessAudio.PrimitivesMVVM
             remove { CommandManager.RequerySuggested -= value; }
         }
 
-        public void Execute(object parameter) { _execute(parameter); }
+        public virtual void Execute(object parameter) { _execute(parameter); }
     }
 }

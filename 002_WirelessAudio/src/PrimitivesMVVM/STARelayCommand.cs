@@ -1,18 +1,13 @@
 using System;
-using System.Windows.Input;
 using WirelessAudio.Helpers.DispatcherWrapper;
 
 namespace WirelessAudio.PrimitivesMVVM
 {
     /// <summary>
-    /// Provides a basic ICommand implementation that runs on the UI thread: XSTARelayCommand
-    /// without the xml response check.
+    /// A RelayCommand that runs on the UI thread: XSTARelayCommand without the xml response check.
     /// </summary>
-    public class STARelayCommand : ICommand
+    public class STARelayCommand : RelayCommand
     {
-        private readonly Action<Object> _execute;
-        private readonly Predicate<Object> _canExecute;
-
         /// <summary>
         /// Initializes a new instance of the <see cref="STARelayCommand"/> class.
         /// </summary>
@@ -20,19 +15,10 @@ namespace WirelessAudio.PrimitivesMVVM
         /// <param name="canExecute">The status logic.</param>
         /// <exception cref="System.ArgumentNullException">If the execute argument is null.</exception>
         public STARelayCommand(Action<Object> execute, Predicate<Object> canExecute = null)
+            : base(execute, canExecute)
         {
-            if (execute == null) { throw new ArgumentNullException("execute"); }
-            _execute = execute; _canExecute = canExecute;
         }
 
-        public bool CanExecute(object parameter) { return _canExecute == null || _canExecute.Invoke(parameter); }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public void Execute(object parameter) { _execute.STASyncInvoke(parameter); }
+        public override void Execute(object parameter) { _execute.STASyncInvoke(parameter); }
     }
 }
