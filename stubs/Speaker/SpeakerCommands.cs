@@ -25,7 +25,7 @@ namespace SpeakerStandIn
             "GetNetworkStandByMode|SetNetworkStandByMode|NetworkStandByMode|networkstandbymode",
             "GetChVolMultich|SetChVolMultich|ChVolMultich|chvol>channelvolume", "GetUsbRepeatMode|SetUsbRepeatMode|UsbRepeatMode|repeatmode>usbrepeat>repeat",
             "GetAcmMode|SetAcmMode|AcmMode|acmmode audiosourcemacaddr audiosourcename audiosourcetype",
-            "GetFunc||CurrentFunc|function submode connection devicename", "GetSoftwareVersion||SoftwareVersion|version displayversion",
+            "GetFunc||CurrentFunc|function submode connection devicename", "GetSoftwareVersion||SoftwareVersion|version displayversion", "GetValidAppVersion||ValidAppVersion|version>appversion>version",
             "GetSubSoftwareVersion||SubSoftwareVersion|Subversion1", "GetSpeakerBuyer||SpeakerBuyer|buyer",
             "GetSpeakerWifiRegion||SpeakerWifiRegion|wifi", "GetPlayStatus||PlayStatus|function submode playstatus",
             "GetApInfo||ApInfo|rssi ch connectiontype ssid wifidirectssid wifidirectrssi wifidirectch",
@@ -33,7 +33,7 @@ namespace SpeakerStandIn
         };
 
         // Commands the speaker takes without a reply of its own: answered "ok" under their own name.
-        private static readonly string[] Accepted = "SpkInGroup EditSpkName SelectSpk StartTesttoneGroupInMultich StopTesttoneGroupInMultich PositionedSpkInGroupMultiCh GetAlarmSoundList GetValidAppVersion SetContinueListen".Split(' ');
+        private static readonly string[] Accepted = "SpkInGroup EditSpkName SelectSpk StartTesttoneGroupInMultich StopTesttoneGroupInMultich PositionedSpkInGroupMultiCh GetAlarmSoundList SetContinueListen".Split(' ');
 
         // Commands that need what the stand-in lacks (another media server to browse, a USB stick): "ng" under their reply's name.
         private static readonly Dictionary<string, string> Unable = "PCGetMusicListBySongs>PCMusicList PCGetMusicListByID>PCMusicList PCGetMusicListByMultiID>PCMusicList PCGetMusicListByCategory>PCMusicList PCSearchQuery>PCSearchMusicList SearchUniversalQuery>UniversalSearchMusicList SetUsbPlaybackControl>UsbPlaybackStatus SetUsbTrickMode>UsbTrickMode"
@@ -64,7 +64,7 @@ namespace SpeakerStandIn
                 "eqbass", "0", "eqtreble", "0", "eqbalance", "0", "eqdrc", "off", "led", "on", "autoupdate", "on", "audioui", "on",
                 "linkmateoutput", "variable", "networkstandbymode", "off", "usbrepeat", "off", "acmmode", "off", "audiosourcemacaddr", "",
                 "audiosourcename", "", "audiosourcetype", "speaker", "function", "wifi", "submode", "dlna", "connection", "on", "devicename", "",
-                "version", "1.0.0", "displayversion", "1.0.0", "Subversion1", "1.0.0", "buyer", "XY", "wifi", "US", "playstatus", "stop",
+                "version", "1.0.0", "displayversion", "1.0.0", "Subversion1", "1.0.0", "appversion", "1.0.0.0", "buyer", "XY", "wifi", "US", "playstatus", "stop",
                 "rssi", "-50", "ch", "6", "connectiontype", "wireless", "ssid", "HomeNet", "wifidirectssid", "", "wifidirectrssi", "0", "wifidirectch", "0",
                 "sleepoption", "off", "sleeptime", "0", "device_udn", "", "kpi", "0", "party", "off", "partymain", "", "grouptype", "N",
                 "groupmainip", "", "groupmainmacaddr", "", "spkmodelname", Model, "groupmode", "none", "channeltype", "front",

@@ -108,6 +108,16 @@ namespace SpeakerStandIn
                 case "GetRadioInfo":
                     if (_station == null) a.Ng("RadioInfo", "NOT_PLAYING"); else a.Reply("RadioInfo", RadioInfo());
                     return true;
+                case "GlobalSearch": // a plain GlobalSearch reply for each named service the data file holds: its search items that match, as <type> rows
+                    string type = r["type"] ?? "song", gq = (r["query"] ?? "").ToLowerInvariant();
+                    var names = r.P.Where(p => p.Name == "cpnames").SelectMany(p => p.Items).ToList();
+                    foreach (var x in _services.Where(x => names.Contains(A(x, "cpname"))))
+                    {
+                        var rows = (x.Element("search")?.Elements("menuitem") ?? Enumerable.Empty<XElement>())
+                            .Where(m => ((string)m.Element("title") ?? "").ToLowerInvariant().Contains(gq)).Select(m => new XElement(type, m.Elements())).ToList();
+                        a.Reply("GlobalSearch", E("cpname", A(x, "cpname")), E("category", type), E(type + "s", rows.Count), rows);
+                    }
+                    return true;
             }
             if (_cp == null) { a.Ng(r.Name, "NO_SERVICE_SELECTED"); return true; }
             var cpname = E("cpname", A(_cp, "cpname"));

@@ -44,6 +44,9 @@ namespace WirelessAudio.DMS
 
             NetworkChange.NetworkAvailabilityChanged += new NetworkAvailabilityChangedEventHandler(OnNetworkAvailabilityChanged);
             NetworkChange.NetworkAddressChanged += new NetworkAddressChangedEventHandler(OnNetworkAddressChanged);
+
+            // Off the start's thread: adding a rule needs administrator rights, and a refusal must not stop the start.
+            Task.Factory.StartNew(AddRuleToFirewall);
         }
 
         public void ShowDMS()
@@ -318,7 +321,7 @@ namespace WirelessAudio.DMS
         private bool isWinXP()
         {
             if (Environment.OSVersion.Platform == PlatformID.Win32NT &&
-                Environment.OSVersion.Version.Major >= 6) //WinVista = Major(6)
+                Environment.OSVersion.Version.Major < 6) //WinVista = Major(6)
             {
                 return true;
             }

@@ -28,6 +28,7 @@ using WirelessAudio.Services._PlayerViewModels;
 using WirelessAudio.Services._PlayerViewModels.Sources;
 using WirelessAudio.ViewModels;
 using WirelessAudio.Views.Equalizer;
+using WirelessAudio.Views.PopUp;
 using WirelessAudio.Views.UserControls.Player;
 using WirelessAudio.Views.UserControls.Player.TuneInPlayer;
 using WirelessAudio.Views.UserControls.Player.UnKnownPlayer;
@@ -684,6 +685,7 @@ namespace WirelessAudio.Devices
 
             //Software Version
             _communicator.SpeakerResponseEventProvider.OnSoftwareVersionResponse -= OnSoftwareVersionResponse;
+            _communicator.SpeakerResponseEventProvider.OnValidAppVersionResponse -= OnValidAppVersionResponse;
             _communicator.SpeakerResponseEventProvider.OnSubSoftwareVersionResponse -= OnSubSoftwareVersionResponse;
 
             //Auto Update
@@ -1715,6 +1717,21 @@ namespace WirelessAudio.Devices
             this.WifiRegion = XmlServiceHelper.GetElementValue(parameter, "wifi");
         }
 
+        private static bool _isAppUpdateShown;
+
+        // The speaker names the lowest app version it works with; an older app offers its update once.
+        private void OnValidAppVersionResponse(XElement root)
+        {
+            Version valid;
+            if (_isAppUpdateShown || !Version.TryParse(XmlServiceHelper.GetElementValue(root.Descendants("response").FirstOrDefault(), "version"), out valid)
+                || valid <= new Version(SettingsViewModel.AppVersion))
+            {
+                return;
+            }
+            _isAppUpdateShown = true;
+            Application.Current.Dispatcher.BeginInvoke(new Action(() => new ApplicationUpdate(Common.UpdateVersionNotice, Common.Menu_Settings_AppVersionTitle).ShowDialog()));
+        }
+
         private void OnSoftwareVersionResponse(XElement root)
         {
             if (root == null) { return; }
@@ -2000,6 +2017,7 @@ namespace WirelessAudio.Devices
 
             //Software Version
             _communicator.SpeakerResponseEventProvider.OnSoftwareVersionResponse += OnSoftwareVersionResponse;
+            _communicator.SpeakerResponseEventProvider.OnValidAppVersionResponse += OnValidAppVersionResponse;
             _communicator.SpeakerResponseEventProvider.OnSubSoftwareVersionResponse += OnSubSoftwareVersionResponse;
             _communicator.SpeakerResponseEventProvider.OnAutoUpdateResponse += OnAutoUpdateResponse;
             _communicator.SpeakerResponseEventProvider.OnSpeakerBuyerResponse += OnSpeakerBuyerResponse;
@@ -2008,6 +2026,7 @@ namespace WirelessAudio.Devices
             _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetAudioUI(), ActionPriority.Normal);
             _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetSoftwareVersion(), ActionPriority.Normal);
             _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetSubSoftwareVersion(), ActionPriority.Normal);
+            _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetValidAppVersion(), ActionPriority.Normal);
             _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetAutoUpdate(), ActionPriority.Normal);
             _communicator.SpeakerResponseEventProvider.OnLedStatusResponse += OnLedStatusResponse;
             _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetSpeakerWifiRegion(), ActionPriority.Normal);

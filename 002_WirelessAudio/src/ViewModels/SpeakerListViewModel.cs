@@ -509,6 +509,7 @@ namespace WirelessAudio.ViewModels
         {
             foreach (IDevice spk in _speakers)
             {
+                StopMyPcPlayer(spk);
             }
         }
 
@@ -524,7 +525,19 @@ namespace WirelessAudio.ViewModels
             {
                 if (spk.SpeakerIp == ip)
                 {
+                    StopMyPcPlayer(spk);
                 }
+            }
+        }
+
+        // A speaker the media server no longer serves can't go on with My PC music: it is told to stop,
+        // and its StopPlaybackEvent resets the player.
+        private static void StopMyPcPlayer(IDevice spk)
+        {
+            var speaker = spk as BaseSpeakerViewModel;
+            if (speaker != null && speaker.Player is MyPcPlayerViewModel)
+            {
+                spk.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.SetPlaybackControl("stop"), ActionPriority.Normal);
             }
         }
         private void OnDmsServerStatusChanged(DMSServerStatus oldValue, DMSServerStatus newValue)

@@ -180,6 +180,9 @@ namespace WirelessAudio.Tests.Communication
             s.Send(RequestsFactoryUic.SetAutoUpdate(false));
             var reply = await upgrade;
             Assert.Equal(Value(reply, "currentversion"), Value(reply, "destinationversion"));   // up to date
+            var valid = Next(h => s.Events.OnValidAppVersionResponse += h);         // the lowest app version it works with (job 115)
+            s.Send(RequestsFactoryUic.GetValidAppVersion());
+            Assert.True(System.Version.TryParse(Value(await valid, "version"), out _));
             await Task.WhenAll(led, sound, auto);
             s.Send(RequestsFactoryUic.SetLed(true));
             s.Send(RequestsFactoryUic.SetAudioUI(true));

@@ -68,7 +68,7 @@ namespace WirelessAudio.Tests.Communication
             }
         }
 
-        private sealed class Command : ICommand
+        internal sealed class Command : ICommand
         {
             private readonly Action<object> _execute;
             public Command(Action<object> execute) { _execute = execute; }

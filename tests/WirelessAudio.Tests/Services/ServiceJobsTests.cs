@@ -124,28 +124,23 @@ namespace WirelessAudio.Tests.Services
         [Fact]
         public async Task Search_across_two_services_groups_the_results_by_service()
         {
-            // The stand-in does not answer the combined CPM GlobalSearch; each source is asked with its own
-            // SearchQuery, and the rows become the global-search items grouped under their service.
+            // The song search the source list sends names three services; each the speaker has answers with
+            // its own GlobalSearch reply, which reaches the command the global search registers under "GlobalSearch".
             using var s = new SpeakerSession(SpeakersFixture.SecondIp);
-            var results = new List<BaseListItem>();
+            var replies = new List<XElement>();
+            var both = new TaskCompletionSource<bool>();
+            s.Communicator.Register("GlobalSearch", new SpeakerSession.Command(p =>
+            {
+                lock (replies) { replies.Add((XElement)p); if (replies.Count == 2) both.TrySetResult(true); }
+            }));
+            s.Send(RequestsFactoryTuneIn.GlobalSearchSong("jazz", 0, 30));
+            await both.Task.WaitAsync(SpeakerSession.Timeout);
 
-            var opened = s.Registered("TuneInRadioSelected");
-            s.Send(RequestsFactoryTuneIn.SetSelectRadio());
-            await opened;
-            var found = s.Registered("TuneInQueryList");
-            s.Send(RequestsFactoryTuneIn.SearchQuery("jazz", 0, 30));
-            results.AddRange(Rows(await found).Select(r => new GblSearchRadioListItem(r, null) { Category = "TuneIn" }));
-
-            opened = s.Registered("DeezerSelectCpService");
-            s.Send(CPMRequestFactory.Get("SetCpService", 3));
-            await opened;
-            found = s.Registered("DeezerQueryList");
-            s.Send(CPMRequestFactory.Get("SearchQuery", "light", 0, 30));
-            results.AddRange(Rows(await found).Select(r => new GblSearchTrackListItem(r, null) { Category = "Deezer" }));
-
-            Assert.Equal(new[] { "TuneIn", "TuneIn", "Deezer" }, results.Select(r => r.Category));
-            Assert.Equal("s101", results[0].Mediaid);                       // a station is played by its media id (PlayById)
-            Assert.Equal("Morning Light", results[2].Title);
+            var results = replies.SelectMany(r => r.Descendants("song").Select(row => new GblSearchTrackListItem(row, null)
+                { Category = SpeakerSession.Value(r, "cpname") })).OrderBy(i => i.Category).ToList();
+            Assert.Equal(new[] { "Rhapsody", "TuneIn", "TuneIn" }, results.Select(r => r.Category));
+            Assert.Equal("Jazz Morning", results[0].Title);
+            Assert.Equal("s101", results[1].Mediaid);                       // a station is played by its media id (PlayById)
         }
     }
 }

@@ -111,6 +111,9 @@ namespace WirelessAudio.Services._ChiefViewModels
 
         private void OnRefreshExecute(object obj)
         {
+            // The first-use notice, until its "don't show again" is ticked.
+            var notice = new DevicesNoticeWindow { Owner = Application.Current.MainWindow };
+            if (notice.CanShow()) { notice.ShowDialog(); }
             // Does nothing before any page exists.
             if (CurrentPageViewModel == null) { return; }
             CurrentPageViewModel.Refresh();

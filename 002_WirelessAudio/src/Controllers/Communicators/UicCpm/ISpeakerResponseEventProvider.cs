@@ -66,6 +66,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
         event Action<XElement> OnLinkMateOutputResponse;
         event Action<XElement> OnSoundbarNetworkStandbyResponse;
         event Action<XElement> OnSoftwareVersionResponse;
+        event Action<XElement> OnValidAppVersionResponse;
 
         //50
         event Action<XElement> OnSubSoftwareVersionResponse;

@@ -59,6 +59,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
     public event Action<XElement> OnDelAlarmResponse;
     public event Action<XElement> OnLedStatusResponse;
     public event Action<XElement> OnSoftwareVersionResponse;
+    public event Action<XElement> OnValidAppVersionResponse;
     public event Action<XElement> OnSubSoftwareVersionResponse;
     public event Action<XElement> OnAutoUpdateResponse;
     public event Action<XElement> OnAudioUIResponse;
@@ -193,6 +194,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
           {"DelAlarm", xml => { RaiseEvent(OnDelAlarmResponse, xml); }},
           {"LedStatus", xml => { RaiseEvent(OnLedStatusResponse, xml); }},
           {"SoftwareVersion", xml => { RaiseEvent(OnSoftwareVersionResponse, xml); }},
+          {"ValidAppVersion", xml => { RaiseEvent(OnValidAppVersionResponse, xml); }},
           {"SubSoftwareVersion", xml => { RaiseEvent(OnSubSoftwareVersionResponse, xml); }},
           {"AutoUpdate", xml => { RaiseEvent(OnAutoUpdateResponse, xml); }},
           {"AudioUI", xml => { RaiseEvent(OnAudioUIResponse, xml); }},
