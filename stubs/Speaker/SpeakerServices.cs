@@ -48,6 +48,7 @@ namespace SpeakerStandIn
         private string _stationCp;                            // the service of the item playing
         private readonly List<XElement> _path = new List<XElement>();   // browse position in the active service
         private readonly List<XElement> _presets = new List<XElement>();
+        private readonly List<XElement> _cpQueue = new List<XElement>();  // the service's play queue: the list the item was played from
 
         private static string A(XElement e, string name) => (string)e.Attribute(name) ?? "";
 
@@ -165,7 +166,12 @@ namespace SpeakerStandIn
                     var items = Level().Concat(_cp.Element("search")?.Elements("menuitem") ?? Enumerable.Empty<XElement>()).Where(m => m.Name == "menuitem").ToList();
                     item = items.FirstOrDefault(m => (string)m.Element("contentid") == id) ?? Level().Where(m => m.Name == "menuitem").ElementAtOrDefault(Request.ToInt(id, -1));
                     if (item == null) { a.Ng(r.Name == "GetStationData" ? "StationData" : "RadioInfo", "NO_SUCH_ITEM"); break; }
-                    if (r.Name == "SetPlaySelect") PlayStation(a, item);
+                    if (r.Name == "SetPlaySelect")
+                    {
+                        _cpQueue.Clear();
+                        _cpQueue.AddRange(Level().Contains(item) ? Level().Where(m => m.Name == "menuitem") : new[] { item });
+                        PlayStation(a, item);
+                    }
                     else a.Reply("StationData", "title description thumbnail stationurl".Split(' ').Select(k => E(k, (string)item.Element(k) ?? "")));
                     break;
                 case "GetPlayStatus": a.Reply("PlaybackStatus", E("cpname", _stationCp ?? A(_cp, "cpname")), F("playstatus")); break;
@@ -174,6 +180,17 @@ namespace SpeakerStandIn
                     string pc = r["playbackcontrol"];
                     SetStatus(pc == "pause" ? "pause" : pc == "stop" ? "stop" : "play");
                     a.Push("PlaybackStatus", E("cpname", _stationCp), F("playstatus"));
+                    break;
+                case "GetCpPlayerPlaylist": List(a, r, "RadioPlayList", A(_cp, "cpname"), "Playlist", _cpQueue); break;
+                case "SetPlayCpPlaylistTrack":
+                    item = _cpQueue.FirstOrDefault(m => (string)m.Element("contentid") == r["selectitemid"]);
+                    if (item == null) { a.Ng("RadioInfo", "NO_SUCH_ITEM"); break; }
+                    PlayStation(a, item);
+                    break;
+                case "DeleteTracksFromCpPlaylist":
+                    var ids = r.P.SelectMany(p => p.Items).ToList();
+                    _cpQueue.RemoveAll(m => ids.Contains((string)m.Element("contentid")));
+                    a.Reply("DeleteStatus", cpname);
                     break;
                 case "GetPresetList":
                     a.Reply("PresetList", cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))));

@@ -67,6 +67,40 @@ namespace WirelessAudio.Tests.Services
         }
 
         [Fact]
+        public async Task Service_queue_plays_a_track_of_it_and_deletes_one()
+        {
+            // job 29: the speaker's queue for a service is read into the track items BasePlaylistViewModel builds
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var opened = s.Registered("DeezerSelectCpService");
+            s.Send(CPMRequestFactory.Get("SetCpService", 3));
+            await opened;
+            var list = s.Registered("DeezerRadioList");
+            s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "1", 0, 30));
+            await list;
+            var playing = s.Registered("DeezerRadioInfo");
+            s.Send(CPMRequestFactory.Get("SetPlaySelect", 1001));
+            await playing;
+
+            var queue = s.Registered("DeezerRadioPlayList");
+            s.Send(CPMRequestFactory.Get("GetCpPlayerPlaylist", 0, 30));
+            var reply = await queue;
+            Assert.Equal("Playlist", SpeakerSession.Value(reply, "category"));
+            var tracks = Rows(reply).Select(r => new TrackListItem(r, null, null, null)).ToList();
+            Assert.Equal(3, tracks.Count);
+
+            playing = s.Registered("DeezerRadioInfo");
+            s.Send(CPMRequestFactory.Get("SetPlayCpPlaylistTrack", tracks[2].ContentID));
+            Assert.Equal("Slow River", SpeakerSession.Value(await playing, "title"));
+
+            var deleted = s.Registered("DeezerDeleteStatus");
+            s.Send(CPMRequestFactory.Get("DeleteTracksFromCpPlaylist", new object[] { tracks[0].ContentID }, "item"));
+            await deleted;
+            queue = s.Registered("DeezerRadioPlayList");
+            s.Send(CPMRequestFactory.Get("GetCpPlayerPlaylist", 0, 30));
+            Assert.Equal(new[] { "Paper Boats", "Slow River" }, Rows(await queue).Select(r => new TrackListItem(r, null).Title));
+        }
+
+        [Fact]
         public async Task TuneIn_open_browse_folders_play_and_search_through_its_factory()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
