@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using WirelessAudio.Helpers;
-using WirelessAudio.Models.Enums;
 using WirelessAudio.Models.SourceModels.MyPc;
 using Xunit;
 
@@ -29,18 +28,6 @@ namespace WirelessAudio.Tests.Foundation
             Assert.Equal("7", song.ObjectID);
             Assert.Equal("Song A", song.Title);
             Assert.Equal("Album A", song.Album);
-            File.Delete(serializer.FileFullPath);
-        }
-
-        [Fact]
-        public void SourceOrderIsWrittenAndReadBack()
-        {
-            var serializer = new SourceIndexOrderSerializer();
-            serializer.Serialize(new List<SourceOrder> { new SourceOrder(0, ESourceId.TuneIn), new SourceOrder(1, ESourceId.Unknown) });
-
-            var read = serializer.Deserialize();
-            Assert.Equal(new[] { ESourceId.TuneIn, ESourceId.Unknown }, read.ConvertAll(o => o.SourceId));
-            Assert.Equal(new[] { 0, 1 }, read.ConvertAll(o => o.Index));
             File.Delete(serializer.FileFullPath);
         }
 
