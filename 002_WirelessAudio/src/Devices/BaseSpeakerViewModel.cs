@@ -1279,7 +1279,9 @@ namespace WirelessAudio.Devices
         /// <param name="parameter"></param>
         private void OnSpotifyChangeStatus(object parameter)
         {
-            if (parameter != null)
+            // The plain key also gets every other service's SelectCpService reply: only Spotify's is this one's.
+            string cpname = XmlServiceHelper.GetElementValue(parameter, "cpname");
+            if (parameter != null && (cpname == "" || cpname == "Spotify"))
             {
                 this._isSpotifyConnected = XmlServiceHelper.GetElementValue(parameter, "signinstatus") == "1" ? true : false;
                 if (this._isSpotifyConnected)
