@@ -1,6 +1,7 @@
 /*
  * Code-behind for a now-playing control that loads its XAML layout and makes a left click on an
- * option image open that image's context menu.
+ * option image open that image's context menu. The slider seeks once dragged, and the
+ * Group and Surround labels pass the current speaker to SpeakerListViewModel.
  */
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
@@ -8,6 +9,8 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using WirelessAudio.PrimitivesMVVM;
 using System.Windows.Input;
+using WirelessAudio.Services._PlayerViewModels;
+using WirelessAudio.ViewModels;
 
 namespace WirelessAudio.Services._PlayerViews
 {
@@ -32,6 +35,24 @@ namespace WirelessAudio.Services._PlayerViews
                 Menu.PlacementTarget = item;
                 Menu.IsOpen = true;
             }
+        }
+
+        // The seek command casts its parameter to int: the slider's position once the drag ends.
+        private void trackSlider_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            (DataContext as MyPcPlayerViewModel).SetSearchTimeCommand.Execute((int)trackSlider.Value);
+        }
+
+        private void SurroundCommand(object sender, MouseButtonEventArgs e)
+        {
+            SpeakerListViewModel vMmodel = SpeakerListViewModel.getInstance();
+            vMmodel.ExecuteSetSurroundCommandCommand(vMmodel.CurrentSpeaker);
+        }
+
+        private void GroupCommand(object sender, MouseButtonEventArgs e)
+        {
+            SpeakerListViewModel vMmodel = SpeakerListViewModel.getInstance();
+            vMmodel.ExecuteShowGroupViewCommand(vMmodel.CurrentSpeaker);
         }
     }
 }
