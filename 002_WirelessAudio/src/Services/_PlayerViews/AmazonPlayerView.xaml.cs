@@ -1,8 +1,10 @@
 /*
- * Code-behind for a user control whose markup holds only a grid with one named button; it just
- * loads that markup.
+ * Code-behind for the Amazon player bar: loads its markup; the Group and Surround labels pass
+ * the current speaker to SpeakerListViewModel.
  */
 using System.Windows.Controls;
+using System.Windows.Input;
+using WirelessAudio.ViewModels;
 
 namespace WirelessAudio.Services._PlayerViews
 {
@@ -14,6 +16,18 @@ namespace WirelessAudio.Services._PlayerViews
         public AmazonPlayerView()
         {
             InitializeComponent();
+        }
+
+        private void SurroundCommand(object sender, MouseButtonEventArgs e)
+        {
+            SpeakerListViewModel vMmodel = SpeakerListViewModel.getInstance();
+            vMmodel.ExecuteSetSurroundCommandCommand(vMmodel.CurrentSpeaker);
+        }
+
+        private void GroupCommand(object sender, MouseButtonEventArgs e)
+        {
+            SpeakerListViewModel vMmodel = SpeakerListViewModel.getInstance();
+            vMmodel.ExecuteShowGroupViewCommand(vMmodel.CurrentSpeaker);
         }
     }
 }
