@@ -150,6 +150,12 @@ namespace SpeakerStandIn
                     foreach (var f in fields.Where(f => r[f[0]] != null)) S[f.Length > 1 ? f[1] : f[0]] = r[f[0]];
                 var content = fields.Select(f => E(f.Length > 2 ? f[2] : f[^1], S[f.Length > 1 ? f[1] : f[0]]));
                 if (pair[1] == r.Name) a.Push(pair[2], content); else a.Reply(pair[2], content);
+                if (r.Name == "SetAcmMode" && S["acmmode"] != "off")
+                {
+                    // a TV or disc player over ACM: the speaker reports it as a device, then a subdevice (the app waits for both)
+                    S["function"] = S["audiosourcetype"]; S["devicename"] = S["audiosourcename"]; S["connection"] = "on";
+                    foreach (var mode in new[] { "device", "subdevice" }) { S["submode"] = mode; a.Push("CurrentFunc", F("function submode connection devicename")); }
+                }
                 return true;
             }
             if (Accepted.Contains(r.Name)) { a.Reply(r.Name); return true; }
@@ -176,7 +182,7 @@ namespace SpeakerStandIn
                 case "SetTesttoneChVolMultich": a.Reply("TesttoneChVolMultich"); break;
                 case "SetFunc":
                     S["function"] = r["function"] ?? "wifi";
-                    S["submode"] = S["function"] != "wifi" ? "device" : _station != null ? "cp" : "dlna";
+                    S["submode"] = S["function"] != "wifi" ? S["function"] : _station != null ? "cp" : "dlna"; // device/subdevice only for TV/BD/HTS (SetAcmMode)
                     S["connection"] = S["function"] == "wifi" ? "on" : "off"; // nothing is plugged into the stand-in
                     a.Push("CurrentFunc", F("function submode connection devicename"));
                     break;
@@ -351,8 +357,8 @@ namespace SpeakerStandIn
                     break;
 
                 // software, network, media servers
-                case "SetManualSpeakerUpgrade": // no newer software: destination and current version are the same
-                    a.Push("ManualSpeakerUpgrade", E("event", r["event"]), E("destinationversion", S["version"]), E("currentversion", S["version"]), E("percentstatus", 0));
+                case "SetManualSpeakerUpgrade": // no newer software: destination and current version are the same, and no download under way (no percentstatus)
+                    a.Push("ManualSpeakerUpgrade", E("event", r["event"]), E("destinationversion", S["version"]), E("currentversion", S["version"]));
                     break;
                 case "SetIpInfo":
                     if (r["uuid"] != null) _ipTable[r["uuid"]] = r["ip"];
