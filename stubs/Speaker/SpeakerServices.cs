@@ -17,8 +17,8 @@ namespace SpeakerStandIn
             public Answer(SpeakerDevice d, string prefix) { _d = d; _prefix = prefix; }
             public void Reply(string method, params object[] c) => List.Add((_d.Env(_prefix, method, true, c), false));
             public void Push(string method, params object[] c) => List.Add((_d.Env(_prefix, method, true, c), true));
-            public void Ng(string method, string error) =>
-                List.Add((_d.Env(_prefix, method, false, new object[] { E("errcode", error), E("errmessage", error) }), false));
+            public void Ng(string method, string error) => List.Add((_d.Env(_prefix, method, false, new object[] {
+                _prefix == "CPM" && _d._cp != null ? E("cpname", A(_d._cp, "cpname")) : null, E("errcode", error), E("errmessage", error) }), false)); // cpname: a service's error reaches its command
         }
 
         private XElement Env(string prefix, string method, bool ok, object[] content) =>
@@ -49,6 +49,8 @@ namespace SpeakerStandIn
         private readonly List<XElement> _path = new List<XElement>();   // browse position in the active service
         private readonly List<XElement> _presets = new List<XElement>();
         private readonly List<XElement> _cpQueue = new List<XElement>();  // the service's play queue: the list the item was played from
+        private readonly HashSet<string> _liked = new HashSet<string>();   // liked/favourite items: cpname/contentid
+        private readonly Random _random = new Random();
 
         private static string A(XElement e, string name) => (string)e.Attribute(name) ?? "";
 
@@ -70,7 +72,17 @@ namespace SpeakerStandIn
         private void Browse(Answer a, Request r) => List(a, r, "RadioList", _path.Count > 0 ? A(_path[0], "title") : A(_cp, "cpname"),
             _path.Count > 0 ? A(_path[^1], "title") : A(_cp, "cpname"), Level());
 
-        private object[] RadioInfo() => new object[] { E("cpname", _stationCp), F("playstatus"), _station.Elements().Select(e => new XElement(e)) };
+        private XElement Playing => _services.FirstOrDefault(x => A(x, "cpname") == _stationCp) ?? _cp;   // the service of the item playing
+
+        private string Liked => _stationCp + "/" + (string)_station.Element("contentid");
+
+        // presetindex: the contentid of the preset the station is (the app plays and removes presets by it), -1 when none
+        private object[] RadioInfo() => new object[] { E("cpname", _stationCp), F("playstatus"), _station.Elements().Select(e => new XElement(e)),
+            E("shufflemode", A(Playing, "shufflemode") == "1" ? 1 : 0), E("repeatmode", Request.ToInt(A(Playing, "repeatmode"))), E("likestatus", _liked.Contains(Liked) ? 1 : 0),
+            E("presetindex", _presets.Any(p => (string)p.Element("contentid") == (string)_station.Element("contentid")) ? (string)_station.Element("contentid") : "-1") };
+
+        // The items of a service, wherever they stand in its data, with the first of each contentid.
+        private static IEnumerable<XElement> Items(XElement service) => service.Descendants("menuitem").GroupBy(m => (string)m.Element("contentid")).Select(g => g.First());
 
         private void PlayStation(Answer a, XElement item)
         {
@@ -118,6 +130,27 @@ namespace SpeakerStandIn
                             .Where(m => ((string)m.Element("title") ?? "").ToLowerInvariant().Contains(gq)).Select(m => new XElement(type, m.Elements())).ToList();
                         a.Reply("GlobalSearch", E("cpname", A(x, "cpname")), E("category", type), E(type + "s", rows.Count), rows);
                     }
+                    return true;
+                case "PlayById": // a global-search result: the item of that media id in the named service, played as SetPlaySelect plays it
+                case "Browse":   // an artist or album result opened: the service's songs of that artist/album become the browse level
+                    s = _services.FirstOrDefault(x => A(x, "cpname") == r["cpname"]) ?? _cp;
+                    item = s?.Descendants("menuitem").FirstOrDefault(m => (string)m.Element("mediaid") == (r["mediaid"] ?? r["contentid"]));
+                    if (item == null) { a.Ng(r.Name == "Browse" ? "Browse" : "RadioInfo", "NO_SUCH_ITEM"); return true; }
+                    if (_cp != s) { _cp = s; _path.Clear(); }
+                    if (r.Name == "PlayById")
+                    {
+                        _cpQueue.Clear(); _cpQueue.Add(item);
+                        PlayStation(a, item);
+                        return true;
+                    }
+                    string by = r["type"] == "artist" ? "artist" : "album", value = (string)item.Element(by);
+                    if (value == null) { a.Ng("Browse", "NO_SUCH_ITEM"); return true; }   // a station: no artist or album to open
+                    _path.Clear();
+                    _path.Add(new XElement("list", new XAttribute("id", r["contentid"]), new XAttribute("title", value ?? ""), Items(s).Where(m => (string)m.Element(by) == value).Select(m => new XElement(m))));
+                    var songs = Level().ToList();
+                    // song rows without their artist/album fields: the app collects <artist>/<album> rows from anywhere in the reply
+                    a.Reply("Browse", E("cpname", A(s, "cpname")), E("category", r["type"]), E("startindex", r.Int("startindex")), E("totallistcount", songs.Count),
+                        songs.Skip(r.Int("startindex")).Take(r.Int("listcount", songs.Count)).Select(m => new XElement("song", m.Elements().Where(e => e.Name != "artist" && e.Name != "album"))));
                     return true;
             }
             if (_cp == null) { a.Ng(r.Name, "NO_SERVICE_SELECTED"); return true; }
@@ -181,6 +214,32 @@ namespace SpeakerStandIn
                     SetStatus(pc == "pause" ? "pause" : pc == "stop" ? "stop" : "play");
                     a.Push("PlaybackStatus", E("cpname", _stationCp), F("playstatus"));
                     break;
+                case "SetSkipCurrentTrack":
+                case "SetPreviousTrack":
+                    int at = _station == null ? -1 : _cpQueue.IndexOf(_station), n = _cpQueue.Count, to = at + (r.Name == "SetPreviousTrack" ? -1 : 1);
+                    if (at < 0) { a.Ng("SkipInfo", "NOT_PLAYING"); break; }
+                    if (r.Name == "SetSkipCurrentTrack" && A(Playing, "shufflemode") == "1" && n > 1) to = (at + 1 + _random.Next(n - 1)) % n; // any other track
+                    if (A(Playing, "repeatmode") is var rm && rm != "" && rm != "0") to = (to + n) % n;
+                    if (to < 0 || to >= n) { a.Ng("SkipInfo", "NO_MORE_TRACKS"); break; }
+                    PlayStation(a, _cpQueue[to]);
+                    break;
+                case "SetToggleShuffle":
+                case "SetRepeatMode":
+                    string mode = r.Name == "SetToggleShuffle" ? "shufflemode" : "repeatmode";
+                    Playing.SetAttributeValue(mode, r.Int("mode").ToString());
+                    a.Push(r.Name == "SetToggleShuffle" ? "ShuffleMode" : "RepeatMode", E("cpname", A(Playing, "cpname")), E(mode, r.Int("mode")));
+                    break;
+                case "SetLikeStatus":
+                case "AddToFavoriteCurrentPlaying":
+                case "RemoveFromFavoriteCurrentPlaying":
+                    string liked = r.Name == "SetLikeStatus" ? "LikeStatus" : r.Name.StartsWith("Add") ? "FavoriteAdded" : "FavoriteRemoved";
+                    if (_station == null) { a.Ng(liked, "NOT_PLAYING"); break; }
+                    if (r.Name.StartsWith("Add") || r.Name == "SetLikeStatus" && r.Int("isLiked") == 1) _liked.Add(Liked); else _liked.Remove(Liked);
+                    a.Push(liked, E("cpname", _stationCp), E("likestatus", _liked.Contains(Liked) ? 1 : 0));
+                    break;
+                case "Equalizer": // the service's sound setting: the speaker's current equalizer preset
+                    a.Reply("Equalizer", cpname, Eq(_preset));
+                    break;
                 case "GetCpPlayerPlaylist": List(a, r, "RadioPlayList", A(_cp, "cpname"), "Playlist", _cpQueue); break;
                 case "SetPlayCpPlaylistTrack":
                     item = _cpQueue.FirstOrDefault(m => (string)m.Element("contentid") == r["selectitemid"]);
@@ -203,11 +262,11 @@ namespace SpeakerStandIn
                 case "SetRemovePreset":
                 case "SetRemovePresetList":
                     var gone = r.P.SelectMany(p => p.Items.Count > 0 ? p.Items : new List<string> { p.Value }).ToList();
-                    foreach (var p in _presets.Where((p, i) => gone.Contains((string)p.Element("mediaid")) || gone.Contains(i.ToString())).ToList()) _presets.Remove(p);
+                    _presets.RemoveAll(p => gone.Contains((string)p.Element("mediaid")) || gone.Contains((string)p.Element("contentid"))); // the app names presets by contentid (presetindex) or mediaid
                     a.Push("PresetList", cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))));
                     break;
                 case "SetPlayPreset":
-                    item = _presets.ElementAtOrDefault(r.Int("presetindex", -1));
+                    item = _presets.FirstOrDefault(p => (string)p.Element("contentid") == r["presetindex"]);   // presetindex: the preset's contentid
                     if (item == null) { a.Ng("RadioInfo", "NO_SUCH_ITEM"); break; }
                     PlayStation(a, item);
                     break;
