@@ -101,6 +101,63 @@ namespace WirelessAudio.Tests.Services
         }
 
         [Fact]
+        public async Task Service_player_skips_back_and_forth_in_the_queue_and_shuffles()
+        {
+            // job 28: the player's next/previous/shuffle (BasePlayerViewModel) move within the service's queue;
+            // each track comes back as RadioInfo, an end of the queue as a SkipInfo error the player shows
+            using var s = new SpeakerSession(SpeakersFixture.SecondIp);
+            var opened = s.Registered("DeezerSelectCpService");
+            s.Send(CPMRequestFactory.Get("SetCpService", 3));
+            await opened;
+            var list = s.Registered("DeezerRadioList");
+            s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "1", 0, 30));
+            await list;
+            var playing = s.Registered("DeezerRadioInfo");
+            s.Send(CPMRequestFactory.Get("SetPlaySelect", 1001));
+            await playing;
+
+            playing = s.Registered("DeezerRadioInfo");
+            s.Send(CPMRequestFactory.Get("SetSkipCurrentTrack", null));
+            Assert.Equal("Paper Boats", SpeakerSession.Value(await playing, "title"));
+            playing = s.Registered("DeezerRadioInfo");
+            s.Send(CPMRequestFactory.Get("SetPreviousTrack", null));
+            Assert.Equal("Morning Light", SpeakerSession.Value(await playing, "title"));
+            var skip = s.Registered("DeezerSkipInfo");
+            s.Send(CPMRequestFactory.Get("SetPreviousTrack", null));         // first of the queue, no repeat
+            Assert.NotEqual("", SpeakerSession.Value(await skip, "errmessage"));
+
+            s.Send(CPMRequestFactory.Get("SetToggleShuffle", 1));
+            playing = s.Registered("DeezerRadioInfo");
+            s.Send(CPMRequestFactory.Get("SetSkipCurrentTrack", null));
+            var shuffled = await playing;
+            Assert.Equal("1", SpeakerSession.Value(shuffled, "shufflemode"));
+            Assert.Contains(SpeakerSession.Value(shuffled, "title"), new[] { "Paper Boats", "Slow River" });
+            s.Send(CPMRequestFactory.Get("SetToggleShuffle", 0));
+        }
+
+        [Fact]
+        public async Task Global_search_result_plays_by_its_media_id_and_its_album_opens()
+        {
+            // jobs 59/60: a found song is played by its service and media id (GlobalSearchBaseMenuItem.SetPlaySelectCommand),
+            // an album result opened with Browse lists that album's songs
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var found = s.Registered("RhapsodyGlobalSearch");
+            s.Send(RequestsFactoryTuneIn.GlobalSearchSong("rain", 0, 30));
+            var reply = await found;
+            var song = new GblSearchTrackListItem(reply.Descendants("song").Single(), null) { Category = SpeakerSession.Value(reply, "cpname") };
+
+            var playing = s.Registered("RhapsodyRadioInfo");
+            s.Send(CPMRequestFactory.Get("PlayById", song.Category, song.Mediaid));
+            Assert.Equal("Rain Song", SpeakerSession.Value(await playing, "title"));
+
+            var browsed = s.Registered("Browse");
+            s.Send(CPMRequestFactory.Get("Browse", song.Category, song.Mediaid, 0, 200, "album", 1451198837));
+            reply = await browsed;
+            Assert.Equal("album", SpeakerSession.Value(reply, "category"));
+            Assert.Equal(new[] { "Rain Song" }, reply.Descendants("song").Select(r => new GblSearchTrackListItem(r, null).Title));
+        }
+
+        [Fact]
         public async Task TuneIn_open_browse_folders_play_and_search_through_its_factory()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
