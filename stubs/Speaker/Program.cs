@@ -10,17 +10,18 @@ namespace SpeakerStandIn
         {
             if (args.Length < 1 || args[0].StartsWith("-"))
             {
-                Console.Error.WriteLine("usage: Speaker <ip> [--model NAME] [--mac MAC] [--data FILE]");
+                Console.Error.WriteLine("usage: Speaker <ip> [--model NAME] [--mac MAC] [--data FILE] [--hts IP,MAC,NAME]");
                 return 2;
             }
-            string model = SpeakerDevice.DefaultModel, mac = null, data = null;
+            string model = SpeakerDevice.DefaultModel, mac = null, data = null, hts = null;
             for (int i = 1; i + 1 < args.Length; i += 2)
             {
                 if (args[i] == "--model") model = args[i + 1];
                 else if (args[i] == "--mac") mac = args[i + 1];
                 else if (args[i] == "--data") data = args[i + 1];
+                else if (args[i] == "--hts") hts = args[i + 1];
             }
-            using (var speaker = new SpeakerDevice(args[0], model, mac, data))
+            using (var speaker = new SpeakerDevice(args[0], model, mac, data, hts))
             {
                 var quit = new ManualResetEventSlim();
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };

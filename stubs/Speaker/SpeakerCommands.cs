@@ -55,6 +55,8 @@ namespace SpeakerStandIn
         private TimeSpan _clock;             // speaker clock minus this machine's clock
         private readonly Dictionary<string, string> _ipTable = new Dictionary<string, string>();
         private readonly (string Name, string Lock)[] _aps = { ("HomeNet", "lock"), ("GuestNet", "unlock"), ("Office-5G", "lock") };
+        private string[] _hts;               // a home theatre on the speaker's AV link: ip, mac, name (none by default)
+        private readonly Dictionary<string, string> _htsState = new Dictionary<string, string> { ["volume"] = "10", ["mute"] = "off", ["grouptype"] = "N", ["groupmainip"] = "", ["groupmainmacaddr"] = "" };
 
         private void InitState()
         {
@@ -364,7 +366,27 @@ namespace SpeakerStandIn
                     if (r["uuid"] != null) _ipTable[r["uuid"]] = r["ip"];
                     a.Push("IpInfo", new XElement("iptablelist", _ipTable.Select(kv => new XElement("iptable", new XAttribute("uuid", kv.Key), E("ip", kv.Value)))));
                     break;
-                case "GetAvSourceAll": a.Reply("AvSourceAll", new XElement("avsourcelist")); break; // no AV devices around
+                case "GetAvSourceAll":
+                    a.Reply("AvSourceAll", new XElement("avsourcelist", _hts == null ? null : new XElement("avsource",
+                        E("avdeviceip", _hts[0]), E("avdevicetype", "bdhts"), E("avdevicemacaddr", _hts[1]), E("avdevicename", _hts[2]))));
+                    break;
+                case "GetHtsMainInfo":
+                case "SetHtsMultispkGroup":
+                case "SetHtsUngroup":
+                case "GetHtsVolume":
+                case "SetHtsVolume":
+                case "GetHtsMute":
+                case "SetHtsMute":
+                    string hm = r.Name.Substring(3), htsReply = hm == "HtsVolume" ? "HtsVolumeLevel" : hm == "HtsMute" ? "HtsMuteStatus" : hm;
+                    if (_hts == null || r["htsmacaddr"] != _hts[1]) { a.Ng(htsReply, "NO_SUCH_DEVICE"); break; }
+                    if (r.Name == "SetHtsVolume") _htsState["volume"] = Math.Clamp(r.Int("volume"), 0, 50).ToString();
+                    if (r.Name == "SetHtsMute") _htsState["mute"] = r["mute"] ?? "off";
+                    if (r.Name == "SetHtsMultispkGroup" || r.Name == "SetHtsUngroup")
+                        (_htsState["grouptype"], _htsState["groupmainip"], _htsState["groupmainmacaddr"]) = r.Name == "SetHtsUngroup" ? ("N", "", "") : ("S", r["mainspkip"], r["mainspkmacaddr"]);
+                    var htsContent = new object[] { E("htsmacaddr", _hts[1]),
+                        (hm == "HtsVolume" ? "volume" : hm == "HtsMute" ? "mute" : "grouptype groupmainip groupmainmacaddr").Split(' ').Select(k => E(k, _htsState[k])) };
+                    if (r.Name.StartsWith("Get")) a.Reply(htsReply, htsContent); else a.Push(htsReply, htsContent);
+                    break;
                 case "GetDmsList": a.Reply("DmsList", E("listtotalcount", 0), new XElement("dmslist")); break;
                 case "SetDms":
                     S["device_udn"] = r["device_udn"] ?? "";

@@ -26,7 +26,8 @@ namespace SpeakerStandIn
         private TcpListener _listener, _hubListener;
         private Timer _timer;
 
-        public SpeakerDevice(string ip, string model = DefaultModel, string mac = null, string dataFile = null)
+        /// <param name="hts">an AV source of type bdhts (home theatre) the speaker reports: "IP,MAC,NAME"</param>
+        public SpeakerDevice(string ip, string model = DefaultModel, string mac = null, string dataFile = null, string hts = null)
         {
             Ip = ip;
             Model = model ?? DefaultModel;
@@ -34,6 +35,7 @@ namespace SpeakerStandIn
             Mac = mac ?? "02:00:" + string.Join(":", IPAddress.Parse(ip).GetAddressBytes().Select(b => b.ToString("X2")));
             InitState();
             if (dataFile != null) _services = XElement.Load(dataFile).Elements("service").ToList();
+            if (hts != null) _hts = hts.Split(',');
         }
 
         public void Start()
