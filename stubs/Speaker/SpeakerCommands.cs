@@ -55,6 +55,8 @@ namespace SpeakerStandIn
         private TimeSpan _clock;             // speaker clock minus this machine's clock
         private readonly Dictionary<string, string> _ipTable = new Dictionary<string, string>();
         private readonly (string Name, string Lock)[] _aps = { ("HomeNet", "lock"), ("GuestNet", "unlock"), ("Office-5G", "lock") };
+        private string[] _hts;               // a home theatre on the speaker's AV link: ip, mac, name (none by default)
+        private readonly Dictionary<string, string> _htsState = new Dictionary<string, string> { ["volume"] = "10", ["mute"] = "off", ["grouptype"] = "N", ["groupmainip"] = "", ["groupmainmacaddr"] = "" };
 
         private void InitState()
         {
@@ -150,6 +152,12 @@ namespace SpeakerStandIn
                     foreach (var f in fields.Where(f => r[f[0]] != null)) S[f.Length > 1 ? f[1] : f[0]] = r[f[0]];
                 var content = fields.Select(f => E(f.Length > 2 ? f[2] : f[^1], S[f.Length > 1 ? f[1] : f[0]]));
                 if (pair[1] == r.Name) a.Push(pair[2], content); else a.Reply(pair[2], content);
+                if (r.Name == "SetAcmMode" && S["acmmode"] != "off")
+                {
+                    // a TV or disc player over ACM: the speaker reports it as a device, then a subdevice (the app waits for both)
+                    S["function"] = S["audiosourcetype"]; S["devicename"] = S["audiosourcename"]; S["connection"] = "on";
+                    foreach (var mode in new[] { "device", "subdevice" }) { S["submode"] = mode; a.Push("CurrentFunc", F("function submode connection devicename")); }
+                }
                 return true;
             }
             if (Accepted.Contains(r.Name)) { a.Reply(r.Name); return true; }
@@ -176,7 +184,7 @@ namespace SpeakerStandIn
                 case "SetTesttoneChVolMultich": a.Reply("TesttoneChVolMultich"); break;
                 case "SetFunc":
                     S["function"] = r["function"] ?? "wifi";
-                    S["submode"] = S["function"] != "wifi" ? "device" : _station != null ? "cp" : "dlna";
+                    S["submode"] = S["function"] != "wifi" ? S["function"] : _station != null ? "cp" : "dlna"; // device/subdevice only for TV/BD/HTS (SetAcmMode)
                     S["connection"] = S["function"] == "wifi" ? "on" : "off"; // nothing is plugged into the stand-in
                     a.Push("CurrentFunc", F("function submode connection devicename"));
                     break;
@@ -351,14 +359,34 @@ namespace SpeakerStandIn
                     break;
 
                 // software, network, media servers
-                case "SetManualSpeakerUpgrade": // no newer software: destination and current version are the same
-                    a.Push("ManualSpeakerUpgrade", E("event", r["event"]), E("destinationversion", S["version"]), E("currentversion", S["version"]), E("percentstatus", 0));
+                case "SetManualSpeakerUpgrade": // no newer software: destination and current version are the same, and no download under way (no percentstatus)
+                    a.Push("ManualSpeakerUpgrade", E("event", r["event"]), E("destinationversion", S["version"]), E("currentversion", S["version"]));
                     break;
                 case "SetIpInfo":
                     if (r["uuid"] != null) _ipTable[r["uuid"]] = r["ip"];
                     a.Push("IpInfo", new XElement("iptablelist", _ipTable.Select(kv => new XElement("iptable", new XAttribute("uuid", kv.Key), E("ip", kv.Value)))));
                     break;
-                case "GetAvSourceAll": a.Reply("AvSourceAll", new XElement("avsourcelist")); break; // no AV devices around
+                case "GetAvSourceAll":
+                    a.Reply("AvSourceAll", new XElement("avsourcelist", _hts == null ? null : new XElement("avsource",
+                        E("avdeviceip", _hts[0]), E("avdevicetype", "bdhts"), E("avdevicemacaddr", _hts[1]), E("avdevicename", _hts[2]))));
+                    break;
+                case "GetHtsMainInfo":
+                case "SetHtsMultispkGroup":
+                case "SetHtsUngroup":
+                case "GetHtsVolume":
+                case "SetHtsVolume":
+                case "GetHtsMute":
+                case "SetHtsMute":
+                    string hm = r.Name.Substring(3), htsReply = hm == "HtsVolume" ? "HtsVolumeLevel" : hm == "HtsMute" ? "HtsMuteStatus" : hm;
+                    if (_hts == null || r["htsmacaddr"] != _hts[1]) { a.Ng(htsReply, "NO_SUCH_DEVICE"); break; }
+                    if (r.Name == "SetHtsVolume") _htsState["volume"] = Math.Clamp(r.Int("volume"), 0, 50).ToString();
+                    if (r.Name == "SetHtsMute") _htsState["mute"] = r["mute"] ?? "off";
+                    if (r.Name == "SetHtsMultispkGroup" || r.Name == "SetHtsUngroup")
+                        (_htsState["grouptype"], _htsState["groupmainip"], _htsState["groupmainmacaddr"]) = r.Name == "SetHtsUngroup" ? ("N", "", "") : ("S", r["mainspkip"], r["mainspkmacaddr"]);
+                    var htsContent = new object[] { E("htsmacaddr", _hts[1]),
+                        (hm == "HtsVolume" ? "volume" : hm == "HtsMute" ? "mute" : "grouptype groupmainip groupmainmacaddr").Split(' ').Select(k => E(k, _htsState[k])) };
+                    if (r.Name.StartsWith("Get")) a.Reply(htsReply, htsContent); else a.Push(htsReply, htsContent);
+                    break;
                 case "GetDmsList": a.Reply("DmsList", E("listtotalcount", 0), new XElement("dmslist")); break;
                 case "SetDms":
                     S["device_udn"] = r["device_udn"] ?? "";
