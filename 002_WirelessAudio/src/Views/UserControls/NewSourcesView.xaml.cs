@@ -1,7 +1,7 @@
 /*
  * Code-behind for the sources list. It loads its markup, switches an expander's header between
  * More and Less as the expander opens and closes, and scrolls its scroll viewer directly by the
- * wheel delta.
+ * wheel delta; a service picked in its lists is run through the sources view model's DeviceCommand.
  */
 using System;
 using System.Windows;
@@ -61,6 +61,13 @@ namespace WirelessAudio.Views.UserControls
         private void Expand(object sender, RoutedEventArgs e)
         {
             ((sender as Expander)).Header = "Less";
+        }
+
+        // A service picked in the list (the binding has already made it CurrentService) is run
+        // like the Wi-Fi button: the speaker goes back to Wi-Fi, or the service is activated.
+        private void ServiceItem_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            ((ViewModels.SourcesViewModel)DataContext).DeviceCommand.Execute(null);
         }
 
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
