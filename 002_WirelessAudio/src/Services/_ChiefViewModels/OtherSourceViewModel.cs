@@ -1,6 +1,7 @@
 /*
  * Holds a pseudo-service entry for other music sources. It has no communicator and no service id.
- * It wraps a SourceSpeakerViewModel and exposes one lazily created select command.
+ * It wraps a SourceSpeakerViewModel and exposes one lazily created select command, which opens
+ * that speaker's input-source window.
  */
 using System.Windows.Input;
 
@@ -40,7 +41,7 @@ namespace WirelessAudio.Services._ChiefViewModels
         }
         private void OnCollapsed()
         {
-
+            _srcSpkVM.ShowSourceWindow();
         }
 
 
