@@ -32,11 +32,12 @@ namespace WirelessAudio.DMS.View
 
         /// <summary>
         /// Cancelling keeps the window object alive for later Show calls; Show on a closed window
-        /// throws, which would break MainViewModel's reference.
+        /// throws, which would break MainViewModel's reference. The main window's overlay goes with it.
         /// </summary>
         private void OnClosingHandler(object sender, CancelEventArgs e)
         {
             Hide();
+            PopUpFactory.TransparentWindowClose();
             e.Cancel = true;
         }
 

@@ -217,7 +217,7 @@ namespace WirelessAudio.DMS.ViewModels
 
         /// <summary>
         /// Rolls the model back first, then hides to the tray with InTray set to true. It restores
-        /// the main app window the same way the close handler does.
+        /// the main app window and removes its overlay the same way the close handler does.
         /// </summary>
         private void OnHideHandler(object arg)
         {
@@ -225,6 +225,7 @@ namespace WirelessAudio.DMS.ViewModels
             MainModel.Instance.RollBackChanges();
            
             HideMainWindowToTray();
+            PopUpFactory.TransparentWindowClose();
             if (Instance != null && Instance.MainAppInstance != null)
             {
                 Instance.MainAppInstance.Visibility = Visibility.Visible;
