@@ -32,7 +32,7 @@ namespace SpeakerStandIn
             Ip = ip;
             Model = model ?? DefaultModel;
             // default MAC: locally administered, from the address, so it stays the same between runs
-            Mac = mac ?? "02:00:" + string.Join(":", IPAddress.Parse(ip).GetAddressBytes().Select(b => b.ToString("X2")));
+            Mac = mac ?? "0200" + string.Concat(IPAddress.Parse(ip).GetAddressBytes().Select(b => b.ToString("X2")));  // no separators: the app makes file and XML names of it
             InitState();
             if (dataFile != null) _services = XElement.Load(dataFile).Elements("service").ToList();
             if (hts != null) _hts = hts.Split(',');

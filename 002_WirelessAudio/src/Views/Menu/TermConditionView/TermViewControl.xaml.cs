@@ -61,8 +61,8 @@ namespace WirelessAudio.Views.Menu.TermConditionView
             if (device != null)
             {
                 // The leading underscore keeps the name a valid XML element name when the MAC text
-                // starts with a digit; its colons are dropped, as an XML name can't hold them.
-                string element = "_" + device.MAC.Replace(":", "");
+                // starts with a digit.
+                string element = "_" + device.MAC.ToString();
                 IEnumerable<XElement> elementlist = UserSettingsSerializer.Instance.getTermElement().Elements();
 
                 foreach (var element2 in elementlist)
@@ -130,7 +130,7 @@ namespace WirelessAudio.Views.Menu.TermConditionView
                     device.Communicator.RequestsQueueManager.EnqueueRequest(sDisagree, ActionPriority.Normal, false);
                 }
 
-                string element = "_" + device.MAC.Replace(":", "");
+                string element = "_" + device.MAC.ToString();
                 IEnumerable<XElement> elementlist = UserSettingsSerializer.Instance.getTermElement().Elements();
 
                 foreach (var element2 in elementlist)
@@ -166,7 +166,7 @@ namespace WirelessAudio.Views.Menu.TermConditionView
             {
                 if (device != null)
                 {
-                    UserSettingsSerializer.Instance.getTermElement().SetElementValue("_" + device.MAC.Replace(":", ""), 1);
+                    UserSettingsSerializer.Instance.getTermElement().SetElementValue("_" + device.MAC.ToString(), 1);
                     UserSettingsSerializer.Instance.SaveTermElement();
                 }
             }

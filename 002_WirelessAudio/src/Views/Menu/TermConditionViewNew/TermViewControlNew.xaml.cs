@@ -104,8 +104,8 @@ namespace WirelessAudio.Views.Menu.TermConditionViewNew
                 if (speaker != null)
                 {
                     // XML element names cannot start with a digit, so the underscore prefix lets a
-                    // MAC that begins with one serve as a name; colons, which a name can't hold, are dropped.
-                    string macName = "_" + speaker.MAC.Replace(":", "");
+                    // MAC that begins with one serve as a name.
+                    string macName = "_" + speaker.MAC.ToString();
                     var fileXElementTerm = UserSettingsSerializer.Instance.getTermElement();
                     var succelements = fileXElementTerm.Elements();
                     foreach (var el in succelements)
@@ -174,7 +174,7 @@ namespace WirelessAudio.Views.Menu.TermConditionViewNew
                     {
                         // SetElementValue adds or replaces the child element, so agreeing twice
                         // leaves one element with value 1, not a duplicate.
-                        UserSettingsSerializer.Instance.getTermElement().SetElementValue("_" + speaker.MAC.Replace(":", ""), 1);
+                        UserSettingsSerializer.Instance.getTermElement().SetElementValue("_" + speaker.MAC.ToString(), 1);
                         UserSettingsSerializer.Instance.SaveTermElement();
                         speaker.Communicator.RequestsQueueManager.EnqueueRequest(sAgree, ActionPriority.Normal, false);
                     }
