@@ -139,6 +139,11 @@ namespace WirelessAudio.Services._ChiefViews {
             }
         }
 
+        private void Row_PreviewGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e) {
+            // A button in the row takes the click, so the row is selected here, before its command runs.
+            ((ListBoxItem)sender).IsSelected = true;
+        }
+
         private void CheckBox_Click(object sender, RoutedEventArgs e) {
             // The flag is static, so the first click on any check box in any menu item sets it for
             // all of them, and later clicks leave it true.
