@@ -65,6 +65,8 @@ namespace WirelessAudio.ViewModels
             CreateServiceBuyerList();
 
 			_communicator.SpeakerResponseEventProvider.OnDmsListResponse += OnDmsListResponse;
+			_communicator.SpeakerResponseEventProvider.OnDMSAddedEventResponse += OnDmsAddedOrDeleted;
+			_communicator.SpeakerResponseEventProvider.OnDMSDeletedEventResponse += OnDmsAddedOrDeleted;
 			_header = Common.Sources_MoreList_More;
 			OnPropertyChanged("Header");
 			_globalSearchService = new GlobalSearchViewModel(_communicator, true);
@@ -79,6 +81,11 @@ namespace WirelessAudio.ViewModels
         public void RegisterCommand(RelayCommand NotifyCommandfornotification)
         {
             _notifyCommand = NotifyCommandfornotification;
+        }
+        private void OnDmsAddedOrDeleted(XElement obj)
+        {
+            // A server came or went: the list is asked again and OnDmsListResponse updates the entries.
+            _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryDms.GetDmsList(0, 100), ActionPriority.Normal);
         }
         private void OnDmsListResponse(object obj)
 		{

@@ -120,6 +120,17 @@ namespace WirelessAudio.Services._ChiefViewModels
             SearchViewModel.SilentClear();
         }
 
+        /// <summary>
+        /// Gets the navigation service's back command, which returns to the current page's parent.
+        /// </summary>
+        public ICommand NavigateBackCommand
+        {
+            get
+            {
+                return _navigationService.NavigateBackCommand;
+            }
+        }
+
         public DeviceModel Model
         {
             get
