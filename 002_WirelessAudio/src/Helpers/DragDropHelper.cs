@@ -354,11 +354,13 @@ namespace WirelessAudio.Helpers
 				{
 					var command = objectDropCommand.GetValue(_targetControl.DataContext) as ICommand;
 					command.Execute(new object[] { index, _sourceControl.DataContext });
+					e.Handled = true;
 				}
 				else if (objectDropCommand != null && _sourceControl != null && _targetControl != null)
 				{
 					var command = objectDropCommand.GetValue(_targetControl.DataContext) as ICommand;
 					command.Execute(_sourceControl.DataContext);
+					e.Handled = true;
 				}
 			}
 
@@ -371,7 +373,6 @@ namespace WirelessAudio.Helpers
 
 			_sourceControl = null;
 			_targetControl = null;
-			e.Handled = true;
 		}
 	}
 }
