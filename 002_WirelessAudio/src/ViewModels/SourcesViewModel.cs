@@ -560,6 +560,9 @@ namespace WirelessAudio.ViewModels
 						case "SiriusXM":
 							iservice = new SiriusSourceViewModel(_communicator, Convert.ToInt32(cpId));
 							break;
+						case "Milk Music":
+							iservice = new MilkSourceViewModel(_communicator, Convert.ToInt32(cpId));
+							break;
 					}
 					if (iservice != null)
 					{
