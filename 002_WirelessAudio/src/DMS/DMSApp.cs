@@ -237,7 +237,7 @@ namespace WirelessAudio.DMS
 
                 firewallRule.InterfaceTypes = "All";
                 firewallRule.Name = "Multiroom";
-                firewallRule.ApplicationName = System.IO.Path.Combine(System.Environment.CurrentDirectory, "DMSSettings.exe");
+                firewallRule.ApplicationName = System.Reflection.Assembly.GetEntryAssembly().Location; // the media server runs inside this program
                 firewallRule.Protocol = (int)NetFwTypeLib.NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_TCP;
 
                 // Add the new firewall rule.
@@ -255,7 +255,7 @@ namespace WirelessAudio.DMS
 
                 firewallRule.InterfaceTypes = "All";
                 firewallRule.Name = "Multiroom";
-                firewallRule.ApplicationName = System.IO.Path.Combine(System.Environment.CurrentDirectory, "DMSSettings.exe");
+                firewallRule.ApplicationName = System.Reflection.Assembly.GetEntryAssembly().Location; // the media server runs inside this program
                 firewallRule.Protocol = (int)NetFwTypeLib.NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_UDP;
 
                 // Add the new firewall rule.
