@@ -68,7 +68,7 @@ namespace WirelessAudio.Views.SetupWizards.Patterns
             _pageMVs.Add(SlideTypes.Guide_SecondSlide, parameter => new BaseSlideViewModel(model, navigation));
             _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiInitTutorial, parameter => new BaseSlideViewModel(model, navigation));
             _pageMVs.Add(SlideTypes.MenuSingleSpeaker_WiFiTutorialSlideFive, parameter => new MenuWiFiTutorialSlideFiveViewModel(model, navigation, socketService, launcher));
-            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiAudioInitialSetup, parameter => new WiFiAudioInitialSetupViewModel(model, navigation));
+            _pageMVs.Add(SlideTypes.SingleSpeaker_WiFiAudioInitialSetup, parameter => new WiFiAudioInitialSetupViewModel(model, navigation, launcher));
             _pageMVs.Add(SlideTypes.Guide_ThirdSlide, parameter => new BaseSlideViewModel(model, navigation));
             _pageMVs.Add(SlideTypes.WiFiSetupFailed, 
                 parameter => new WifiSetupFailedViewModel(model, navigation, socketService, launcher));

@@ -1,7 +1,7 @@
 /*
  * View model for the initial setup page, exposing the two commands the page binds to. Connect now
- * moves the wizard to the select-setup slide through the base class's Navigate. The skip handler
- * has an empty body, so invoking skip leaves the wizard where it is.
+ * moves the wizard to the select-setup slide through the base class's Navigate. Skip closes the
+ * wizard as after an added speaker (on first run on to the media-server settings, else to the app).
  */
 using MVVM.Base;
 using WirelessAudio.PrimitivesMVVM;
@@ -12,9 +12,12 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
     public class WiFiAudioInitialSetupViewModel : BaseSlideViewModel
     {
 
-        public WiFiAudioInitialSetupViewModel(ViewModelBase connectionModel, INavigationService navigationService)
+        private readonly IWizardLauncher _launcher;
+
+        public WiFiAudioInitialSetupViewModel(ViewModelBase connectionModel, INavigationService navigationService, IWizardLauncher launcher)
             : base(connectionModel, navigationService)
         {
+            _launcher = launcher;
         }
 
         private ICommand _commandConnectNow;
@@ -46,7 +49,7 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
 
         private void OnExecuteCommandSkipNavigate(object obj)
         {
-           
+            _launcher.CloseCommand.Execute(EWizardNavigateRequest.SpeakerFound);
         }
     }
 }
