@@ -215,7 +215,7 @@ namespace WirelessAudio
                         if (speaker != null)
                         {
                             // Set PC Playlist service to speaker as playable service  
-                            var service = speaker.Sources.Services.FirstOrDefault(s => s.ServiceName == Common.Title_MyPC);
+                            var service = speaker.Sources.MyPcService;
                             if (service != null)
                             {
                                 speaker.Sources.CurrentService = service;

@@ -43,6 +43,16 @@ namespace WirelessAudio.Views.UserControls.Speaker
             textBox.SelectAll();
         }
 
+        // A chosen icon brings its default name, which is how Save knows to send that icon.
+        private void DefaultSpaekerInfolist_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var selectedItem = DefaultSpaekerInfolist.SelectedItem as SpeakerInfo;
+            if (selectedItem != null)
+            {
+                Box.Text = selectedItem.DefaultSpeakerName;
+            }
+        }
+
         public string SpeakerName
         {
             get { return (string)GetValue(SpeakerNameProperty); }
