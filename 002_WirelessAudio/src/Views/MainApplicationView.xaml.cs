@@ -93,6 +93,16 @@ namespace WirelessAudio.Views
         private void SourceDetailsContainerView_Loaded(object sender, RoutedEventArgs e)
         {
         }
+
+        private void ServiceList_DropDownOpened(object sender, System.EventArgs e)
+        {
+            ((MainApplicationViewModel)DataContext).DropDownOpenedCommand.Execute(null);
+        }
+
+        private void ServiceList_DropDownClosed(object sender, System.EventArgs e)
+        {
+            ((MainApplicationViewModel)DataContext).DropDownClosedCommand.Execute(null);
+        }
         #endregion
 
 
