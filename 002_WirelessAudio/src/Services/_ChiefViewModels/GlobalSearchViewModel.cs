@@ -308,6 +308,10 @@ namespace WirelessAudio.Services._ChiefViewModels {
 
 
 		public void EnqueueSearchQuery(List<IServiceBase> servicesToSearch) {
+			// The lists hold this search's services (the artist items query them again), not every earlier search's.
+			myPC.Clear();
+			nearbyDevices.Clear();
+			cpServices.Clear();
 			Thread th = new Thread(() => {
 				_timer.Elapsed += TimerElapsed;
 				_timer.Start();
