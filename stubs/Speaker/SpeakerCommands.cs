@@ -241,12 +241,12 @@ namespace SpeakerStandIn
                 case "SetPlaylistPlaybackControl":
                     var songs = Songs(r);
                     if (songs.Count == 0) { a.Ng("MusicInfo", "NO_CONTENT"); break; }
-                    // "last" appends (a playlist sent one song at a time); anything else replaces the queue and plays
-                    if (r["type"] == "last") _queue.AddRange(songs); else { _queue.Clear(); _queue.AddRange(songs); _index = Math.Clamp(r.Int("playindex"), 0, songs.Count - 1); }
+                    // each replaces the queue and plays; SetNewPlaylistPlaybackControl's type ("new": the one song is the list,
+                    // "last": a list's first song, the rest follows as AddSongsToMultiQueue) changes nothing here
+                    _queue.Clear(); _queue.AddRange(songs); _index = Math.Clamp(r.Int("playindex"), 0, songs.Count - 1);
                     foreach (var k in new[] { "playertype", "sourcename", "parentid" }) if (r[k] != null) S[k] = r[k];
                     _seq++;
-                    if (Track == null) _index = 0;
-                    if (r["type"] != "last") Play(a, r.Int("playtime"));
+                    Play(a, r.Int("playtime"));
                     break;
                 case "AddSongsToMultiQueue":
                     _queue.AddRange(Songs(r));

@@ -212,6 +212,29 @@ namespace WirelessAudio.Tests.Services
             Assert.Equal("play", SpeakerSession.Value(await status, "playstatus"));
         }
 
+        /// <summary>A checked My PC row as the list overload of SetNewPlaylistPlaybackControl reads it (dynamic).</summary>
+        public sealed class Song { public string ObjectID, Title, Thumbnail = "", Artist = "A"; }
+
+        [Fact]
+        public async Task MyPc_checked_songs_replace_the_queue_and_play_from_the_first()
+        {
+            // jobs 65/68/69/74: the first song comes with SetNewPlaylistPlaybackControl (type "last"), the rest
+            // follow as AddSongsToMultiQueue (MyPcBaseMenuItem.PlayCheckedExecute, then MyPcPlaylists.SetQueueList)
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var old = SpeakerSession.Next(h => s.Events.OnMusicInfoResponse += h, r => SpeakerSession.Value(r, "objectid") == "songs:0001");
+            s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, 1, "uuid:pc", "songs:0001", "PC", "Old", "", "A"));
+            await old;
+
+            var songs = new List<object> { new Song { ObjectID = "songs:0201", Title = "One" }, new Song { ObjectID = "songs:0202", Title = "Two" } };
+            var first = SpeakerSession.Next(h => s.Events.OnMusicInfoResponse += h, r => SpeakerSession.Value(r, "objectid") == "songs:0201");
+            s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, songs.Count, "uuid:pc", ref songs, "PC"));
+            Assert.Equal("One", SpeakerSession.Value(await first, "title"));
+
+            var added = SpeakerSession.Next(h => s.Events.OnAddSongsToMultiQueueResult += h);
+            s.Send(RequestsFactoryDms.SetQueuelist("uuid:pc", songs));
+            Assert.Equal("2", SpeakerSession.Value(await added, "totalcount"));   // the old song is gone
+        }
+
         [Fact]
         public async Task Search_across_two_services_groups_the_results_by_service()
         {
