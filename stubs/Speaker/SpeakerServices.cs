@@ -126,8 +126,10 @@ namespace SpeakerStandIn
                     var names = r.P.Where(p => p.Name == "cpnames").SelectMany(p => p.Items).ToList();
                     foreach (var x in _services.Where(x => names.Contains(A(x, "cpname"))))
                     {
+                        // rows other than songs without their artist/album fields: the app collects artist/album rows from anywhere in the reply
                         var rows = (x.Element("search")?.Elements("menuitem") ?? Enumerable.Empty<XElement>())
-                            .Where(m => ((string)m.Element("title") ?? "").ToLowerInvariant().Contains(gq)).Select(m => new XElement(type, m.Elements())).ToList();
+                            .Where(m => ((string)m.Element("title") ?? "").ToLowerInvariant().Contains(gq))
+                            .Select(m => new XElement(type, m.Elements().Where(e => type == "song" || e.Name != "artist" && e.Name != "album"))).ToList();
                         a.Reply("GlobalSearch", E("cpname", A(x, "cpname")), E("category", type), E(type + "s", rows.Count), rows);
                     }
                     return true;

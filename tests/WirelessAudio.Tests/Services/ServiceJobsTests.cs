@@ -155,6 +155,13 @@ namespace WirelessAudio.Tests.Services
             reply = await browsed;
             Assert.Equal("album", SpeakerSession.Value(reply, "category"));
             Assert.Equal(new[] { "Rain Song" }, reply.Descendants("song").Select(r => new GblSearchTrackListItem(r, null).Title));
+
+            // an artist search gives one row per hit: ProcessArtistListResponse takes every <artist> and <album> in the reply
+            found = s.Registered("RhapsodyGlobalSearch");
+            s.Send(RequestsFactoryTuneIn.GlobalSearchArtist("rain", 0, 30));
+            reply = await found;
+            Assert.Equal(new[] { "t3002" }, reply.Descendants("artist").Select(r => (string)r.Element("mediaid")));
+            Assert.Empty(reply.Descendants("album"));
         }
 
         [Fact]
