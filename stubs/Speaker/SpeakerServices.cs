@@ -84,10 +84,10 @@ namespace SpeakerStandIn
         // The items of a service, wherever they stand in its data, with the first of each contentid.
         private static IEnumerable<XElement> Items(XElement service) => service.Descendants("menuitem").GroupBy(m => (string)m.Element("contentid")).Select(g => g.First());
 
-        private void PlayStation(Answer a, XElement item)
+        private void PlayStation(Answer a, XElement item, string cp = null)
         {
             _station = item;
-            _stationCp = A(_cp, "cpname");
+            _stationCp = cp ?? A(_cp, "cpname");
             S["function"] = "wifi"; S["submode"] = "cp";
             SetStatus("play", 0);
             a.Push("RadioInfo", RadioInfo());
@@ -155,8 +155,11 @@ namespace SpeakerStandIn
                         songs.Skip(r.Int("startindex")).Take(r.Int("listcount", songs.Count)).Select(m => new XElement("song", m.Elements().Where(e => e.Name != "artist" && e.Name != "album"))));
                     return true;
             }
-            if (_cp == null) { a.Ng(r.Name, "NO_SERVICE_SELECTED"); return true; }
-            var cpname = E("cpname", A(_cp, "cpname"));
+            // Presets are TuneIn's (its factory builds these; the Favourites tab asks before TuneIn is selected): answered under TuneIn
+            // whatever service is active, a player's save/remove under the service of the station playing (TuneIn's or iHeartRadio's player).
+            bool preset = r.Name.Contains("Preset");
+            if (_cp == null && !preset) { a.Ng(r.Name, "NO_SERVICE_SELECTED"); return true; }
+            var cpname = E("cpname", preset ? (r.Name is "SetSavePreset" or "SetRemovePreset" ? _stationCp : null) ?? "TuneIn" : A(_cp, "cpname"));
             switch (r.Name)
             {
                 case "SetSignIn":
@@ -270,7 +273,13 @@ namespace SpeakerStandIn
                 case "SetPlayPreset":
                     item = _presets.FirstOrDefault(p => (string)p.Element("contentid") == r["presetindex"]);   // presetindex: the preset's contentid
                     if (item == null) { a.Ng("RadioInfo", "NO_SUCH_ITEM"); break; }
-                    PlayStation(a, item);
+                    PlayStation(a, item, "TuneIn");
+                    break;
+                case "SetMovePreset":   // the dragged preset (its contentid) takes the place of the one dropped on
+                    item = _presets.FirstOrDefault(p => (string)p.Element("contentid") == r["presetfromindex"]);
+                    int place = _presets.FindIndex(p => (string)p.Element("contentid") == r["presettoindex"]);
+                    if (item != null && place >= 0) { _presets.Remove(item); _presets.Insert(place, item); }
+                    a.Push("PresetList", cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))));
                     break;
                 default: return false;
             }

@@ -198,6 +198,41 @@ namespace WirelessAudio.Tests.Services
         }
 
         [Fact]
+        public async Task TuneIn_presets_answer_under_TuneIn_before_it_is_selected_and_with_another_service_active()
+        {
+            // job 46: the Favourites tab asks for the presets first; a fresh speaker has no service selected
+            using var speaker = new SpeakerStandIn.SpeakerDevice("127.0.0.3", dataFile: SpeakersFixture.DataFile);
+            speaker.Start();
+            using var s = new SpeakerSession("127.0.0.3");
+            var presets = s.Registered("TuneInPresetList");
+            s.Send(RequestsFactoryTuneIn.GetPresetList(0, 100));
+            Assert.Equal("0", SpeakerSession.Value(await presets, "listcount"));
+
+            var opened = s.Registered("TuneInRadioSelected");
+            s.Send(RequestsFactoryTuneIn.SetSelectRadio());
+            await opened;
+            var playing = s.Registered("TuneInRadioInfo");
+            s.Send(RequestsFactoryTuneIn.SetPlaySelect(101));
+            await playing;
+            var saved = s.Registered("TuneInSavePreset");
+            s.Send(RequestsFactoryTuneIn.SetSavePreset());
+            Assert.Equal("ok", SpeakerSession.Result(await saved));
+
+            var deezer = s.Registered("DeezerSelectCpService");
+            s.Send(CPMRequestFactory.Get("SetCpService", 3));
+            await deezer;
+            presets = s.Registered("TuneInPresetList");
+            s.Send(RequestsFactoryTuneIn.GetPresetList(0, 100));
+            Assert.Equal("101", SpeakerSession.Value(await presets, "contentid"));
+            playing = s.Registered("TuneInRadioInfo");
+            s.Send(RequestsFactoryTuneIn.SetPlayPreset(101, 0));
+            Assert.Equal("City Jazz 101.1", SpeakerSession.Value(await playing, "title"));
+            presets = s.Registered("TuneInPresetList");
+            s.Send(RequestsFactoryTuneIn.SetRemovePresetList(new[] { 101 }));
+            Assert.Equal("0", SpeakerSession.Value(await presets, "listcount"));
+        }
+
+        [Fact]
         public async Task MyPc_opens_and_plays_a_song_and_an_album_from_the_requests_of_the_dms_factory()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
