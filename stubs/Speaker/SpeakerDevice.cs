@@ -27,13 +27,15 @@ namespace SpeakerStandIn
         private Timer _timer;
 
         /// <param name="hts">an AV source of type bdhts (home theatre) the speaker reports: "IP,MAC,NAME"</param>
-        public SpeakerDevice(string ip, string model = DefaultModel, string mac = null, string dataFile = null, string hts = null)
+        /// <param name="buyer">the region code GetSpeakerBuyer answers (default XY); the app shows the services that region lists</param>
+        public SpeakerDevice(string ip, string model = DefaultModel, string mac = null, string dataFile = null, string hts = null, string buyer = null)
         {
             Ip = ip;
             Model = model ?? DefaultModel;
             // default MAC: locally administered, from the address, so it stays the same between runs
             Mac = mac ?? "0200" + string.Concat(IPAddress.Parse(ip).GetAddressBytes().Select(b => b.ToString("X2")));  // no separators: the app makes file and XML names of it
             InitState();
+            if (buyer != null) S["buyer"] = buyer;
             if (dataFile != null) _services = XElement.Load(dataFile).Elements("service").ToList();
             if (hts != null) _hts = hts.Split(',');
         }
