@@ -155,6 +155,13 @@ namespace WirelessAudio.Tests.Services
             reply = await browsed;
             Assert.Equal("album", SpeakerSession.Value(reply, "category"));
             Assert.Equal(new[] { "Rain Song" }, reply.Descendants("song").Select(r => new GblSearchTrackListItem(r, null).Title));
+
+            // an artist search gives one row per hit: ProcessArtistListResponse takes every <artist> and <album> in the reply
+            found = s.Registered("RhapsodyGlobalSearch");
+            s.Send(RequestsFactoryTuneIn.GlobalSearchArtist("rain", 0, 30));
+            reply = await found;
+            Assert.Equal(new[] { "t3002" }, reply.Descendants("artist").Select(r => (string)r.Element("mediaid")));
+            Assert.Empty(reply.Descendants("album"));
         }
 
         [Fact]
@@ -191,6 +198,41 @@ namespace WirelessAudio.Tests.Services
         }
 
         [Fact]
+        public async Task TuneIn_presets_answer_under_TuneIn_before_it_is_selected_and_with_another_service_active()
+        {
+            // job 46: the Favourites tab asks for the presets first; a fresh speaker has no service selected
+            using var speaker = new SpeakerStandIn.SpeakerDevice("127.0.0.3", dataFile: SpeakersFixture.DataFile);
+            speaker.Start();
+            using var s = new SpeakerSession("127.0.0.3");
+            var presets = s.Registered("TuneInPresetList");
+            s.Send(RequestsFactoryTuneIn.GetPresetList(0, 100));
+            Assert.Equal("0", SpeakerSession.Value(await presets, "listcount"));
+
+            var opened = s.Registered("TuneInRadioSelected");
+            s.Send(RequestsFactoryTuneIn.SetSelectRadio());
+            await opened;
+            var playing = s.Registered("TuneInRadioInfo");
+            s.Send(RequestsFactoryTuneIn.SetPlaySelect(101));
+            await playing;
+            var saved = s.Registered("TuneInSavePreset");
+            s.Send(RequestsFactoryTuneIn.SetSavePreset());
+            Assert.Equal("ok", SpeakerSession.Result(await saved));
+
+            var deezer = s.Registered("DeezerSelectCpService");
+            s.Send(CPMRequestFactory.Get("SetCpService", 3));
+            await deezer;
+            presets = s.Registered("TuneInPresetList");
+            s.Send(RequestsFactoryTuneIn.GetPresetList(0, 100));
+            Assert.Equal("101", SpeakerSession.Value(await presets, "contentid"));
+            playing = s.Registered("TuneInRadioInfo");
+            s.Send(RequestsFactoryTuneIn.SetPlayPreset(101, 0));
+            Assert.Equal("City Jazz 101.1", SpeakerSession.Value(await playing, "title"));
+            presets = s.Registered("TuneInPresetList");
+            s.Send(RequestsFactoryTuneIn.SetRemovePresetList(new[] { 101 }));
+            Assert.Equal("0", SpeakerSession.Value(await presets, "listcount"));
+        }
+
+        [Fact]
         public async Task MyPc_opens_and_plays_a_song_and_an_album_from_the_requests_of_the_dms_factory()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
@@ -210,6 +252,29 @@ namespace WirelessAudio.Tests.Services
             var status = SpeakerSession.Next(h => s.Events.OnPlayStatusResponseUic += h);
             s.Send(RequestsFactoryUic.GetPlayStatus());
             Assert.Equal("play", SpeakerSession.Value(await status, "playstatus"));
+        }
+
+        /// <summary>A checked My PC row as the list overload of SetNewPlaylistPlaybackControl reads it (dynamic).</summary>
+        public sealed class Song { public string ObjectID, Title, Thumbnail = "", Artist = "A"; }
+
+        [Fact]
+        public async Task MyPc_checked_songs_replace_the_queue_and_play_from_the_first()
+        {
+            // jobs 65/68/69/74: the first song comes with SetNewPlaylistPlaybackControl (type "last"), the rest
+            // follow as AddSongsToMultiQueue (MyPcBaseMenuItem.PlayCheckedExecute, then MyPcPlaylists.SetQueueList)
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var old = SpeakerSession.Next(h => s.Events.OnMusicInfoResponse += h, r => SpeakerSession.Value(r, "objectid") == "songs:0001");
+            s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, 1, "uuid:pc", "songs:0001", "PC", "Old", "", "A"));
+            await old;
+
+            var songs = new List<object> { new Song { ObjectID = "songs:0201", Title = "One" }, new Song { ObjectID = "songs:0202", Title = "Two" } };
+            var first = SpeakerSession.Next(h => s.Events.OnMusicInfoResponse += h, r => SpeakerSession.Value(r, "objectid") == "songs:0201");
+            s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0, songs.Count, "uuid:pc", ref songs, "PC"));
+            Assert.Equal("One", SpeakerSession.Value(await first, "title"));
+
+            var added = SpeakerSession.Next(h => s.Events.OnAddSongsToMultiQueueResult += h);
+            s.Send(RequestsFactoryDms.SetQueuelist("uuid:pc", songs));
+            Assert.Equal("2", SpeakerSession.Value(await added, "totalcount"));   // the old song is gone
         }
 
         [Fact]
