@@ -603,7 +603,7 @@ namespace WirelessAudio.ViewModels
                 ServiceList.RemoveAt(i);
             }
 
-            if (_speakerListViewModel.CurrentSpeaker != null)
+            if (_speakerListViewModel.CurrentSpeaker is BaseSpeakerViewModel)
             {
                 BaseSpeakerViewModel curSpeaker = _speakerListViewModel.CurrentSpeaker as BaseSpeakerViewModel;
                 List<IServiceBase> services =

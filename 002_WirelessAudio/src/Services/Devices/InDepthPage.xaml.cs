@@ -20,6 +20,12 @@ namespace WirelessAudio.Services.Devices
             songList.AddHandler(Thumb.DragDeltaEvent, _dragHandler, true);
         }
 
+        // A click on a row's button or check box selects the row too, so Play and Play folder see it.
+        private void Row_Select(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            ((ListViewItem)sender).IsSelected = true;
+        }
+
         private void Thumb_DragDelta(object sender, DragDeltaEventArgs e)
         {
             //to make sure thumb was dragged - keep it in mind to resize other stuffs
