@@ -297,6 +297,7 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         private void ExecuteEqualizerCommand(object parameter)
         {
+            SendRequest(CPMRequestFactory.AddEqualizer(), ActionPriority.Normal);
         }
     }
 }
