@@ -1118,6 +1118,14 @@ namespace WirelessAudio.ViewModels
             }
         }
 
+        private ICommand _showSetupGuideCommand;
+
+        // The wizard from its default first slide: the automatic search, hub detection and the setup guide.
+        public ICommand ShowSetupGuideCommand
+        {
+            get { return _showSetupGuideCommand ?? (_showSetupGuideCommand = new RelayCommand(e => WizardLauncher.Show(), null)); }
+        }
+
         public ICommand MinimizeCommand
         {
             get { return _minimizeCommand ?? (_minimizeCommand = new Command(OnMinimize)); }
