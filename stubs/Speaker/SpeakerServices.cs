@@ -81,6 +81,11 @@ namespace SpeakerStandIn
             E("shufflemode", A(Playing, "shufflemode") == "1" ? 1 : 0), E("repeatmode", Request.ToInt(A(Playing, "repeatmode"))), E("likestatus", _liked.Contains(Liked) ? 1 : 0),
             E("presetindex", _presets.Any(p => (string)p.Element("contentid") == (string)_station.Element("contentid")) ? (string)_station.Element("contentid") : "-1") };
 
+        private object[] PresetList(XElement cpname) => new object[] { cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))) };
+
+        // A result row without its artist/album fields: the app collects <artist>/<album> rows from anywhere in the reply.
+        private static XElement Row(string name, XElement item) => new XElement(name, item.Elements().Where(e => e.Name != "artist" && e.Name != "album"));
+
         // The items of a service, wherever they stand in its data, with the first of each contentid.
         private static IEnumerable<XElement> Items(XElement service) => service.Descendants("menuitem").GroupBy(m => (string)m.Element("contentid")).Select(g => g.First());
 
@@ -126,10 +131,10 @@ namespace SpeakerStandIn
                     var names = r.P.Where(p => p.Name == "cpnames").SelectMany(p => p.Items).ToList();
                     foreach (var x in _services.Where(x => names.Contains(A(x, "cpname"))))
                     {
-                        // rows other than songs without their artist/album fields: the app collects artist/album rows from anywhere in the reply
+                        // song rows keep their artist/album fields, other rows don't (Row)
                         var rows = (x.Element("search")?.Elements("menuitem") ?? Enumerable.Empty<XElement>())
                             .Where(m => ((string)m.Element("title") ?? "").ToLowerInvariant().Contains(gq))
-                            .Select(m => new XElement(type, m.Elements().Where(e => type == "song" || e.Name != "artist" && e.Name != "album"))).ToList();
+                            .Select(m => type == "song" ? new XElement(type, m.Elements()) : Row(type, m)).ToList();
                         a.Reply("GlobalSearch", E("cpname", A(x, "cpname")), E("category", type), E(type + "s", rows.Count), rows);
                     }
                     return true;
@@ -148,11 +153,10 @@ namespace SpeakerStandIn
                     string by = r["type"] == "artist" ? "artist" : "album", value = (string)item.Element(by);
                     if (value == null) { a.Ng("Browse", "NO_SUCH_ITEM"); return true; }   // a station: no artist or album to open
                     _path.Clear();
-                    _path.Add(new XElement("list", new XAttribute("id", r["contentid"]), new XAttribute("title", value ?? ""), Items(s).Where(m => (string)m.Element(by) == value).Select(m => new XElement(m))));
+                    _path.Add(new XElement("list", new XAttribute("id", r["contentid"]), new XAttribute("title", value), Items(s).Where(m => (string)m.Element(by) == value).Select(m => new XElement(m))));
                     var songs = Level().ToList();
-                    // song rows without their artist/album fields: the app collects <artist>/<album> rows from anywhere in the reply
                     a.Reply("Browse", E("cpname", A(s, "cpname")), E("category", r["type"]), E("startindex", r.Int("startindex")), E("totallistcount", songs.Count),
-                        songs.Skip(r.Int("startindex")).Take(r.Int("listcount", songs.Count)).Select(m => new XElement("song", m.Elements().Where(e => e.Name != "artist" && e.Name != "album"))));
+                        songs.Skip(r.Int("startindex")).Take(r.Int("listcount", songs.Count)).Select(m => Row("song", m)));
                     return true;
             }
             // Presets are TuneIn's (its factory builds these; the Favourites tab asks before TuneIn is selected): answered under TuneIn
@@ -257,7 +261,7 @@ namespace SpeakerStandIn
                     a.Reply("DeleteStatus", cpname);
                     break;
                 case "GetPresetList":
-                    a.Reply("PresetList", cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))));
+                    a.Reply("PresetList", PresetList(cpname));
                     break;
                 case "SetSavePreset":
                     if (_station == null) { a.Ng("SavePreset", "NOT_PLAYING"); break; }
@@ -268,7 +272,7 @@ namespace SpeakerStandIn
                 case "SetRemovePresetList":
                     var gone = r.P.SelectMany(p => p.Items.Count > 0 ? p.Items : new List<string> { p.Value }).ToList();
                     _presets.RemoveAll(p => gone.Contains((string)p.Element("mediaid")) || gone.Contains((string)p.Element("contentid"))); // the app names presets by contentid (presetindex) or mediaid
-                    a.Push("PresetList", cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))));
+                    a.Push("PresetList", PresetList(cpname));
                     break;
                 case "SetPlayPreset":
                     item = _presets.FirstOrDefault(p => (string)p.Element("contentid") == r["presetindex"]);   // presetindex: the preset's contentid
@@ -279,7 +283,7 @@ namespace SpeakerStandIn
                     item = _presets.FirstOrDefault(p => (string)p.Element("contentid") == r["presetfromindex"]);
                     int place = _presets.FindIndex(p => (string)p.Element("contentid") == r["presettoindex"]);
                     if (item != null && place >= 0) { _presets.Remove(item); _presets.Insert(place, item); }
-                    a.Push("PresetList", cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))));
+                    a.Push("PresetList", PresetList(cpname));
                     break;
                 default: return false;
             }
