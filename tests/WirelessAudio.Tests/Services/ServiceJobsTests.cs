@@ -66,11 +66,9 @@ namespace WirelessAudio.Tests.Services
             Assert.Equal("Morning Light", new TrackListItem(Rows(await found).Single(), null).Title);
         }
 
-        [Fact]
-        public async Task Service_queue_plays_a_track_of_it_and_deletes_one()
+        /// <summary>Opens Deezer, its Charts tab, and plays the tab's first track: the service's queue is that tab.</summary>
+        private static async Task PlayFirstDeezerChartsTrack(SpeakerSession s)
         {
-            // job 29: the speaker's queue for a service is read into the track items BasePlaylistViewModel builds
-            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var opened = s.Registered("DeezerSelectCpService");
             s.Send(CPMRequestFactory.Get("SetCpService", 3));
             await opened;
@@ -80,6 +78,14 @@ namespace WirelessAudio.Tests.Services
             var playing = s.Registered("DeezerRadioInfo");
             s.Send(CPMRequestFactory.Get("SetPlaySelect", 1001));
             await playing;
+        }
+
+        [Fact]
+        public async Task Service_queue_plays_a_track_of_it_and_deletes_one()
+        {
+            // job 29: the speaker's queue for a service is read into the track items BasePlaylistViewModel builds
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            await PlayFirstDeezerChartsTrack(s);
 
             var queue = s.Registered("DeezerRadioPlayList");
             s.Send(CPMRequestFactory.Get("GetCpPlayerPlaylist", 0, 30));
@@ -88,7 +94,7 @@ namespace WirelessAudio.Tests.Services
             var tracks = Rows(reply).Select(r => new TrackListItem(r, null, null, null)).ToList();
             Assert.Equal(3, tracks.Count);
 
-            playing = s.Registered("DeezerRadioInfo");
+            var playing = s.Registered("DeezerRadioInfo");
             s.Send(CPMRequestFactory.Get("SetPlayCpPlaylistTrack", tracks[2].ContentID));
             Assert.Equal("Slow River", SpeakerSession.Value(await playing, "title"));
 
@@ -106,17 +112,9 @@ namespace WirelessAudio.Tests.Services
             // job 28: the player's next/previous/shuffle (BasePlayerViewModel) move within the service's queue;
             // each track comes back as RadioInfo, an end of the queue as a SkipInfo error the player shows
             using var s = new SpeakerSession(SpeakersFixture.SecondIp);
-            var opened = s.Registered("DeezerSelectCpService");
-            s.Send(CPMRequestFactory.Get("SetCpService", 3));
-            await opened;
-            var list = s.Registered("DeezerRadioList");
-            s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "1", 0, 30));
-            await list;
-            var playing = s.Registered("DeezerRadioInfo");
-            s.Send(CPMRequestFactory.Get("SetPlaySelect", 1001));
-            await playing;
+            await PlayFirstDeezerChartsTrack(s);
 
-            playing = s.Registered("DeezerRadioInfo");
+            var playing = s.Registered("DeezerRadioInfo");
             s.Send(CPMRequestFactory.Get("SetSkipCurrentTrack", null));
             Assert.Equal("Paper Boats", SpeakerSession.Value(await playing, "title"));
             playing = s.Registered("DeezerRadioInfo");
