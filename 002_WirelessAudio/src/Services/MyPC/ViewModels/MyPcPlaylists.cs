@@ -803,6 +803,9 @@ namespace WirelessAudio.Services.MyPC.ViewModels
 
         private void HideQueueFunction()
         {
+            // the pane beside the sources shows while the current speaker's Queue toggle is on
+            var speaker = (Application.Current.FindResource("SpeakerLocator") as SpeakerLocator).CurrentSpeaker as BaseSpeakerViewModel;
+            if (speaker != null) speaker.IsToggleChecked = false;
         }
 
         #endregion
@@ -1587,7 +1590,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                 }
                 if (_favoritePlaylist != null)
                 {
-                    _favoritePlaylist.SetFocuSong(((MyPcBaseMusicListItem)songs[0]).ObjectID, true);
+                    _favoritePlaylist.SetFocuSong(_favoritePlaylist.SongList.First(e => e.IsSelected).ObjectID, true);
                 }
                 if (src is BaseSpeakerViewModel && (src as BaseSpeakerViewModel).Player != null)
                 {
