@@ -521,6 +521,15 @@ namespace WirelessAudio.Services.MyPC.Models
   
             if (active != null && this._songList != null && this._songList.Count > 0)
             {
+                if (clickedItem == null)
+                {
+                    PlayListQueue(true);
+                }
+                //Add Song to Queue Playlist before the play, which replaces the speaker's queue
+                if (MyPcPlaylists.Instance.SelectedPlaylist != null)
+                {
+                    MyPcPlaylists.Instance.AddSongsToPlay(MyPcPlaylists.Instance.SelectedPlaylist.SongList.Where(a=>a.IsSelected).ToList(), null);
+                }
 
                 List<object> newList = new List<object>();
                 newList = SongList.ToList<object>();
@@ -531,15 +540,6 @@ namespace WirelessAudio.Services.MyPC.Models
                 // get the queue object list
                
                 MyPcPlaylists.Instance.SetQueueList(newList, DmsHelper.DmsUid);
-                if (clickedItem == null)
-                {
-                    PlayListQueue(true);
-                }
-                //Add Song to Queue Playlist
-                if (MyPcPlaylists.Instance.SelectedPlaylist != null)
-                {
-                    MyPcPlaylists.Instance.AddSongsToPlay(MyPcPlaylists.Instance.SelectedPlaylist.SongList.Where(a=>a.IsSelected).ToList(), null);
-                }
                 PlayListQueue(false);
             }
 
