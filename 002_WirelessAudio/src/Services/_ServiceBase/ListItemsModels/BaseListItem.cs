@@ -65,7 +65,7 @@ namespace WirelessAudio.Services._ServiceBase.ListItemsModels
         }
 
         /// <summary>
-        /// Id of the item at its service; only the global-search rows carry one.
+        /// Id of the item at its service; only the global-search and play-queue rows carry one.
         /// </summary>
         public virtual string Mediaid
         {

@@ -11,6 +11,7 @@ namespace WirelessAudio.Services._ServiceBase.ListItemsModels
 		private string _album = string.Empty;
 		private string _contentid = string.Empty;
 		private string _contentidAddOne = string.Empty;
+		private string _mediaid = string.Empty;
 
 		public TrackListItem(XElement item, ICommand itemSelectCommand, ICommand CheckOneCommand = null, ICommand rightClickPlayCommand = null)
 			: base(item, itemSelectCommand)
@@ -20,6 +21,7 @@ namespace WirelessAudio.Services._ServiceBase.ListItemsModels
 			_album = XmlServiceHelper.GetElementValue(item, "album");
 			_contentid = XmlServiceHelper.GetElementValue(item, "contentid");
 			_description = XmlServiceHelper.GetElementValue(item, "description");
+			_mediaid = XmlServiceHelper.GetElementValue(item, "mediaid");
 			var logvalue = int.Parse(_contentid) + 1;
 			_contentidAddOne = logvalue.ToString();
 		}
@@ -67,6 +69,11 @@ namespace WirelessAudio.Services._ServiceBase.ListItemsModels
 		public string ContentidAddOne
 		{
 			get { return _contentidAddOne; }
+		}
+
+		public override string Mediaid
+		{
+			get { return _mediaid; }
 		}
 
 		public string Description
