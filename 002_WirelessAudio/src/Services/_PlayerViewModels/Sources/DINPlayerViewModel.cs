@@ -40,6 +40,7 @@ namespace WirelessAudio.Services._PlayerViewModels.Sources
             if (data != null)
             {
                 DeviceName = XmlServiceHelper.GetElementValue(data, "devicename");
+                DeviceConnected = !string.IsNullOrEmpty(DeviceName);
                 PlayStatus = XmlServiceHelper.GetElementValue(data, "connection") == "on" ? PlayStatuses.play : PlayStatuses.pause;
             }
         }
