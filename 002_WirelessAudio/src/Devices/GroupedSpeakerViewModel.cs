@@ -111,12 +111,13 @@ namespace WirelessAudio.Devices
 
         public bool SyncVolume(int volume, ISpeakerCommunicator comm)
         {
+            foreach (var speaker in SyncSpeaker.Where(s => s.Communicator == comm))
+                _mainspkmaxvol = speaker.VolumeViewModel.MaxVolumeLevel;
+
             foreach (var speaker in SyncSpeaker)
             {
                 if (speaker.Communicator == comm)
                 {
-                    _mainspkmaxvol = speaker.VolumeViewModel.MaxVolumeLevel;
-
                     speaker.VolumeViewModel.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.SetVolume(volume), ActionPriority.Normal, true);
                 }
                 else
