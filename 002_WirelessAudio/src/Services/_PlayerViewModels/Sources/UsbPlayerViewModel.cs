@@ -307,9 +307,8 @@ namespace WirelessAudio.Services._PlayerViewModels.Sources
 
         private void ExecuteSetShuffleModeCommand(object parameter)
         {
-            // ShuffleMode is not changed in this class, so the toggle starts from whatever value
-            // it last held. Turning shuffle on sends "random" through the repeat-mode request, and
-            // turning it off sends "off".
+            // ShuffleMode follows the speaker's repeat mode (OnUsbRepeatMode). Turning shuffle on
+            // sends "random" through the repeat-mode request, and turning it off sends "off".
             bool shuffleTemp = !ShuffleMode;
             SendRequestUic(RequestsFactoryUic.SetUsbRepeatMode(ParseShuffleMode(shuffleTemp)));
         }
@@ -405,6 +404,7 @@ namespace WirelessAudio.Services._PlayerViewModels.Sources
                 RepeatMode = 2;
             else if (repeateMode == Models.Enums.RepeateMode.all.ToString())
                 RepeatMode = 3;
+            ShuffleMode = RepeatMode == 1;
 
         }
 
