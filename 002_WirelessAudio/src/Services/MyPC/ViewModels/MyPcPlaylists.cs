@@ -1023,7 +1023,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                                 {
                                     (service as MyPcSourceViewModel).SendRequest(RequestsFactoryDms.RemoveSongFromMultiQueue(int.Parse(QueuePlaylist.SesquenceCount), 1, removeList), ActionPriority.Normal);
                                     QueuePlaylist.SongList.Remove(song as MyPcBaseMusicListItem);
-                                    break;
+                                    return; // the speaker has one queue: the media servers after My PC send no second delete
                                 }
                                 else
                                 {
