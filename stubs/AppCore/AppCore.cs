@@ -15,7 +15,7 @@ namespace AppCoreSpace
     /// Finds speakers and hubs: no UPnP host can be reached, so each host named in the appSettings key
     /// SpeakerHosts (';'-separated, default 127.0.0.1) is asked GetMainInfo on the speaker port 55001,
     /// at once on Start, on every Refresh and every SpeakerPollInterval ms (default 10000) in between.
-    /// A host that answers is reported with the MAC and model of its reply; one that then misses two
+    /// A host that answers is reported, at each poll, with the MAC and model of its reply; one that then misses two
     /// polls in a row is reported undiscovered. Events are raised on pool threads, never on the caller's.
     /// </summary>
     public class AppCore : IDisposable
@@ -119,7 +119,8 @@ namespace AppCoreSpace
                 if (found != null)
                 {
                     _misses[host] = 0;
-                    if (known != null && known.MAC == found.MAC && known.ModelName == found.ModelName) return;
+                    // The same device answers again: reported again, as every answer to a search is.
+                    if (known != null && known.MAC == found.MAC && known.ModelName == found.ModelName) known = null;
                     _devices[host] = found;
                 }
                 else
