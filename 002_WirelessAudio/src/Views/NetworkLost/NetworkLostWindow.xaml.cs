@@ -69,6 +69,8 @@ namespace WirelessAudio.Views.NetworkLost
             {
                 Hide();
             }));
+            // Alt+F4 hides it like its X: a closed window could not be shown at the next network loss.
+            Closing += (s, e) => { e.Cancel = true; Hide(); };
 
             // Starts signalled if there is no network at construction, so starting offline can
             // show the notice without waiting for a change event.
