@@ -1705,7 +1705,7 @@ namespace WirelessAudio.ViewModels
             {
                 return _deviceIDCommand ??
                                        (_deviceIDCommand = new RelayCommand((e =>
-                                           DeviceIDExecute()), (p => CurrentSpeaker != null)));
+                                           DeviceIDExecute(e as IDevice ?? CurrentSpeaker)), (p => (p as IDevice ?? CurrentSpeaker) != null)));
             }
         }
         public ICommand ShowGroupViewCommand
@@ -1820,14 +1820,14 @@ namespace WirelessAudio.ViewModels
         }
 
         /// <summary>
-        /// Executed when Device ID is clicked in the speaker list
+        /// Executed when Device ID is clicked in the speaker list: the hovered speaker's, else the current one's
         /// </summary>
-        private void DeviceIDExecute()
+        private void DeviceIDExecute(IDevice speaker)
         {
-            if (CurrentSpeaker.SpeakerMAC != null)
+            if (speaker.SpeakerMAC != null)
             {
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Menu_Settings_Support_DeviceID,
-                    CurrentSpeaker.SpeakerMAC), EPopUpActions.Ok);
+                    speaker.SpeakerMAC), EPopUpActions.Ok);
             }
         }
 
