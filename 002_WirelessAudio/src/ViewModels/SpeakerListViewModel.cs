@@ -1496,7 +1496,7 @@ namespace WirelessAudio.ViewModels
                             _speakers.Add(htsDevice);
                         }
                         //makes HTS be reacheable
-                        GetHtsMainInfo(macaddr);
+                        GetHtsMainInfo(macaddr, XmlServiceHelper.GetElementValue(parameter, "speakerip"));
                     }
                 }
             };
@@ -1543,7 +1543,7 @@ namespace WirelessAudio.ViewModels
                     }
                     CommandManager.InvalidateRequerySuggested();
                     //makes HTS be reacheable
-                    GetHtsMainInfo(macaddr);
+                    GetHtsMainInfo(macaddr, XmlServiceHelper.GetElementValue(parameter, "speakerip"));
                 }
             };
 
@@ -1629,32 +1629,14 @@ namespace WirelessAudio.ViewModels
 
         void OnHtsMultispkGroup(XElement e)
         {
-            Action wpfAction = () =>
-                {
-                    if (XmlServiceHelper.GetElementAttrValue(e, "response", "result") == "ok")
-                    {
-                        var grouptype = XmlServiceHelper.GetElementValue(e, "grouptype");
-                        var htsMac = XmlServiceHelper.GetElementValue(e, "htsmacaddr");
-                        var masterIp = XmlServiceHelper.GetElementValue(e, "groupmainip");
-                        var masterMac = XmlServiceHelper.GetElementValue(e, "groupmainmacaddr");
-
-                        var htsDevice = _allSpeakers.FirstOrDefault(o => o.SpeakerMAC == htsMac);
-                        if (htsDevice != null)
-                        {
-                            if (grouptype == "S")
-                            {
-                                htsDevice.MasterSpeakerIp = masterIp;
-                                htsDevice.MasterSpeakerMac = masterMac;
-                            }
-                        }
-                    }
-                };
-            DispatcherWrapper.STASyncInvoke(wpfAction);
+            // The reply carries HtsMainInfo's fields: the home theatre (in _speakers) joins the group it names.
+            OnHtsMainInfo(e);
         }
 
-        void GetHtsMainInfo(string htsmacaddr)
+        void GetHtsMainInfo(string htsmacaddr, string speakerIp)
         {
-            var device = _allSpeakers.FirstOrDefault();
+            // Only the speaker the home theatre is connected to (the AvSource reply's) knows it.
+            var device = _allSpeakers.FirstOrDefault(o => o.Communicator != null && o.Communicator.Ip == speakerIp);
             if (device == null)
             {
                 return;
