@@ -140,9 +140,10 @@ namespace WirelessAudio.Devices
 
                 if (speakersToGroup.Any())//Here the grouping part is handled
                 {
-                    WirelessAudio.Helpers.PopUpFactory.TransparentWindowOverlay();
                     if (speakersToGroup.Any(o => string.IsNullOrEmpty(o.MasterSpeakerIp)))
                     {
+                        // Covers the window until the MultispkGroup reply; with no new member nothing is sent.
+                        WirelessAudio.Helpers.PopUpFactory.TransparentWindowOverlay();
                         var masterSourceType = groupedSpeakerViewModel.Master as BaseSpeakerViewModel;
                         if (masterSourceType == null)
                             return;
