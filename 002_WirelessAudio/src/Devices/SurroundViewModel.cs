@@ -1187,6 +1187,8 @@ namespace WirelessAudio.Devices
                         {
                             _oldSpakers.Add(item.Speaker);
                             ScrollTextVisibility(item);
+                            // The channel and its communicator take the speaker's level now from the reply.
+                            item.Speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetChVolMultich());
                         }
                         item.BeginEdit();
                         if (item.Speaker is BaseSpeakerViewModel && item.IsMaster)

@@ -13,7 +13,7 @@ namespace WirelessAudio.Controllers.Communicators
     /// <summary>
     /// The communicator of one found speaker, built from HttpSocketImpl (transport), RequestsQueueManager
     /// (send queue) and SpeakerResponseEventProvider (reply events). Each reply is routed by its
-    /// &lt;method&gt;: first to the speaker's own data (MainInfo, SpkName, Feature), then to the event of
+    /// &lt;method&gt;: first to the speaker's own data (MainInfo, SpkName, Feature, ChVolMultich), then to the event of
     /// that name, then to the commands registered under cpname + method and under method.
     /// Replies that name another speaker's IP are dropped.
     /// </summary>
@@ -36,6 +36,7 @@ namespace WirelessAudio.Controllers.Communicators
         private MainInfoModel _mainInfoModel = new MainInfoModel(null);
         private TizenSpeakerFeatureModel _tizenSpeakerFeatureModel;
         private string _speakerName = "";
+        private int _channelVolume;
 
         public event Action<string> ServiceChanged;
         public event Action<int> ServiceShuffle;
@@ -110,13 +111,10 @@ namespace WirelessAudio.Controllers.Communicators
             get { return _tizenSpeakerFeatureModel; }
         }
 
+        /// <summary>The surround channel level: MainInfo's, then that of each ChVolMultich reply.</summary>
         public int ChannelVolume
         {
-            get
-            {
-                int volume;
-                return int.TryParse(_mainInfoModel.ChannelVolume, out volume) ? volume : 0;
-            }
+            get { return _channelVolume; }
         }
 
         public void Register(string key, ICommand command)
@@ -159,7 +157,12 @@ namespace WirelessAudio.Controllers.Communicators
             {
                 case "MainInfo":
                     _mainInfoModel = new MainInfoModel(root);
+                    int.TryParse(_mainInfoModel.ChannelVolume, out _channelVolume);
                     _mainInfoLoadedHandle.Set();
+                    break;
+                case "ChVolMultich":
+                    if (isOk)
+                        _channelVolume = root.GetIntValue("channelvolume");
                     break;
                 case "SpkName":
                     _speakerName = root.GetElementValue("spkname");
