@@ -34,7 +34,8 @@ namespace WirelessAudio.Devices.HUBDevice
             _communicator = communicator;
             _speakerMac = communicator.DeviceInfo.MAC;
             SpeakerIp = communicator.DeviceInfo.IP;
-            
+            // The Wi-Fi band page and the multiroom overview list a hub by this name.
+            SpeakerName = SpeakerMAC;
         }
 
         public void GetWifiBand()
