@@ -36,6 +36,7 @@ namespace WirelessAudio.Devices.HUBDevice
             SpeakerIp = communicator.DeviceInfo.IP;
             // The Wi-Fi band page and the multiroom overview list a hub by this name.
             SpeakerName = SpeakerMAC;
+            
         }
 
         public void GetWifiBand()
