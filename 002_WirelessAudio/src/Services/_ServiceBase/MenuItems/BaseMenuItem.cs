@@ -328,7 +328,7 @@ namespace WirelessAudio.Services._ServiceBase.MenuItems
             {
                 string xml = root.ToString();
                 if (_listItems.Contains(_loadingItem)) _listItems.Remove(_loadingItem);
-                _itemsLoaded = 0;
+                if (XmlServiceHelper.GetIntValue(root, "startindex") == 0) _itemsLoaded = 0;
                 Category = XmlServiceHelper.GetElementValue(root, "category");
                 IsNotRoot = XmlServiceHelper.GetElementAttrValue(root, "category", "isroot") == "0";
                 var startIdx = XmlServiceHelper.GetIntValue(root, "startindex");
@@ -358,7 +358,7 @@ namespace WirelessAudio.Services._ServiceBase.MenuItems
 		{
 			string xml = root.ToString();
 			if (_listItems.Contains(_loadingItem)) _listItems.Remove(_loadingItem);
-		    _itemsLoaded = 0;
+		    if (XmlServiceHelper.GetIntValue(root, "startindex") == 0) _itemsLoaded = 0;
 			Category = XmlServiceHelper.GetElementValue(root, "category");
             IsNotRoot = XmlServiceHelper.GetElementAttrValue(root, "category", "isroot") == "0";
 			var startIdx = XmlServiceHelper.GetIntValue(root, "startindex");
