@@ -301,7 +301,7 @@ namespace WirelessAudio.Services._ServiceBase
         {
             if (root != null)
             {
-                IsSignIn = XmlServiceHelper.GetElementValue(root, "signinstatus") == "1";
+                IsSignIn = _isSignIn = XmlServiceHelper.GetElementValue(root, "signinstatus") == "1";
                 if (XmlServiceHelper.GetElementValue(root, "cpname") == "Milk Music")
                 {
                     IsSignIn = true;
