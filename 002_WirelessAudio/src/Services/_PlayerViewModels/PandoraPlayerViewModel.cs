@@ -570,12 +570,9 @@ namespace WirelessAudio.Services._PlayerViewModels
             }
         }
 
-        /// <summary>
-        /// Writes the field only: no request is queued and no change notice is raised.
-        /// </summary>
         private void ExecuteLikeCommand(object parameter)
         {
-            this._likeStatus = true;
+            this.LikeStatus = true;
         }
 
         public ICommand DislikeCommand
@@ -588,7 +585,7 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         private void ExecuteDislikeCommand(object parameter)
         {
-            this._likeStatus = false;
+            this.LikeStatus = false;
         }
 
         public bool IsPlayListVisible
