@@ -224,6 +224,9 @@ namespace WirelessAudio.Services._ChiefViewModels
 
         private void GenreStationsResponse(object p)
         {
+            var root = p as XElement;
+            if (root != null && IsPositiveResponse(root) && CurrentServiceItem != null)
+                CurrentServiceItem.ProcessListResponce(root);
             IsBusy = false;
         }
 
@@ -674,6 +677,8 @@ namespace WirelessAudio.Services._ChiefViewModels
 
         private void BrowseGenresExecute()
         {
+            IsBusy = true;
+            SendRequest(RequestFactoryiHeartRadio.GetGenreStations(), ActionPriority.Normal);
         }
 
         private void BrowseMainExecute()
@@ -776,8 +781,14 @@ namespace WirelessAudio.Services._ChiefViewModels
 
         private void DeleteSelectedStationsExecute()
         {
-            List<int> stationIDs = new List<int>();
+            List<int> stationIDs = CurrentServiceItem == null ? new List<int>() : CurrentServiceItem.ListItems.Where(i => i.IsSelected).Select(i => i.ContentID).ToList();
             int stationCount = stationIDs.Count;
+            if (stationCount > 0)
+            {
+                IsBusy = true;
+                SendRequest(RequestFactoryiHeartRadio.SetDeleteStations(stationIDs.ToArray()), ActionPriority.Normal);
+                SendRequest(RequestFactoryiHeartRadio.GetCurrentRadioList(0, this._itemsPerPage), ActionPriority.Normal);
+            }
             AllItemsChecked = false;
         }
 

@@ -279,7 +279,7 @@ namespace WirelessAudio.Services._PlayerViewModels
             if (IsFavorite)
                 SendRequest(RequestsFactoryTuneIn.SetSavePreset());
             else
-                SendRequest(RequestsFactoryTuneIn.SetRemovePreset(_serviceName));
+                SendRequest(RequestsFactoryTuneIn.SetRemovePreset(_mediaId));
         }
 
         public ICommand EqualizerCommand
