@@ -285,9 +285,60 @@ namespace SpeakerStandIn
                     if (item != null && place >= 0) { _presets.Remove(item); _presets.Insert(place, item); }
                     a.Push("PresetList", PresetList(cpname));
                     break;
+                case "GetGenreStations": // the service's list titled "Genres", wherever it stands, becomes the browse level
+                    item = _cp.Descendants("list").FirstOrDefault(l => A(l, "title") == "Genres");
+                    if (item == null) { a.Ng("GenreStations", "NO_SUCH_ITEM"); break; }
+                    _path.Clear(); _path.AddRange(item.AncestorsAndSelf("list").Reverse());
+                    List(a, r, "GenreStations", A(_path[0], "title"), A(item, "title"), Level());
+                    break;
+                case "SetDeleteStation": // the stations of the list shown that are named go
+                    var stations = r.P.SelectMany(p => p.Items.Count > 0 ? p.Items : new List<string> { p.Value }).ToList();
+                    (_path.Count == 0 ? _cp : _path[^1]).Elements("menuitem").Where(m => stations.Contains((string)m.Element("contentid"))).Remove();
+                    a.Reply("DeleteStationStatus", cpname);
+                    break;
+                // The user's playlists (7digital, Anghami): the lists in the service's "Playlists" list.
+                case "GetMyPlaylists": List(a, r, "UserPlaylists", "Playlists", "Playlists", Playlists.Elements("list")); break;
+                case "CreatePlaylist":
+                    Playlists.Add(item = new XElement("list", new XAttribute("id", NextId()), new XAttribute("title", r["playlistname"] ?? ""), new XAttribute("type", 7)));
+                    AddTo(item, r);
+                    a.Reply("PlaylistCreated", cpname);
+                    break;
+                case "AddToPlaylist":
+                case "AddToPlaylistCurrentPlaying":
+                    item = Playlists.Elements("list").FirstOrDefault(l => A(l, "id") == r["playlistid"]);
+                    if (item == null) { a.Ng("PlaylistAdded", "NO_SUCH_ITEM"); break; }
+                    AddTo(item, r);
+                    a.Reply("PlaylistAdded", cpname);
+                    break;
+                case "DeletePlaylist":    // playlists by id
+                case "RemoveFromPlaylist": // items of the playlist shown
+                    var drop = r.P.SelectMany(p => p.Items).ToList();
+                    (r.Name == "DeletePlaylist" ? Playlists.Elements("list") : Level()).Where(e => drop.Contains(e.Name == "list" ? A(e, "id") : (string)e.Element("contentid"))).Remove();
+                    a.Reply(r.Name == "DeletePlaylist" ? "PlaylistDeleted" : "PlaylistRemoved", cpname);
+                    break;
                 default: return false;
             }
             return true;
+        }
+
+        private XElement Playlists
+        {
+            get
+            {
+                var list = _cp.Elements("list").FirstOrDefault(l => A(l, "title") == "Playlists");
+                if (list == null) _cp.Add(list = new XElement("list", new XAttribute("id", NextId()), new XAttribute("title", "Playlists")));
+                return list;
+            }
+        }
+
+        private int NextId() => _cp.Descendants("list").Select(l => Request.ToInt(A(l, "id"))).Concat(_cp.Descendants("contentid").Select(c => Request.ToInt(c.Value))).DefaultIfEmpty(0).Max() + 1;
+
+        // The items named (selectitemids) from the service's data, and the item playing when the request asks for it.
+        private void AddTo(XElement playlist, Request r)
+        {
+            var ids = r.P.SelectMany(p => p.Items).ToList();
+            playlist.Add(Items(_cp).Where(m => ids.Contains((string)m.Element("contentid"))).Select(m => new XElement(m)));
+            if ((r.Name == "AddToPlaylistCurrentPlaying" || r["currentplaying"] == "1") && _station != null) playlist.Add(new XElement(_station));
         }
     }
 }

@@ -117,7 +117,7 @@ namespace WirelessAudio.Services._ServiceBase
         {
             if (_requests.ContainsKey(key))
             {
-                if (args != null)
+                if (args != null && args.Length > 0)
                     return string.Format(_requests[key], args);
                 else
                     return _requests[key];
