@@ -325,7 +325,7 @@ namespace SpeakerStandIn
         {
             get
             {
-                var list = _cp.Elements("list").FirstOrDefault(l => A(l, "title") == "Playlists");
+                var list = _cp.Descendants("list").FirstOrDefault(l => A(l, "title") == "Playlists");
                 if (list == null) _cp.Add(list = new XElement("list", new XAttribute("id", NextId()), new XAttribute("title", "Playlists")));
                 return list;
             }
