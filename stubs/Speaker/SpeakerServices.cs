@@ -65,7 +65,7 @@ namespace SpeakerStandIn
         {
             var all = items.Select(Item).ToList();
             var page = all.Skip(r.Int("startindex")).Take(r.Int("listcount", all.Count)).ToList();
-            a.Reply(method, E("cpname", A(_cp, "cpname")), E("root", root), new XElement("category", new XAttribute("isroot", _path.Count <= 1 ? 1 : 0), category),
+            a.Reply(method, E("cpname", A(_cp, "cpname")), E("root", root), new XElement("category", new XAttribute("isroot", _path.Count <= 1 || A(_path[^1], "isroot") == "1" ? 1 : 0), category),
                 E("startindex", r.Int("startindex")), E("listcount", page.Count), E("totallistcount", all.Count), new XElement("menulist", page));
         }
 
