@@ -57,6 +57,7 @@ namespace WirelessAudio.Models
         private string _stationUrl = string.Empty;
         private XElement _info;
         private bool _isSpeakerSelect;
+        private bool _stationRequested;
         private ICommand _editAlarmCommand;
         private ICommand _deleteAlarmCommand;
         private ICommand _incAmPmCommand;
@@ -654,6 +655,7 @@ namespace WirelessAudio.Models
                                    if (Speaker != TargetSpeaker)
                                    {
                                        Speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.DelAlarm(Id), ActionPriority.Normal);
+                                       Speaker.Alarms[Id] = false;
                                        Speaker = TargetSpeaker;
                                        Id = Math.Max(0, Speaker.Alarms.FindIndex(a => a == false));
                                    }
@@ -661,16 +663,15 @@ namespace WirelessAudio.Models
                                        Hour += 12;
                                    if (StationUrl != string.Empty)
                                    {
-                                       IsActive = true;
                                        if (!TargetSpeaker.IsGrouped && TargetSpeaker.Communicator.RequestsQueueManager != null)
                                            TargetSpeaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.SetAlarmInfo(this), ActionPriority.Normal);
                                    }
                                    else
                                    {
-                                       IsActive = true;
                                        if (TargetSpeaker.Communicator.RequestsQueueManager != null && !TargetSpeaker.IsGrouped)
                                            TargetSpeaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.SetAlarmInfoSound(this), ActionPriority.Normal);
                                    }
+                                   IsActive = true;
                                    window.Close();
 
                                }
@@ -731,6 +732,7 @@ namespace WirelessAudio.Models
                            _sourecWindow.DataContext = tuneIn;
 
                            _sourecWindow.ShowDialog();
+                           tuneIn.SelectRadioCommand = null;
 
                        }));
             }
@@ -746,6 +748,7 @@ namespace WirelessAudio.Models
                            (_sourecWindow.DataContext as TuneInBrowserViewModel).SelectRadioCommand = null;
                            _sourecWindow.Close();
 
+                           _stationRequested = true;
                            _speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetStationData((p as RadioStation).Id), ActionPriority.Normal);
                        }));
             }
@@ -800,6 +803,8 @@ namespace WirelessAudio.Models
 
         private void OnStationData(XElement p)
         {
+            if (!_stationRequested) return;
+            _stationRequested = false;
             Title = XmlServiceHelper.GetElementValue(p, "title");
             Description = XmlServiceHelper.GetElementValue(p, "description");
             Thumbnail = XmlServiceHelper.GetElementValue(p, "thumbnail");
@@ -850,6 +855,7 @@ namespace WirelessAudio.Models
             Description = XmlServiceHelper.GetElementValue(p, "description");
             Thumbnail = XmlServiceHelper.GetElementValue(p, "thumbnail");
             StationUrl = XmlServiceHelper.GetElementValue(p, "stationurl");
+            if (p.Attribute("alarm") != null) { _isActive = p.Attribute("alarm").Value == "on"; OnPropertyChanged("IsActive"); }
             var week = Convert.ToString(Convert.ToInt32(XmlServiceHelper.GetElementValue(p, "week").Substring(2), 16), 2).PadLeft(7, '0');
 
             Sunday = week[0] == '1';

@@ -166,9 +166,9 @@ namespace WirelessAudio.ViewModels
                         {
                             alarm = new AlarmModel(spk, _editAlarmCommand, false, DeleteButtonEnableCommand) { Id = id };
                             _alarms.Add(alarm);
-                            spk.Alarms[alarm.Id] = true;
                         }
                     }
+                    if (alarm != null) alarm.Speaker.Alarms[id] = true;
                     alarm?.LoadInfo(p);
                 }
                 else

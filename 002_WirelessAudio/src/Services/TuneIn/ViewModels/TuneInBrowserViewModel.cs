@@ -210,7 +210,7 @@ namespace WirelessAudio.Services.TuneIn.ViewModels
                     _radioStations.Add(new FolderTuneInItem(radioStationItem, GetSelectRadioListCommand));
                     break;
                 case RadioStationMenuItemType:
-                    _radioStations.Add(new RadioStation(radioStationItem, SelectRadioCommand != null ? SelectRadioCommand : PlayCommand));
+                    _radioStations.Add(new RadioStation(radioStationItem, new RelayCommand(p => (SelectRadioCommand != null ? SelectRadioCommand : PlayCommand).Execute(p))));
                     break;
                 default:
                     return;
