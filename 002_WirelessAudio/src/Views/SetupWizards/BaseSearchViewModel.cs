@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
@@ -23,6 +24,7 @@ namespace WirelessAudio.Views.SetupWizards
     public class BaseSearchViewModel : BaseSlideViewModel, IDisposable
     {
         private object _lock = new object();
+        private List<string> _knownMacs = new List<string>();
       
         #region Constructor(s)
         public BaseSearchViewModel(ViewModelBase connectionModel, INavigationService navigationService,
@@ -111,6 +113,7 @@ namespace WirelessAudio.Views.SetupWizards
         {          
             IsConnectVisibile = true;
             PopUpFactory.TransparentWindowOverlay(EPopUpActions.None);
+            _knownMacs = SpeakerListViewModel.getInstance().AllSpeakers.Where(s => s != null).Select(s => s.MAC).ToList();
 
             AppCore.StartUPnPDeviceDiscovery();
 
@@ -144,7 +147,7 @@ namespace WirelessAudio.Views.SetupWizards
                    {
                        if (device.MAC != null)
                        {
-                           if (device.MAC.Equals(AddedSpeakerKey))
+                           if (!_knownMacs.Contains(device.MAC))
                            {
                                ObservableCollection<IDevice> speakers;
                                lock (_lock)

@@ -18,11 +18,13 @@ namespace WirelessAudio.Views.SetupWizards.AddSpeaker
 
         public override void SuccessAction()
         {
+            System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(PopUpFactory.TransparentWindowClose));
             _launcher.CloseCommand.Execute(EWizardNavigateRequest.GoToApp);
         }
 
         public override void FailedAction()
         {
+            System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(PopUpFactory.TransparentWindowClose));
             PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.HTS_SID_FAILED, Common.InitialWizard_Connection_Failed), EPopUpActions.Ok, () =>
             {
                 Navigate(SlideTypes.AddSpeaker_InstructionsSlide);

@@ -27,11 +27,13 @@ namespace WirelessAudio.Views.SetupWizards.Setup
 
         public override void SuccessAction()
         {
+            Application.Current.Dispatcher.Invoke(new System.Action(PopUpFactory.TransparentWindowClose));
             CommandNavigate.Execute(SlideTypes.WiFiSetupCompleted);
         }
 
         public override void FailedAction()
         {
+            Application.Current.Dispatcher.Invoke(new System.Action(PopUpFactory.TransparentWindowClose));
             if (ConnectionModel.ConnectionType == EConnectionType.Wired)
                 PopUpFactory.CreateMessagePopUp(new PopUpModel(Resources.Common.HTS_SID_FAILED, Resources.Common.InitialWizard_Connection_Failed),
                     EPopUpActions.Ok, () =>
