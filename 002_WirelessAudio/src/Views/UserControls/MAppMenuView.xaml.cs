@@ -15,5 +15,13 @@ namespace WirelessAudio.Views.UserControls
         {
             InitializeComponent();
         }
+
+        private AboutWindow.AboutWindow _aboutWindow;
+
+        // The about window hides on Close, so the one instance is shown again.
+        private void OnAbout(object sender, RoutedEventArgs e)
+        {
+            (_aboutWindow ?? (_aboutWindow = new AboutWindow.AboutWindow())).Show();
+        }
     }
 }
