@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using System.Xml.Linq;
+using WirelessAudio.Controllers.Communicators;
+using WirelessAudio.Controllers.Communicators.UicCpm;
+using WirelessAudio.PrimitivesMVVM;
+using WirelessAudio.Services._ServiceBase;
+using WirelessAudio.Services._ServiceBase.MenuItems;
+using WirelessAudio.Services.TuneIn.Models;
+using WirelessAudio.Services.TuneIn.ViewModels;
+using WirelessAudio.Tests.Communication;
+using WirelessAudio.Tests.Speaker;
+using Xunit;
+
+namespace WirelessAudio.Tests.Alarms
+{
+    /// <summary>
+    /// The alarm's station picker (AlarmModel.EditRadioCommand) lends its command to the TuneIn
+    /// browser of the speaker's TuneIn source, and takes it back when the picker window closes.
+    /// </summary>
+    [Collection("Speakers")]
+    public class AlarmStationPickerTests
+    {
+        /// <summary>The TuneIn source as the browser uses it: requests go to the speaker, list replies come back.</summary>
+        private sealed class TuneInOnSpeaker : IServiceBase
+        {
+            private readonly SpeakerSession _session;
+            public TuneInOnSpeaker(SpeakerSession session) { _session = session; }
+            public void SendRequest(string request, ActionPriority priority = ActionPriority.Normal, bool filterSameRequests = false) => _session.Communicator.RequestsQueueManager.EnqueueRequest(request, priority, filterSameRequests);
+            public void RegisterCallBack(string key, ICommand command) => _session.Communicator.Register("TuneIn" + key, command);
+            public void UnRegisterCallBack(string key) { }
+            public bool IsBusy { get; set; }
+            public bool IsDefault => false;
+            public bool IsSignIn { get; set; }
+            public bool IsTemporaryActive => false;
+            public string ServiceName => "TuneIn";
+            public string ServiceTitle => "TuneIn";
+            public string ServiceIcon => string.Empty;
+            public int Index { get; set; }
+            public bool MypcNearByDev { get; set; }
+            public bool HasQueueList => false;
+            public BaseMenuItem CurrentServiceItem { get; set; }
+            public ICommand ServiceSignInCommand => null;
+            public ICommand ActivateCommand => null;
+        }
+
+        [Fact]
+        public async Task A_station_listed_for_the_picker_plays_in_the_browser_once_the_picker_is_closed()
+        {
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var tuneIn = new TuneInOnSpeaker(s);
+            var browser = new TuneInBrowserViewModel(tuneIn, "Browse");
+            tuneIn.RegisterCallBack("RadioList", new RelayCommand(p => browser.ProcessListResponce((XElement)p)));
+            var selected = s.Registered("TuneInRadioSelected");
+            tuneIn.SendRequest(RequestsFactoryTuneIn.SetSelectRadio());
+            await selected;
+
+            object picked = null;
+            browser.SelectRadioCommand = new RelayCommand(p => picked = p);    // the picker opens on the browser
+            browser.Activate(true);
+            Assert.True(SpinWait.SpinUntil(() => browser.RadioStations.OfType<FolderTuneInItem>().Any(), SpeakerSession.Timeout));
+            browser.SelecteRadioStation = browser.RadioStations.First(f => f.StationName == "Local Radio");
+            browser.GetSelectRadioListCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => browser.RadioStations.OfType<RadioStation>().Any(), SpeakerSession.Timeout));
+            var station = browser.RadioStations.OfType<RadioStation>().First();
+
+            station.ItemSelectCommand.Execute(station);                         // chosen while the picker is open
+            Assert.Same(station, picked);
+
+            picked = null;
+            browser.SelectRadioCommand = null;                                  // the picker closed
+            var playing = s.Registered("TuneInRadioInfo");
+            station.ItemSelectCommand.Execute(station);                         // clicked in TuneIn's own Browse tab
+            Assert.Equal(station.StationName, SpeakerSession.Value(await playing, "title"));
+            Assert.Null(picked);
+        }
+    }
+}
