@@ -24,7 +24,8 @@ namespace WirelessAudio.Views.SetupWizards
     public class BaseSearchViewModel : BaseSlideViewModel, IDisposable
     {
         private object _lock = new object();
-        private List<string> _knownMacs = new List<string>();
+        // The speakers listed when the search page opens: a speaker found besides them (or the one a Wi-Fi setup added) is the new one.
+        private readonly List<string> _knownMacs = SpeakerListViewModel.getInstance().AllSpeakers.Where(s => s != null).Select(s => s.MAC).ToList();
       
         #region Constructor(s)
         public BaseSearchViewModel(ViewModelBase connectionModel, INavigationService navigationService,
@@ -113,7 +114,6 @@ namespace WirelessAudio.Views.SetupWizards
         {          
             IsConnectVisibile = true;
             PopUpFactory.TransparentWindowOverlay(EPopUpActions.None);
-            _knownMacs = SpeakerListViewModel.getInstance().AllSpeakers.Where(s => s != null).Select(s => s.MAC).ToList();
 
             AppCore.StartUPnPDeviceDiscovery();
 
@@ -147,7 +147,7 @@ namespace WirelessAudio.Views.SetupWizards
                    {
                        if (device.MAC != null)
                        {
-                           if (!_knownMacs.Contains(device.MAC))
+                           if (device.MAC.Equals(AddedSpeakerKey) || !_knownMacs.Contains(device.MAC))
                            {
                                ObservableCollection<IDevice> speakers;
                                lock (_lock)
