@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
@@ -23,6 +24,8 @@ namespace WirelessAudio.Views.SetupWizards
     public class BaseSearchViewModel : BaseSlideViewModel, IDisposable
     {
         private object _lock = new object();
+        // The speakers listed when the search page opens: a speaker found besides them (or the one a Wi-Fi setup added) is the new one.
+        private readonly List<string> _knownMacs = SpeakerListViewModel.getInstance().AllSpeakers.Where(s => s != null).Select(s => s.MAC).ToList();
       
         #region Constructor(s)
         public BaseSearchViewModel(ViewModelBase connectionModel, INavigationService navigationService,
@@ -144,7 +147,7 @@ namespace WirelessAudio.Views.SetupWizards
                    {
                        if (device.MAC != null)
                        {
-                           if (device.MAC.Equals(AddedSpeakerKey))
+                           if (device.MAC.Equals(AddedSpeakerKey) || !_knownMacs.Contains(device.MAC))
                            {
                                ObservableCollection<IDevice> speakers;
                                lock (_lock)
