@@ -366,6 +366,9 @@ namespace WirelessAudio.ViewModels
                     {
                         if (_selectedSpeaker.Communicator != null)
                         {
+                            // The page's equalizer listens before the replies come: GetEQMode's gives the bass/treble/balance/DRC that Close puts back.
+                            var equalizer = (_selectedSpeaker as BaseSpeakerViewModel)?.Equalizer;
+                            _selectedSpeaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetEQMode(), ActionPriority.Normal, false);
                             _selectedSpeaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.Get7BandEQList(), ActionPriority.Normal, false);
                             _selectedSpeaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetCurrentEQMode(), ActionPriority.Normal, false);
                         }
