@@ -401,7 +401,7 @@ namespace WirelessAudio.Devices
                 OnPropertyChanged("InitialLEDStatus");
             }
         }
-        protected bool _initialLedStatus;
+        public bool _initialLedStatus;
         bool _ledStatus = false;
 
         public bool LedStatus
@@ -441,7 +441,6 @@ namespace WirelessAudio.Devices
         private void OnLedStatusResponse(XElement parameter)
         {
             _ledStatus = (XmlServiceHelper.GetElementValue(parameter, "led") == "on") ? true : false;
-            _initialLedStatus = _ledStatus;
             OnPropertyChanged("LedStatus");
         }
 
@@ -1700,7 +1699,6 @@ namespace WirelessAudio.Devices
         private void OnAudioUIResponse(XElement parameter)
         {
             _soundFeedbackStatus = (XmlServiceHelper.GetElementValue(parameter, "audioui") == "on") ? true : false;
-            _IntialFeedBackStatus = _soundFeedbackStatus;
             OnPropertyChanged("SoundFeedbackStatus");
         }
 

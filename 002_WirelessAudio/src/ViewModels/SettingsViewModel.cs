@@ -103,6 +103,16 @@ namespace WirelessAudio.ViewModels
                     }
                 }
 
+                if (_settingsState == SpeakeSettingsState.FrontLed || _settingsState == SpeakeSettingsState.SoundFeedback)
+                {
+                    // Cancel puts back what each speaker had when the page opened (the speaker's echo of a change doesn't move it).
+                    foreach (var speaker in _speakers.OfType<BaseSpeakerViewModel>())
+                    {
+                        speaker._initialLedStatus = speaker.LedStatus;
+                        speaker._IntialFeedBackStatus = speaker.SoundFeedbackStatus;
+                    }
+                }
+
                 var value = Application.Current.FindResource("SpeakerLocator") as SpeakerLocator;
                 if (value != null)
                 {
