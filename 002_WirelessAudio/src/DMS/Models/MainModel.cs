@@ -105,6 +105,7 @@ namespace WirelessAudio.DMS.Models
             }
 
             ContentType = appInfo.ContentType;
+            AutoStart = appInfo.AutoStart;
 
             appInfo.ResumeSave();
 
