@@ -103,6 +103,16 @@ namespace WirelessAudio.ViewModels
                     }
                 }
 
+                if (_settingsState == SpeakeSettingsState.FrontLed || _settingsState == SpeakeSettingsState.SoundFeedback)
+                {
+                    // Cancel puts back what each speaker had when the page opened (the speaker's echo of a change doesn't move it).
+                    foreach (var speaker in _speakers.OfType<BaseSpeakerViewModel>())
+                    {
+                        speaker._initialLedStatus = speaker.LedStatus;
+                        speaker._IntialFeedBackStatus = speaker.SoundFeedbackStatus;
+                    }
+                }
+
                 var value = Application.Current.FindResource("SpeakerLocator") as SpeakerLocator;
                 if (value != null)
                 {
@@ -366,6 +376,9 @@ namespace WirelessAudio.ViewModels
                     {
                         if (_selectedSpeaker.Communicator != null)
                         {
+                            // The page's equalizer listens before the replies come: GetEQMode's gives the bass/treble/balance/DRC that Close puts back.
+                            var equalizer = (_selectedSpeaker as BaseSpeakerViewModel)?.Equalizer;
+                            _selectedSpeaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetEQMode(), ActionPriority.Normal, false);
                             _selectedSpeaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.Get7BandEQList(), ActionPriority.Normal, false);
                             _selectedSpeaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetCurrentEQMode(), ActionPriority.Normal, false);
                         }
