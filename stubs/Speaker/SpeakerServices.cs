@@ -114,8 +114,9 @@ namespace SpeakerStandIn
                     return true;
                 case "SetCpService":
                 case "SetSelectRadio":
-                    s = _services.FirstOrDefault(x => r.Name == "SetSelectRadio" ? A(x, "cpname") == "TuneIn" : A(x, "cpid") == r["cpservice_id"]);
-                    string method = r.Name == "SetSelectRadio" ? "RadioSelected" : "SelectCpService";
+                case "SetSelectAmazonCp":
+                    s = _services.FirstOrDefault(x => r.Name == "SetCpService" ? A(x, "cpid") == r["cpservice_id"] : A(x, "cpname") == (r.Name == "SetSelectRadio" ? "TuneIn" : "Amazon"));
+                    string method = r.Name == "SetSelectRadio" ? "RadioSelected" : r.Name == "SetCpService" ? "SelectCpService" : "AmazonCpSelected";
                     if (s == null) { a.Ng(method, "NO_SUCH_SERVICE"); return true; }
                     if (_cp != s) { _cp = s; _path.Clear(); }
                     a.Push(method, Cp(s));

@@ -170,6 +170,7 @@ namespace WirelessAudio.Controllers.Communicators
                         _tizenSpeakerFeatureModel = new TizenSpeakerFeatureModel(root);
                     break;
                 case "SelectCpService":
+                case "AmazonCpSelected":
                 case "RadioInfo":
                     if (isOk && ServiceChanged != null)
                         ServiceChanged(cpName);
