@@ -95,7 +95,7 @@ namespace WirelessAudio.Services._ServiceBase.Player
 
         protected void RegisterCallBack(string key, ICommand command)
         {
-            if(key=="UserPlaylists" && _serviceName=="7digital")
+            if(key=="UserPlaylists" && (_serviceName=="7digital" || _serviceName=="Anghami"))
             {
                 _communicator.Register(key, command);
             }
