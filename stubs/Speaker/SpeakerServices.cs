@@ -247,6 +247,11 @@ namespace SpeakerStandIn
                     if (r.Name.StartsWith("Add") || r.Name == "SetLikeStatus" && r.Int("isLiked") == 1) _liked.Add(Liked); else _liked.Remove(Liked);
                     a.Push(liked, E("cpname", _stationCp), E("likestatus", _liked.Contains(Liked) ? 1 : 0));
                     break;
+                case "RemoveFromFavorite":   // the checked rows of a favourites list (their contentids) leave the list shown
+                    var unfaved = r.P.SelectMany(p => p.Items).ToList();
+                    Level().Where(m => m.Name == "menuitem" && unfaved.Contains((string)m.Element("contentid"))).ToList().ForEach(m => m.Remove());
+                    a.Reply("FavoriteRemoved", cpname);
+                    break;
                 case "Equalizer": // the service's sound setting: the speaker's current equalizer preset
                     a.Reply("Equalizer", cpname, Eq(_preset));
                     break;
