@@ -114,8 +114,9 @@ namespace SpeakerStandIn
                     return true;
                 case "SetCpService":
                 case "SetSelectRadio":
-                    s = _services.FirstOrDefault(x => r.Name == "SetSelectRadio" ? A(x, "cpname") == "TuneIn" : A(x, "cpid") == r["cpservice_id"]);
-                    string method = r.Name == "SetSelectRadio" ? "RadioSelected" : "SelectCpService";
+                case "SetSelectAmazonCp":
+                    s = _services.FirstOrDefault(x => r.Name == "SetCpService" ? A(x, "cpid") == r["cpservice_id"] : A(x, "cpname") == (r.Name == "SetSelectRadio" ? "TuneIn" : "Amazon"));
+                    string method = r.Name == "SetSelectRadio" ? "RadioSelected" : r.Name == "SetCpService" ? "SelectCpService" : "AmazonCpSelected";
                     if (s == null) { a.Ng(method, "NO_SUCH_SERVICE"); return true; }
                     if (_cp != s) { _cp = s; _path.Clear(); }
                     a.Push(method, Cp(s));
@@ -245,6 +246,11 @@ namespace SpeakerStandIn
                     if (_station == null) { a.Ng(liked, "NOT_PLAYING"); break; }
                     if (r.Name.StartsWith("Add") || r.Name == "SetLikeStatus" && r.Int("isLiked") == 1) _liked.Add(Liked); else _liked.Remove(Liked);
                     a.Push(liked, E("cpname", _stationCp), E("likestatus", _liked.Contains(Liked) ? 1 : 0));
+                    break;
+                case "RemoveFromFavorite":   // the checked rows of a favourites list (their contentids) leave the list shown
+                    var unfaved = r.P.SelectMany(p => p.Items).ToList();
+                    Level().Where(m => m.Name == "menuitem" && unfaved.Contains((string)m.Element("contentid"))).ToList().ForEach(m => m.Remove());
+                    a.Reply("FavoriteRemoved", cpname);
                     break;
                 case "Equalizer": // the service's sound setting: the speaker's current equalizer preset
                     a.Reply("Equalizer", cpname, Eq(_preset));
