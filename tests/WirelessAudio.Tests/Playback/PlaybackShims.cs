@@ -14,3 +14,28 @@ namespace WirelessAudio.PrimitivesMVVM
         public void Execute(object parameter) => _execute(parameter);
     }
 }
+
+// What UsbPlayerViewModel.IsPlayListVisible names (the queue pane of the current speaker); the tests never set it.
+namespace WirelessAudio
+{
+    public static class ApplicationResources
+    {
+        public static object FindResource(this System.Windows.Application application, object key) => null;
+    }
+}
+
+namespace WirelessAudio.Helpers
+{
+    public class SpeakerLocator
+    {
+        public object CurrentSpeaker { get; set; }
+    }
+}
+
+namespace WirelessAudio.Devices
+{
+    public class BaseSpeakerViewModel
+    {
+        public void ChangeQueueVisibility() { }
+    }
+}
