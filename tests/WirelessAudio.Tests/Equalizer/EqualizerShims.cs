@@ -3,7 +3,7 @@ using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
 
-// What EqualizerSpeakerViewModel names from WPF and from the app's pop-ups, which the tests don't compile.
+// What EqualizerSpeakerViewModel (and FoldersModel) name from WPF and from the app's pop-ups, which the tests don't compile.
 namespace System.Windows
 {
     public class Window
@@ -26,7 +26,10 @@ namespace System.Windows.Threading
     public class Dispatcher
     {
         public object BeginInvoke(Delegate method, params object[] args) => method.DynamicInvoke(args);
+        public object Invoke(DispatcherPriority priority, Delegate method) => method.DynamicInvoke();
     }
+
+    public enum DispatcherPriority { Normal = 9 }
 }
 
 namespace WirelessAudio.Views.PopUp

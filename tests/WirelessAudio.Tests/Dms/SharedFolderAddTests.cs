@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using WirelessAudio.DMS.Models;
+using Xunit;
+
+namespace WirelessAudio.Tests.Dms
+{
+    /// <summary>The shared-folders page's Add (job 78): FoldersModel.AddFolder as the folder browser and the page call it.</summary>
+    public class SharedFolderAddTests : IDisposable
+    {
+        readonly string music = Path.Combine(Path.GetTempPath(), "dms-add-" + Guid.NewGuid().ToString("N"), "music");
+
+        public SharedFolderAddTests() => Directory.CreateDirectory(Path.Combine(music, "Album"));
+
+        public void Dispose() => Directory.Delete(Path.GetDirectoryName(music), true);
+
+        [Fact]
+        public void A_folder_is_shared_once_a_shared_parent_takes_its_place_and_a_folder_under_it_is_refused()
+        {
+            var folders = new FoldersModel();
+            var album = Path.Combine(music, "Album");
+
+            Assert.Equal(0, folders.AddFolder(new FolderModel(album)));
+            Assert.Equal(-1, folders.AddFolder(new FolderModel(album)));     // already shared
+            Assert.Equal(0, folders.AddFolder(new FolderModel(music)));      // the parent replaces it
+            Assert.Equal(-2, folders.AddFolder(new FolderModel(album)));     // under a shared folder
+
+            // The paths the media server is given on refresh (DmsServerController.RefreshContent).
+            Assert.Equal(new[] { new FolderModel(music).Pathway }, folders.GetPathsList());
+        }
+    }
+}
