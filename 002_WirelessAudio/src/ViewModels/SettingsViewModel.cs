@@ -105,11 +105,9 @@ namespace WirelessAudio.ViewModels
 
                 if (_settingsState == SpeakeSettingsState.FrontLed || _settingsState == SpeakeSettingsState.SoundFeedback)
                 {
-                    // Cancel puts back what each speaker had when the page opened (the speaker's echo of a change doesn't move it).
                     foreach (var speaker in _speakers.OfType<BaseSpeakerViewModel>())
                     {
-                        speaker._initialLedStatus = speaker.LedStatus;
-                        speaker._IntialFeedBackStatus = speaker.SoundFeedbackStatus;
+                        SaveInitialStatus(speaker);
                     }
                 }
 
@@ -141,6 +139,18 @@ namespace WirelessAudio.ViewModels
         public SettingsViewModel(SpeakeSettingsState speakerServiceState)
         {
             _settingsState = speakerServiceState;
+        }
+
+        // Cancel puts back what each speaker had when the page opened, or first showed it if it was found later (the speaker's echo of a change doesn't move it).
+        private readonly HashSet<BaseSpeakerViewModel> _initialStatusSaved = new HashSet<BaseSpeakerViewModel>();
+
+        private void SaveInitialStatus(BaseSpeakerViewModel speaker)
+        {
+            if (speaker != null && _initialStatusSaved.Add(speaker))
+            {
+                speaker._initialLedStatus = speaker.LedStatus;
+                speaker._IntialFeedBackStatus = speaker.SoundFeedbackStatus;
+            }
         }
 
         public ObservableCollection<IDevice> Speakers
@@ -349,6 +359,10 @@ namespace WirelessAudio.ViewModels
                             PopUpFactory.ToastMessage(Resources.Common.HTS_SID_SLEEP_TIMER_NOT_CURRENTLY_AVAILABLE_SPEAKER_CHECK, 6000, 440, 160);   
                         } 
                     }
+                }
+                if (_settingsState == SpeakeSettingsState.FrontLed || _settingsState == SpeakeSettingsState.SoundFeedback)
+                {
+                    SaveInitialStatus(_selectedSpeaker as BaseSpeakerViewModel);
                 }
                 if (_settingsState == SpeakeSettingsState.FrontLed && _selectedSpeaker != null)
                 {
