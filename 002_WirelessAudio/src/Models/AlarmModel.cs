@@ -143,6 +143,7 @@ namespace WirelessAudio.Models
             Speaker = speaker;
             TargetSpeaker = speaker;
             LoadInfo(p);
+            if (p.Attribute("alarm") != null) { _isActive = p.Attribute("alarm").Value == "on"; OnPropertyChanged("IsActive"); }
         }
 
         #endregion
@@ -855,7 +856,6 @@ namespace WirelessAudio.Models
             Description = XmlServiceHelper.GetElementValue(p, "description");
             Thumbnail = XmlServiceHelper.GetElementValue(p, "thumbnail");
             StationUrl = XmlServiceHelper.GetElementValue(p, "stationurl");
-            if (p.Attribute("alarm") != null) { _isActive = p.Attribute("alarm").Value == "on"; OnPropertyChanged("IsActive"); }
             var week = Convert.ToString(Convert.ToInt32(XmlServiceHelper.GetElementValue(p, "week").Substring(2), 16), 2).PadLeft(7, '0');
 
             Sunday = week[0] == '1';
