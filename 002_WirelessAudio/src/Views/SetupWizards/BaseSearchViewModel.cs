@@ -24,8 +24,9 @@ namespace WirelessAudio.Views.SetupWizards
     public class BaseSearchViewModel : BaseSlideViewModel, IDisposable
     {
         private object _lock = new object();
-        // The speakers listed when the search page opens: a speaker found besides them (or the one a Wi-Fi setup added) is the new one.
-        private readonly List<string> _knownMacs = SpeakerListViewModel.getInstance().AllSpeakers.Where(s => s != null).Select(s => s.MAC).ToList();
+        // The speakers and hubs listed when the search page opens: a speaker found besides them (or the one a Wi-Fi setup added) is the new one.
+        private readonly List<string> _knownMacs = SpeakerListViewModel.getInstance().AllSpeakers.Where(s => s != null).Select(s => s.MAC)
+            .Concat(SpeakerListViewModel.getInstance().Hubs.Select(h => h.SpeakerMAC)).ToList();
       
         #region Constructor(s)
         public BaseSearchViewModel(ViewModelBase connectionModel, INavigationService navigationService,
