@@ -18,10 +18,15 @@ namespace WirelessAudio.Views.UserControls
 
         private AboutWindow.AboutWindow _aboutWindow;
 
-        // The about window hides on Close, so the one instance is shown again.
+        // The about window hides on its Close button, so the one instance is shown again; one closed from its title bar is made anew.
         private void OnAbout(object sender, RoutedEventArgs e)
         {
-            (_aboutWindow ?? (_aboutWindow = new AboutWindow.AboutWindow())).Show();
+            if (_aboutWindow == null)
+            {
+                _aboutWindow = new AboutWindow.AboutWindow();
+                _aboutWindow.Closed += (s, a) => _aboutWindow = null;
+            }
+            _aboutWindow.Show();
         }
     }
 }
