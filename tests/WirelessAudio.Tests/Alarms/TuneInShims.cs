@@ -1,13 +1,7 @@
 using System;
 using WirelessAudio.PrimitivesMVVM;
 
-// What the linked TuneIn browser names from areas the tests don't compile (WPF menu items, the UI-thread command).
-namespace WirelessAudio.Services._ServiceBase.MenuItems
-{
-    /// <summary>IServiceBase.CurrentServiceItem's type; the browser never reads it.</summary>
-    public class BaseMenuItem { }
-}
-
+// What the linked TuneIn browser names from areas the tests don't compile (the UI-thread command; BaseMenuItem is linked by Links.Streaming.props).
 namespace WirelessAudio.PrimitivesMVVM
 {
     /// <summary>The app's STARelayCommand runs on the UI thread; there is none here.</summary>

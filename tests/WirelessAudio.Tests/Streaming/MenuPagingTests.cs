@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Input;
+using System.Xml.Linq;
+using SpeakerStandIn;
+using WirelessAudio.Controllers.Communicators;
+using WirelessAudio.PrimitivesMVVM;
+using WirelessAudio.Services._ServiceBase;
+using WirelessAudio.Services._ServiceBase.MenuItems;
+using WirelessAudio.Tests.Communication;
+using Xunit;
+
+// BaseMenuItem names WPF's Visibility for its playlist buttons.
+namespace System.Windows
+{
+    public enum Visibility { Visible, Hidden, Collapsed }
+}
+
+namespace WirelessAudio.Tests.Streaming
+{
+    /// <summary>Jobs 45, 54, 55: a service tab's long list is paged in by "More" (BaseMenuItem.GetCurrentListCommand).</summary>
+    [Collection("Speakers")]
+    public class MenuPagingTests
+    {
+        private const string Ip = "127.0.0.26";
+
+        /// <summary>The service as its tabs use it: requests go to the speaker, radioListResponse hands the list on and clears busy.</summary>
+        private sealed class ServiceOnSpeaker : IServiceBase
+        {
+            private readonly SpeakerSession _session;
+            public ServiceOnSpeaker(SpeakerSession session) { _session = session; }
+            public void SendRequest(string request, ActionPriority priority = ActionPriority.Normal, bool filterSameRequests = false) => _session.Communicator.RequestsQueueManager.EnqueueRequest(request, priority, filterSameRequests);
+            public void RegisterCallBack(string key, ICommand command) => _session.Communicator.Register("Deezer" + key, command);
+            public void UnRegisterCallBack(string key) { }
+            public bool IsBusy { get; set; }
+            public bool IsDefault => false;
+            public bool IsSignIn { get; set; }
+            public bool IsTemporaryActive => false;
+            public string ServiceName => "Deezer";
+            public string ServiceTitle => "Deezer";
+            public string ServiceIcon => string.Empty;
+            public int Index { get; set; }
+            public bool MypcNearByDev { get; set; }
+            public bool HasQueueList => false;
+            public BaseMenuItem CurrentServiceItem { get; set; }
+            public ICommand ServiceSignInCommand => null;
+            public ICommand ActivateCommand => null;
+        }
+
+        [Fact]
+        public void Three_pages_of_a_seventy_row_list_load_every_row_once()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "<services><service cpname=\"Deezer\" cpid=\"12\" signinstatus=\"1\"><list id=\"1\" title=\"Charts\">"
+                + string.Concat(Enumerable.Range(1, 70).Select(i => $"<menuitem type=\"1\"><title>Song {i}</title><contentid>{i}</contentid></menuitem>"))
+                + "</list></service></services>");
+            using var speaker = new SpeakerDevice(Ip, dataFile: file);
+            File.Delete(file);
+            speaker.Start();
+            using var s = new SpeakerSession(Ip);
+            var deezer = new ServiceOnSpeaker(s);
+            var charts = new BaseMenuItem(deezer, 1, "Charts");
+            int pages = 0;
+            deezer.RegisterCallBack("RadioList", new RelayCommand(p => { charts.ProcessListResponce((XElement)p); deezer.IsBusy = false; pages++; }));
+            s.Send(CPMRequestFactory.Get("SetCpService", 12));
+
+            charts.Activate();
+            Assert.True(SpinWait.SpinUntil(() => pages == 1, SpeakerSession.Timeout));
+            for (int more = 2; more <= 3; more++)
+            {
+                charts.GetCurrentListCommand.Execute(null);
+                Assert.True(SpinWait.SpinUntil(() => pages == more, SpeakerSession.Timeout));
+            }
+            Assert.Equal(Enumerable.Range(1, 70), charts.ListItems.Select(i => i.ContentID));
+        }
+    }
+}
