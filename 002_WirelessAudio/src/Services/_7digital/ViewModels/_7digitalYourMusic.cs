@@ -318,14 +318,14 @@ namespace WirelessAudio.Services._7digital.ViewModels {
             {
                 PopUpFactory.CreateQuestionDialogPopUp(new PopUpModel(Common.Base_DELETE, "Delete selected Playlist(s)?"), Models.Enums.EPopUpActions.Yes | Models.Enums.EPopUpActions.No,
                     () => _service.SendRequest(_ServiceBase.CPMRequestFactory.Get("RemoveFromPlaylist",
-                        _listItems.Where(n => n.IsSelected).Select((n) => n.ContentID).ToArray(), "item"), Controllers.Communicators.ActionPriority.Normal, false)
+                        _listItems.Where(n => n.IsSelected).Select((n) => (object)n.ContentID).ToArray(), "item"), Controllers.Communicators.ActionPriority.Normal, false)
                     , () => { });   
             }
             else
             {
                 PopUpFactory.CreateQuestionDialogPopUp(new PopUpModel(Common.Base_DELETE, Common.MyPC_PlaylistDeleteMsgAll),
                     Models.Enums.EPopUpActions.Yes | Models.Enums.EPopUpActions.No, () => _service.SendRequest(_ServiceBase.CPMRequestFactory.Get("DeletePlaylist",
-                        _listItems.Where(n => n.IsSelected).Select((n) => n.ContentID).ToArray(), "item"), Controllers.Communicators.ActionPriority.Normal, false)
+                        _listItems.Where(n => n.IsSelected).Select((n) => (object)n.ContentID).ToArray(), "item"), Controllers.Communicators.ActionPriority.Normal, false)
                     , () => { }); 
             }
             
