@@ -24,34 +24,11 @@ namespace WirelessAudio.Tests.Alarms
     [Collection("Speakers")]
     public class AlarmStationPickerTests
     {
-        /// <summary>The TuneIn source as the browser uses it: requests go to the speaker, list replies come back.</summary>
-        private sealed class TuneInOnSpeaker : IServiceBase
-        {
-            private readonly SpeakerSession _session;
-            public TuneInOnSpeaker(SpeakerSession session) { _session = session; }
-            public void SendRequest(string request, ActionPriority priority = ActionPriority.Normal, bool filterSameRequests = false) => _session.Communicator.RequestsQueueManager.EnqueueRequest(request, priority, filterSameRequests);
-            public void RegisterCallBack(string key, ICommand command) => _session.Communicator.Register("TuneIn" + key, command);
-            public void UnRegisterCallBack(string key) { }
-            public bool IsBusy { get; set; }
-            public bool IsDefault => false;
-            public bool IsSignIn { get; set; }
-            public bool IsTemporaryActive => false;
-            public string ServiceName => "TuneIn";
-            public string ServiceTitle => "TuneIn";
-            public string ServiceIcon => string.Empty;
-            public int Index { get; set; }
-            public bool MypcNearByDev { get; set; }
-            public bool HasQueueList => false;
-            public BaseMenuItem CurrentServiceItem { get; set; }
-            public ICommand ServiceSignInCommand => null;
-            public ICommand ActivateCommand => null;
-        }
-
         [Fact]
         public async Task A_station_listed_for_the_picker_plays_in_the_browser_once_the_picker_is_closed()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
-            var tuneIn = new TuneInOnSpeaker(s);
+            var tuneIn = new ServiceOnSpeaker(s, "TuneIn");
             var browser = new TuneInBrowserViewModel(tuneIn, "Browse");
             tuneIn.RegisterCallBack("RadioList", new RelayCommand(p => browser.ProcessListResponce((XElement)p)));
             var selected = s.Registered("TuneInRadioSelected");

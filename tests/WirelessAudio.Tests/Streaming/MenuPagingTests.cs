@@ -26,29 +26,6 @@ namespace WirelessAudio.Tests.Streaming
     {
         private const string Ip = "127.0.0.26";
 
-        /// <summary>The service as its tabs use it: requests go to the speaker, radioListResponse hands the list on and clears busy.</summary>
-        private sealed class ServiceOnSpeaker : IServiceBase
-        {
-            private readonly SpeakerSession _session;
-            public ServiceOnSpeaker(SpeakerSession session) { _session = session; }
-            public void SendRequest(string request, ActionPriority priority = ActionPriority.Normal, bool filterSameRequests = false) => _session.Communicator.RequestsQueueManager.EnqueueRequest(request, priority, filterSameRequests);
-            public void RegisterCallBack(string key, ICommand command) => _session.Communicator.Register("Deezer" + key, command);
-            public void UnRegisterCallBack(string key) { }
-            public bool IsBusy { get; set; }
-            public bool IsDefault => false;
-            public bool IsSignIn { get; set; }
-            public bool IsTemporaryActive => false;
-            public string ServiceName => "Deezer";
-            public string ServiceTitle => "Deezer";
-            public string ServiceIcon => string.Empty;
-            public int Index { get; set; }
-            public bool MypcNearByDev { get; set; }
-            public bool HasQueueList => false;
-            public BaseMenuItem CurrentServiceItem { get; set; }
-            public ICommand ServiceSignInCommand => null;
-            public ICommand ActivateCommand => null;
-        }
-
         [Fact]
         public void Three_pages_of_a_seventy_row_list_load_every_row_once()
         {
@@ -60,7 +37,7 @@ namespace WirelessAudio.Tests.Streaming
             File.Delete(file);
             speaker.Start();
             using var s = new SpeakerSession(Ip);
-            var deezer = new ServiceOnSpeaker(s);
+            var deezer = new ServiceOnSpeaker(s, "Deezer");
             var charts = new BaseMenuItem(deezer, 1, "Charts");
             int pages = 0;
             deezer.RegisterCallBack("RadioList", new RelayCommand(p => { charts.ProcessListResponce((XElement)p); deezer.IsBusy = false; pages++; }));
