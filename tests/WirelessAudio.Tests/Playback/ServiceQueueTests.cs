@@ -1,10 +1,10 @@
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;
 using WirelessAudio.Services._ServiceBase.Player;
 using WirelessAudio.Tests.Communication;
+using WirelessAudio.Tests.Services;
 using WirelessAudio.Tests.Speaker;
 using Xunit;
 
@@ -18,15 +18,7 @@ namespace WirelessAudio.Tests.Playback
         public async Task Service_queue_marks_the_playing_row_without_reloading()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
-            var opened = s.Registered("DeezerSelectCpService");
-            s.Send(CPMRequestFactory.Get("SetCpService", 3));
-            await opened;
-            var list = s.Registered("DeezerRadioList");
-            s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "1", 0, 30));
-            await list;
-            var playing = s.Registered("DeezerRadioInfo");
-            s.Send(CPMRequestFactory.Get("SetPlaySelect", 1002));
-            var info = await playing;
+            var info = await ServiceJobsTests.PlayDeezerChartsTrack(s, 1002);
 
             // GetPlayerInfo hands the reply's mediaid to SetCurrent; the empty queue loads, and its reply finds that row
             var playlist = new BasePlaylistViewModel("Deezer", s.Communicator);

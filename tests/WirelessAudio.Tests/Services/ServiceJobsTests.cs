@@ -66,8 +66,8 @@ namespace WirelessAudio.Tests.Services
             Assert.Equal("Morning Light", new TrackListItem(Rows(await found).Single(), null).Title);
         }
 
-        /// <summary>Opens Deezer, its Charts tab, and plays the tab's first track: the service's queue is that tab.</summary>
-        private static async Task PlayFirstDeezerChartsTrack(SpeakerSession s)
+        /// <summary>Opens Deezer, its Charts tab, and plays a track of it (the first by default): the service's queue is that tab.</summary>
+        internal static async Task<XElement> PlayDeezerChartsTrack(SpeakerSession s, int contentId = 1001)
         {
             var opened = s.Registered("DeezerSelectCpService");
             s.Send(CPMRequestFactory.Get("SetCpService", 3));
@@ -76,8 +76,8 @@ namespace WirelessAudio.Tests.Services
             s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "1", 0, 30));
             await list;
             var playing = s.Registered("DeezerRadioInfo");
-            s.Send(CPMRequestFactory.Get("SetPlaySelect", 1001));
-            await playing;
+            s.Send(CPMRequestFactory.Get("SetPlaySelect", contentId));
+            return await playing;
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace WirelessAudio.Tests.Services
         {
             // job 29: the speaker's queue for a service is read into the track items BasePlaylistViewModel builds
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
-            await PlayFirstDeezerChartsTrack(s);
+            await PlayDeezerChartsTrack(s);
 
             var queue = s.Registered("DeezerRadioPlayList");
             s.Send(CPMRequestFactory.Get("GetCpPlayerPlaylist", 0, 30));
@@ -112,7 +112,7 @@ namespace WirelessAudio.Tests.Services
             // job 28: the player's next/previous/shuffle (BasePlayerViewModel) move within the service's queue;
             // each track comes back as RadioInfo, an end of the queue as a SkipInfo error the player shows
             using var s = new SpeakerSession(SpeakersFixture.SecondIp);
-            await PlayFirstDeezerChartsTrack(s);
+            await PlayDeezerChartsTrack(s);
 
             var playing = s.Registered("DeezerRadioInfo");
             s.Send(CPMRequestFactory.Get("SetSkipCurrentTrack", null));
