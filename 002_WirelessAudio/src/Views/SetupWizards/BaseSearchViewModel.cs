@@ -26,7 +26,7 @@ namespace WirelessAudio.Views.SetupWizards
         private object _lock = new object();
         // The speakers and hubs listed when the search page opens: a speaker found besides them (or the one a Wi-Fi setup added) is the new one.
         private readonly List<string> _knownMacs = SpeakerListViewModel.getInstance().AllSpeakers.Where(s => s != null).Select(s => s.MAC)
-            .Concat(SpeakerListViewModel.getInstance().Hubs.Select(h => h.SpeakerMAC)).ToList();
+            .Concat(SpeakerListViewModel.getInstance().Hubs.Where(h => h.Communicator != null).Select(h => h.Communicator.DeviceInfo.MAC)).ToList();
       
         #region Constructor(s)
         public BaseSearchViewModel(ViewModelBase connectionModel, INavigationService navigationService,
