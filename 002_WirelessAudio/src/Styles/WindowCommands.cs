@@ -1,8 +1,8 @@
 /*
  * Supplies a shared, static command for closing windows. It first restores the main window and
  * resets state on the main view model, whatever the parameter. It then acts only when the
- * parameter is a Window: a window whose title contains "Sound Feedback" first cancels sound
- * feedback on every speaker that allows it, and then the window closes.
+ * parameter is a Window: the sound-feedback settings window (titled Menu_Settings_SpeakerSettings_SoundFeedback)
+ * first cancels sound feedback on every speaker that allows it, and then the window closes.
  */
 namespace WirelessAudio.Styles
 {
@@ -47,8 +47,7 @@ namespace WirelessAudio.Styles
                 return;
             }
 
-            // A case-sensitive substring test, so the title must contain this exact text.
-            if (window.Title.Contains("Sound Feedback"))
+            if (window.Title == WirelessAudio.Resources.Common.Menu_Settings_SpeakerSettings_SoundFeedback)
             {
                 // Only speakers that are BaseSpeakerViewModel instances and whose cancel command
                 // can execute are cancelled; all others are skipped.
