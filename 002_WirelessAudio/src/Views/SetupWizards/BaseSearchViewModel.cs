@@ -24,9 +24,6 @@ namespace WirelessAudio.Views.SetupWizards
     public class BaseSearchViewModel : BaseSlideViewModel, IDisposable
     {
         private object _lock = new object();
-        // The speakers and hubs listed when the search page opens: a speaker found besides them (or the one a Wi-Fi setup added) is the new one.
-        private readonly List<string> _knownMacs = SpeakerListViewModel.getInstance().AllSpeakers.Where(s => s != null).Select(s => s.MAC)
-            .Concat(SpeakerListViewModel.getInstance().Hubs.Where(h => h.Communicator != null).Select(h => h.Communicator.DeviceInfo.MAC)).ToList();
       
         #region Constructor(s)
         public BaseSearchViewModel(ViewModelBase connectionModel, INavigationService navigationService,
@@ -148,7 +145,8 @@ namespace WirelessAudio.Views.SetupWizards
                    {
                        if (device.MAC != null)
                        {
-                           if (device.MAC.Equals(AddedSpeakerKey) || !_knownMacs.Contains(device.MAC))
+                           // A speaker found besides those listed when the wizard opened (or the one a Wi-Fi setup added) is the new one.
+                           if (device.MAC.Equals(AddedSpeakerKey) || !ConnectionModel.KnownMacs.Contains(device.MAC))
                            {
                                ObservableCollection<IDevice> speakers;
                                lock (_lock)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using WirelessAudio.Models.Enums;
 using WirelessAudio.PrimitivesMVVM;
 
@@ -78,6 +79,9 @@ namespace WirelessAudio.Views.SetupWizards
                 OnPropertyChanged("WizardSections");
             }
         }
+
+        // The MACs of the speakers and hubs listed when the wizard opened (WizardLauncher.Show).
+        public List<string> KnownMacs { get; set; }
 
         public string IP
         {

@@ -9,6 +9,7 @@
  * classes carry the close request and slide title info.
  */
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -43,6 +44,11 @@ namespace WirelessAudio.Views.SetupWizards
 
         public     void        Show(SlideTypes firstSlide = SlideTypes.Setup_AutoSearchSlide)
         {
+            // The searches count the speakers and hubs listed now as known, not those discovered while the wizard runs.
+            var speakerList = ViewModels.SpeakerListViewModel.getInstance();
+            _model.KnownMacs = speakerList.AllSpeakers.Where(s => s != null).Select(s => s.MAC)
+                .Concat(speakerList.Hubs.Where(h => h.Communicator != null).Select(h => h.Communicator.DeviceInfo.MAC)).ToList();
+
             _window = new Setup.SetupView();
             _window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
