@@ -1,10 +1,14 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using SpeakerStandIn;
 using WirelessAudio.Models;
+using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;
+using WirelessAudio.Services._ServiceBase.MenuItems;
 using WirelessAudio.Tests.Communication;
 using Xunit;
 
@@ -57,13 +61,18 @@ namespace WirelessAudio.Tests.Streaming
             s.Send(string.Format(CPMRequestFactory.Get("AddToPlaylistCurrentPlaying"), road.ContentId));
             Assert.Equal("ok", SpeakerSession.Result(await added));
 
-            // opened from the Playlists tab, the playlist holds the three tracks
-            list = s.Registered("7digitalRadioList");
-            s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "2", 0, 30));
-            await list;
-            list = s.Registered("7digitalRadioList");
-            s.Send(CPMRequestFactory.Get("GetSelectRadioList", road.ContentId, 0, 30));
-            Assert.Equal(new[] { "One", "Two", "Three" }, (await list).Descendants("menuitem").Select(r => new TrackListItem(r, null).Title));
+            // opened from the Playlists tab, the playlist holds the three tracks and is still of the playlists (Delete removes from it)
+            var service = new ServiceOnSpeaker(s, "7digital");
+            var tab = new BaseMenuItem(service, 2, "Playlists");
+            int lists = 0;
+            service.RegisterCallBack("RadioList", new RelayCommand(p => { tab.ProcessListResponce((XElement)p); lists++; }));
+            tab.Activate();
+            Assert.True(SpinWait.SpinUntil(() => lists == 1, SpeakerSession.Timeout));
+            tab.CurrentItem = tab.ListItems.Single();
+            ((DefaultListItem)tab.CurrentItem).ItemSelectCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => lists == 2, SpeakerSession.Timeout));
+            Assert.Equal(new[] { "One", "Two", "Three" }, tab.ListItems.Select(r => r.Title));
+            Assert.Equal(ItemType.Playlists, tab.CurrentItemType);
         }
     }
 }

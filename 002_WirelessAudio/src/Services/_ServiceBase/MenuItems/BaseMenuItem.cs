@@ -329,8 +329,8 @@ namespace WirelessAudio.Services._ServiceBase.MenuItems
                 string xml = root.ToString();
                 if (_listItems.Contains(_loadingItem)) _listItems.Remove(_loadingItem);
                 if (XmlServiceHelper.GetIntValue(root, "startindex") == 0) _itemsLoaded = 0;
-                Category = XmlServiceHelper.GetElementValue(root, "category");
                 IsNotRoot = XmlServiceHelper.GetElementAttrValue(root, "category", "isroot") == "0";
+                Category = XmlServiceHelper.GetElementValue(root, "category");
                 var startIdx = XmlServiceHelper.GetIntValue(root, "startindex");
                 if (startIdx < _itemsLoaded - 1) return;
                 if (startIdx == 0)
@@ -359,8 +359,8 @@ namespace WirelessAudio.Services._ServiceBase.MenuItems
 			string xml = root.ToString();
 			if (_listItems.Contains(_loadingItem)) _listItems.Remove(_loadingItem);
 		    if (XmlServiceHelper.GetIntValue(root, "startindex") == 0) _itemsLoaded = 0;
-			Category = XmlServiceHelper.GetElementValue(root, "category");
-            IsNotRoot = XmlServiceHelper.GetElementAttrValue(root, "category", "isroot") == "0";
+			IsNotRoot = XmlServiceHelper.GetElementAttrValue(root, "category", "isroot") == "0";
+            Category = XmlServiceHelper.GetElementValue(root, "category");
 			var startIdx = XmlServiceHelper.GetIntValue(root, "startindex");
             if (startIdx < _itemsLoaded - 1)
             {
