@@ -2,7 +2,7 @@
  * Supplies a shared, static command for closing windows. It first restores the main window and
  * resets state on the main view model, whatever the parameter. It then acts only when the
  * parameter is a Window: the sound-feedback settings window (titled Menu_Settings_SpeakerSettings_SoundFeedback)
- * first cancels sound feedback on every speaker that allows it, and then the window closes.
+ * first cancels sound feedback on every speaker its page saved a value for, and then the window closes.
  */
 namespace WirelessAudio.Styles
 {
@@ -49,9 +49,9 @@ namespace WirelessAudio.Styles
 
             if (window.Title == WirelessAudio.Resources.Common.Menu_Settings_SpeakerSettings_SoundFeedback)
             {
-                // Only speakers that are BaseSpeakerViewModel instances and whose cancel command
-                // can execute are cancelled; all others are skipped.
-                foreach (IDevice device in SpeakerListViewModel.getInstance().Speakers)
+                // Only the speakers the page saved a value for (grouped ones too) are cancelled: one found
+                // later and never shown has none, so its cancel would send the default off.
+                foreach (IDevice device in ((SettingsViewModel)window.DataContext)._initialStatusSaved)
                 {
                     if (device != null)
                     {

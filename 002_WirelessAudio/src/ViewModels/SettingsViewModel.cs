@@ -142,7 +142,7 @@ namespace WirelessAudio.ViewModels
         }
 
         // Cancel puts back what each speaker had when the page opened, or first showed it if it was found later (the speaker's echo of a change doesn't move it).
-        private readonly HashSet<BaseSpeakerViewModel> _initialStatusSaved = new HashSet<BaseSpeakerViewModel>();
+        internal readonly HashSet<BaseSpeakerViewModel> _initialStatusSaved = new HashSet<BaseSpeakerViewModel>();
 
         private void SaveInitialStatus(BaseSpeakerViewModel speaker)
         {
