@@ -268,7 +268,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
             //get post playlist string
             string requestBody = string.Format("{0}" + "<name>SetNewPlaylistPlaybackControl</name>" + "<p type=\"dec\" name=\"selcount\" val=\"{5}\"/>" + "<p type=\"dec\" name=\"playtime\" val=\"{4}\"/>" + "<p type=\"str\" name=\"type\" val=\"last\"/>", UIC, playbackcontrol, playertype, playindex, playtime, totalobjectcount);
 
-            foreach (dynamic obj in songObjects)
+            foreach (dynamic obj in songObjects.Skip(playindex))
             {
                 requestBody += "<p type=\"str\" name=\"device_udn\" val=\"" + deviceUdn + "\"/>" +
                     "<p type=\"str\" name=\"objectid\" val=\"" + obj.ObjectID + "\"/>" +

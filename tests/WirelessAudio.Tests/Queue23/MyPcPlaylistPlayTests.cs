@@ -1,0 +1,31 @@
+using System.Linq;
+using System.Threading.Tasks;
+using WirelessAudio.Controllers.Communicators.UicCpm;
+using WirelessAudio.Tests.Communication;
+using WirelessAudio.Tests.Speaker;
+using Xunit;
+using static WirelessAudio.Tests.Communication.SpeakerSession;
+
+namespace WirelessAudio.Tests.Queue23
+{
+    /// <summary>Job 68: a song of a My PC playlist clicked, as MyPcPlaylist.PlayPlaylistExecute sends it.</summary>
+    [Collection("Speakers")]
+    public class MyPcPlaylistPlayTests
+    {
+        [Fact]
+        public async Task The_third_song_clicked_is_played_with_the_others_queued()
+        {
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var songs = new[] { "Dry Spell", "Low Tide", "Umbrella", "Harbour" }
+                .Select((t, i) => (object)new { ObjectID = "pl-" + i, Title = t, Thumbnail = "", Artist = "Artist" }).ToList();
+
+            // the clicked index with the whole list, then SetQueueList's AddSongsToMultiQueue with what the list overload left
+            var track = Next(h => s.Events.OnMusicInfoResponse += h);
+            s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 2, 0, songs.Count, "uuid:pc", ref songs, "PC"));
+            Assert.Equal("Umbrella", Value(await track, "title"));
+            var queued = Next(h => s.Events.OnAddSongsToMultiQueueResult += h);
+            s.Send(RequestsFactoryDms.SetQueuelist("uuid:pc", songs));
+            Assert.Equal("4", Value(await queued, "totalcount"));
+        }
+    }
+}
