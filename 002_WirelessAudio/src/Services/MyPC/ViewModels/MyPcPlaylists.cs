@@ -1446,7 +1446,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                 }
                 if (this.SelectedPlaylist != null)
                 {
-                    this.SelectedPlaylist.SetFocuSong(((MyPcBaseMusicListItem)songs[0]).ObjectID,true);
+                    this.SelectedPlaylist.SetFocuSong(this.SelectedPlaylist.SongList.First(e => e.IsSelected).ObjectID,true);
                 }
                 if (src is BaseSpeakerViewModel && (src as BaseSpeakerViewModel).Player != null)
                 {
