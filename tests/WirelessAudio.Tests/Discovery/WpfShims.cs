@@ -7,6 +7,7 @@ namespace System.Windows.Input
     public static class CommandManager
     {
         public static event EventHandler RequerySuggested;
+        public static void InvalidateRequerySuggested() { }
     }
 }
 

@@ -3,7 +3,7 @@ using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
 
-// What EqualizerSpeakerViewModel (and FoldersModel) name from WPF and from the app's pop-ups, which the tests don't compile.
+// What EqualizerSpeakerViewModel (and FoldersModel, Anghami's Explore tab) name from WPF and from the app's pop-ups, which the tests don't compile.
 namespace System.Windows
 {
     public class Window
@@ -27,9 +27,10 @@ namespace System.Windows.Threading
     {
         public object BeginInvoke(Delegate method, params object[] args) => method.DynamicInvoke(args);
         public object Invoke(DispatcherPriority priority, Delegate method) => method.DynamicInvoke();
+        public object BeginInvoke(DispatcherPriority priority, Delegate method) => method.DynamicInvoke();
     }
 
-    public enum DispatcherPriority { Normal = 9 }
+    public enum DispatcherPriority { Normal = 9, Send = 10 }
 }
 
 namespace WirelessAudio.Views.PopUp
@@ -54,5 +55,6 @@ namespace WirelessAudio.Helpers
     {
         public static void CreateQuestionDialogPopUp(PopUpModel model, EPopUpActions actions, Action onOk, Action onCancel) { }
         public static void CreateMessagePopUp(PopUpModel model, EPopUpActions actions) { }
+        public static void ToastMessage(string message, int TimeOut = 6000, int h = 440, int w = 160) { }
     }
 }

@@ -33,16 +33,22 @@ namespace WirelessAudio.Services._PlayerViewModels
             _serviceName = serviceName;
 
             RegisterCallBack("UserPlaylists", new STARelayCommand(OnUserPlaylistsResponse));
-            RegisterCallBack("PlaylistAdded", new XSTARelayCommand(OnPlaylistAddedResponse));
-            RegisterCallBack("PlaylistCreated", new XSTARelayCommand(OnPlaylistCreatedResponse));
-            RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
-            RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
+            RegisterPlaylistCallBacks();
 
             AddToPlayListCommand = new RelayCommand(OnAddToPlayListCommand);
             AddToPlayListCompletedCommand = new RelayCommand(OnAddToPlayListCompletedCommand);
             CancelCommand = new RelayCommand(OnCancelCommand);
             CreatePlayListCommand = new RelayCommand(OnCreatePlayListCommand);
 
+        }
+
+        // Anghami's Explore tab registers the same reply names; each request of the player takes them back, so its reply comes here.
+        private void RegisterPlaylistCallBacks()
+        {
+            RegisterCallBack("PlaylistAdded", new XSTARelayCommand(OnPlaylistAddedResponse));
+            RegisterCallBack("PlaylistCreated", new XSTARelayCommand(OnPlaylistCreatedResponse));
+            RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
+            RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
         }
 
         public ObservableCollection<_7DigitalPlaylist> PlaylistItems
@@ -104,6 +110,7 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         private void OnAddToPlayListCompletedCommand(Object multiparam)
         {
+            RegisterPlaylistCallBacks();
             var multiobjects = multiparam as object[];
             itemscount = 0;
             playlistname = String.Empty;

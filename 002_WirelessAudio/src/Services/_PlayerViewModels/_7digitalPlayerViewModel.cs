@@ -2,10 +2,10 @@
  * Drives playlist actions for the music service player: it asks the speaker for the user's
  * playlists, opens modal windows bound to itself, and enqueues add or create requests on the
  * communicator's request queue. Speaker replies come back by name to the handlers registered in
- * the constructor. Each reply handler checks that the result attribute is "ok", asks for a fresh
- * current list, and shows a toast. The add command stores the target playlist name in a field, and
- * the added-reply handler reads it later. So the command must run before its reply arrives for the
- * toast to name the right playlist.
+ * the constructor and again with each add or create request. Each reply handler checks that the
+ * result attribute is "ok", asks for a fresh current list, and shows a toast. The add command
+ * stores the target playlist name in a field, and the added-reply handler reads it later. So the
+ * command must run before its reply arrives for the toast to name the right playlist.
  */
 namespace WirelessAudio.Services._PlayerViewModels
 {
@@ -60,14 +60,19 @@ namespace WirelessAudio.Services._PlayerViewModels
             // Each name ties a speaker reply to its handler. The first handler takes an object and
             // casts it, while the others are declared with XElement parameters.
             RegisterCallBack("UserPlaylists", new STARelayCommand(OnUserPlaylistsResponse));
-            RegisterCallBack("PlaylistAdded", new XSTARelayCommand(OnPlaylistAddedResponse));
-            RegisterCallBack("PlaylistCreated", new XSTARelayCommand(OnPlaylistCreatedResponse));
-            RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
-            RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
+            RegisterPlaylistCallBacks();
             AddToPlayListCommand = new RelayCommand(OnAddToPlayListCommand);
             AddToPlayListCompletedCommand = new RelayCommand(OnAddToPlayListCompletedCommand);
             CancelCommand = new RelayCommand(OnCancelCommand);
             CreatePlayListCommand = new RelayCommand(OnCreatePlayListCommand);
+        }
+        // 7digital's Your Music tab registers the same reply names; each request of the player takes them back, so its reply comes here.
+        private void RegisterPlaylistCallBacks()
+        {
+            RegisterCallBack("PlaylistAdded", new XSTARelayCommand(OnPlaylistAddedResponse));
+            RegisterCallBack("PlaylistCreated", new XSTARelayCommand(OnPlaylistCreatedResponse));
+            RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
+            RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
         }
         public ObservableCollection<_7DigitalPlaylist> PlaylistItems
         {
@@ -140,6 +145,7 @@ namespace WirelessAudio.Services._PlayerViewModels
         //multiparam[1] is either create playlist window or add to playlist window - depending on which is opened
         private void OnAddToPlayListCompletedCommand(object multiparam)
         {
+            RegisterPlaylistCallBacks();
             // Element 0 is the playlist item, either the one selected or the new one being
             // created. Element 1 is the window that sent the command, and its type decides which
             // request is sent.

@@ -28,15 +28,21 @@ namespace WirelessAudio.Services.Anghami.ViewModels
         {
             _serviceBaseViewModel = service;
             _serviceBaseViewModel.RegisterCallBack("UserPlaylists", new XSTARelayCommand(OnUserPlaylistsResponse));
-            _serviceBaseViewModel.RegisterCallBack("PlaylistAdded", new XSTARelayCommand(OnPlaylistAddedResponse));
-            _serviceBaseViewModel.RegisterCallBack("PlaylistCreated", new XSTARelayCommand(OnPlaylistCreatedResponse));
-            _serviceBaseViewModel.RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
-            _serviceBaseViewModel.RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
+            RegisterPlaylistCallBacks();
             AddToPlayListCommand = new RelayCommand(OnAddToPlayListCommand);
             AddToPlayListCompletedCommand = new RelayCommand(OnAddToPlayListCompletedCommand);
             CancelCommand = new RelayCommand(OnCancelCommand);
             CreatePlayListCommand = new RelayCommand(OnCreatePlayListCommand);
             DeleteItemsCommand = new RelayCommand(OnDeleteItemsCommand);
+        }
+
+        // The Anghami player registers the same reply names; each request of this tab takes them back, so its reply comes here.
+        private void RegisterPlaylistCallBacks()
+        {
+            _serviceBaseViewModel.RegisterCallBack("PlaylistAdded", new XSTARelayCommand(OnPlaylistAddedResponse));
+            _serviceBaseViewModel.RegisterCallBack("PlaylistCreated", new XSTARelayCommand(OnPlaylistCreatedResponse));
+            _serviceBaseViewModel.RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
+            _serviceBaseViewModel.RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
         }
 
         private bool _hasTracks;
@@ -322,6 +328,7 @@ namespace WirelessAudio.Services.Anghami.ViewModels
         int itemscount;
         private void OnAddToPlayListCompletedCommand(object multiparam)
         {
+            RegisterPlaylistCallBacks();
             object[] parameter = multiparam as object[];
             object[] params2 = _listItems.Where(n => n.IsSelected == true).Select(n => (object)n.ContentID).ToArray();
             StringBuilder str = new StringBuilder();
@@ -366,6 +373,7 @@ namespace WirelessAudio.Services.Anghami.ViewModels
 
         private void OnDeleteItemsCommand(object param)
         {
+            RegisterPlaylistCallBacks();
             itemscount = _listItems.Where(n => n.IsSelected == true).Select(n => (object)n.ContentID).ToArray().Count();
             if (IsTrackListItem)
             {

@@ -29,16 +29,21 @@ namespace WirelessAudio.Services._7digital.ViewModels {
             _serviceBaseViewModel = service;
 
             _serviceBaseViewModel.RegisterCallBack("UserPlaylists", new XSTARelayCommand(OnUserPlaylistsResponse));
-            _serviceBaseViewModel.RegisterCallBack("PlaylistAdded", new XSTARelayCommand(OnPlaylistAddedResponse));
-            _serviceBaseViewModel.RegisterCallBack("PlaylistCreated", new XSTARelayCommand(OnPlaylistCreatedResponse));
-            _serviceBaseViewModel.RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
-            _serviceBaseViewModel.RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
+            RegisterPlaylistCallBacks();
 
             AddToPlayListCommand = new RelayCommand(OnAddToPlayListCommand);
             AddToPlayListCompletedCommand = new RelayCommand(OnAddToPlayListCompletedCommand);
             CancelCommand = new RelayCommand(OnCancelCommand);
             CreatePlayListCommand = new RelayCommand(OnCreatePlayListCommand);
             DeleteItemsCommand = new RelayCommand(OnDeleteItemsCommand);
+        }
+
+        // The 7digital player registers the same reply names; each request of this tab takes them back, so its reply comes here.
+        private void RegisterPlaylistCallBacks() {
+            _serviceBaseViewModel.RegisterCallBack("PlaylistAdded", new XSTARelayCommand(OnPlaylistAddedResponse));
+            _serviceBaseViewModel.RegisterCallBack("PlaylistCreated", new XSTARelayCommand(OnPlaylistCreatedResponse));
+            _serviceBaseViewModel.RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
+            _serviceBaseViewModel.RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
         }
 
         #region Props
@@ -261,6 +266,7 @@ namespace WirelessAudio.Services._7digital.ViewModels {
         }
 
         private void OnAddToPlayListCompletedCommand(object multiparam) {
+            RegisterPlaylistCallBacks();
             object[] param = multiparam as object[];
             var selected =
                 _listItems
@@ -308,6 +314,7 @@ namespace WirelessAudio.Services._7digital.ViewModels {
         #region Delete Selected Items
 
         private void OnDeleteItemsCommand(object param) {
+            RegisterPlaylistCallBacks();
             var selected =
                 _listItems
                     .Where(n => n.IsSelected)
