@@ -180,7 +180,7 @@ namespace WirelessAudio.Services._ServiceBase.Player
                                    select i).FirstOrDefault();
                 if (newCurItem is TrackListItem)
                     ((TrackListItem)newCurItem).IsPlaying = true;
-                else if (mediaid != _currentMediaId && ItemsLoaded >= TotalListCount)
+                else if (mediaid != _currentMediaId && (ItemsLoaded == 0 || ItemsLoaded >= TotalListCount))
                     LoadPlaylistList();
             }
 
