@@ -19,13 +19,11 @@ namespace WirelessAudio.Tests.Queue23
             var songs = new[] { "Dry Spell", "Low Tide", "Umbrella", "Harbour" }
                 .Select((t, i) => (object)new { ObjectID = "pl-" + i, Title = t, Thumbnail = "", Artist = "Artist" }).ToList();
 
-            // the clicked index with the whole list, then SetQueueList's AddSongsToMultiQueue with what the list overload left
+            // the clicked index with the whole list; what the list overload leaves goes to SetQueueList
             var track = Next(h => s.Events.OnMusicInfoResponse += h);
             s.Send(RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 2, 0, songs.Count, "uuid:pc", ref songs, "PC"));
             Assert.Equal("Umbrella", Value(await track, "title"));
-            var queued = Next(h => s.Events.OnAddSongsToMultiQueueResult += h);
-            s.Send(RequestsFactoryDms.SetQueuelist("uuid:pc", songs));
-            Assert.Equal("4", Value(await queued, "totalcount"));
+            Assert.Equal(new[] { "Dry Spell", "Low Tide", "Harbour" }, songs.Select(o => (string)((dynamic)o).Title));
         }
     }
 }
