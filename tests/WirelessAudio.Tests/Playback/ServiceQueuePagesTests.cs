@@ -10,7 +10,7 @@ using WirelessAudio.Tests.Services;
 using WirelessAudio.Tests.Speaker;
 using Xunit;
 
-namespace WirelessAudio.Tests.Queue23
+namespace WirelessAudio.Tests.Playback
 {
     /// <summary>Job 29: a service's play queue of more than one page, as BasePlayerViewModel feeds its BasePlaylistViewModel.</summary>
     [Collection("Speakers")]
@@ -53,6 +53,23 @@ namespace WirelessAudio.Tests.Queue23
             Thread.Sleep(500);
             Assert.Equal(1, lists);
             Assert.Equal(3, playlist.ListItems.Count);
+        }
+
+        /// <summary>The queue pane's Clear (Activate), then a new track played from a service list.</summary>
+        [Fact]
+        public async Task A_cleared_queue_is_read_again_when_a_new_track_plays()
+        {
+            using var s = new SpeakerSession(SpeakersFixture.FirstIp);
+            var info = await ServiceJobsTests.PlayDeezerChartsTrack(s);
+            var playlist = new BasePlaylistViewModel("Deezer", s.Communicator);
+            s.Communicator.Register("DeezerRadioPlayList", new SpeakerSession.Command(p => playlist.ProcessListResponce((XElement)p)));
+            playlist.SetCurrent(SpeakerSession.Value(info, "mediaid"));
+            Assert.True(SpinWait.SpinUntil(() => playlist.ItemsLoaded == 3, SpeakerSession.Timeout));
+
+            playlist.Activate();
+            info = await ServiceJobsTests.PlayDeezerChartsTrack(s, 1002);
+            playlist.SetCurrent(SpeakerSession.Value(info, "mediaid"));
+            Assert.True(SpinWait.SpinUntil(() => playlist.ListItems.Count == 3, SpeakerSession.Timeout));
         }
     }
 }

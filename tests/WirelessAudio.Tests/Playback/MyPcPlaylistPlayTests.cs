@@ -6,7 +6,7 @@ using WirelessAudio.Tests.Speaker;
 using Xunit;
 using static WirelessAudio.Tests.Communication.SpeakerSession;
 
-namespace WirelessAudio.Tests.Queue23
+namespace WirelessAudio.Tests.Playback
 {
     /// <summary>Job 68: a song of a My PC playlist clicked, as MyPcPlaylist.PlayPlaylistExecute sends it.</summary>
     [Collection("Speakers")]
