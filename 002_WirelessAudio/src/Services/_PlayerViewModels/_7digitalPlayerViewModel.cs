@@ -66,6 +66,7 @@ namespace WirelessAudio.Services._PlayerViewModels
             CancelCommand = new RelayCommand(OnCancelCommand);
             CreatePlayListCommand = new RelayCommand(OnCreatePlayListCommand);
         }
+
         // 7digital's Your Music tab registers the same reply names; each request of the player takes them back, so its reply comes here.
         private void RegisterPlaylistCallBacks()
         {
@@ -74,6 +75,7 @@ namespace WirelessAudio.Services._PlayerViewModels
             RegisterCallBack("PlaylistDeleted", new XSTARelayCommand(OnPlaylistDeletedResponse));
             RegisterCallBack("PlaylistRemoved", new XSTARelayCommand(OnPlaylistRemovedResponse));
         }
+
         public ObservableCollection<_7DigitalPlaylist> PlaylistItems
         {
             get
