@@ -1,9 +1,7 @@
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using SpeakerStandIn;
 using WirelessAudio.Services._ServiceBase.Player;
 using WirelessAudio.Tests.Communication;
 using WirelessAudio.Tests.Services;
@@ -21,13 +19,9 @@ namespace WirelessAudio.Tests.Playback
         [Fact]
         public async Task A_forty_song_queue_playing_song_35_holds_rows_1_to_40_once()
         {
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, "<services><service cpname=\"Deezer\" cpid=\"3\" signinstatus=\"1\"><list id=\"1\" title=\"Charts\">"
+            using var speaker = SpeakersFixture.Start(Ip, "<services><service cpname=\"Deezer\" cpid=\"3\" signinstatus=\"1\"><list id=\"1\" title=\"Charts\">"
                 + string.Concat(Enumerable.Range(1, 40).Select(i => $"<menuitem type=\"1\"><title>Song {i}</title><contentid>{i}</contentid><mediaid>d{i}</mediaid></menuitem>"))
                 + "</list></service></services>");
-            using var speaker = new SpeakerDevice(Ip, dataFile: file);
-            File.Delete(file);
-            speaker.Start();
             using var s = new SpeakerSession(Ip);
             var info = await ServiceJobsTests.PlayDeezerChartsTrack(s, 35);
 

@@ -1,13 +1,12 @@
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
-using SpeakerStandIn;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services.Anghami.ViewModels;
 using WirelessAudio.Tests.Communication;
+using WirelessAudio.Tests.Speaker;
 using WirelessAudio.Views.PlayListWindow;
 using Xunit;
 
@@ -34,11 +33,7 @@ namespace WirelessAudio.Tests.PlaylistReplies
         [Fact]
         public void Explore_add_to_playlist_reply_reaches_Explore_not_the_player()
         {
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, Data);
-            using var speaker = new SpeakerDevice(Ip, dataFile: file);
-            File.Delete(file);
-            speaker.Start();
+            using var speaker = SpeakersFixture.Start(Ip, Data);
             using var s = new SpeakerSession(Ip);
             var anghami = new Anghami(s.Communicator);
             var explore = new ExploreNewMenuItem(anghami, 1, "Explore");

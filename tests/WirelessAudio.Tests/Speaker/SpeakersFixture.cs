@@ -23,6 +23,17 @@ namespace WirelessAudio.Tests.Speaker
             Second.Start();
         }
 
+        /// <summary>A stand-in of its own on ip, started with the services data given.</summary>
+        public static SpeakerDevice Start(string ip, string data)
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, data);
+            var speaker = new SpeakerDevice(ip, dataFile: file);
+            File.Delete(file);
+            speaker.Start();
+            return speaker;
+        }
+
         public void Dispose()
         {
             First.Dispose();

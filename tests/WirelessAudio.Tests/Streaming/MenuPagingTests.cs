@@ -1,15 +1,14 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Input;
 using System.Xml.Linq;
-using SpeakerStandIn;
 using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.MenuItems;
 using WirelessAudio.Tests.Communication;
+using WirelessAudio.Tests.Speaker;
 using Xunit;
 
 // BaseMenuItem names WPF's Visibility for its playlist buttons.
@@ -29,13 +28,9 @@ namespace WirelessAudio.Tests.Streaming
         [Fact]
         public void Three_pages_of_a_seventy_row_list_load_every_row_once()
         {
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, "<services><service cpname=\"Deezer\" cpid=\"12\" signinstatus=\"1\"><list id=\"1\" title=\"Charts\">"
+            using var speaker = SpeakersFixture.Start(Ip, "<services><service cpname=\"Deezer\" cpid=\"12\" signinstatus=\"1\"><list id=\"1\" title=\"Charts\">"
                 + string.Concat(Enumerable.Range(1, 70).Select(i => $"<menuitem type=\"1\"><title>Song {i}</title><contentid>{i}</contentid></menuitem>"))
                 + "</list></service></services>");
-            using var speaker = new SpeakerDevice(Ip, dataFile: file);
-            File.Delete(file);
-            speaker.Start();
             using var s = new SpeakerSession(Ip);
             var deezer = new ServiceOnSpeaker(s, "Deezer");
             var charts = new BaseMenuItem(deezer, 1, "Charts");

@@ -1,15 +1,14 @@
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using SpeakerStandIn;
 using WirelessAudio.Models;
 using WirelessAudio.PrimitivesMVVM;
 using WirelessAudio.Services._ServiceBase;
 using WirelessAudio.Services._ServiceBase.ListItemsModels;
 using WirelessAudio.Services._ServiceBase.MenuItems;
 using WirelessAudio.Tests.Communication;
+using WirelessAudio.Tests.Speaker;
 using Xunit;
 
 namespace WirelessAudio.Tests.Streaming
@@ -30,11 +29,7 @@ namespace WirelessAudio.Tests.Streaming
         [Fact]
         public async Task Checked_tracks_make_a_new_playlist_and_the_player_adds_the_track_playing_to_it()
         {
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, Data);
-            using var speaker = new SpeakerDevice(Ip, dataFile: file);
-            File.Delete(file);
-            speaker.Start();
+            using var speaker = SpeakersFixture.Start(Ip, Data);
             using var s = new SpeakerSession(Ip);
             var opened = s.Registered("7digitalSelectCpService");
             s.Send(CPMRequestFactory.Get("SetCpService", 9));
