@@ -13,7 +13,7 @@ namespace WirelessAudio.Controllers.Communicators
     /// <summary>
     /// The communicator of one found speaker, built from HttpSocketImpl (transport), RequestsQueueManager
     /// (send queue) and SpeakerResponseEventProvider (reply events). Each reply is routed by its
-    /// &lt;method&gt;: first to the speaker's own data (MainInfo, SpkName, Feature, ChVolMultich), then to the event of
+    /// &lt;method&gt;: first to the speaker's own data (MainInfo, asked anew on each group change; SpkName, Feature, ChVolMultich), then to the event of
     /// that name, then to the commands registered under cpname + method and under method.
     /// Replies that name another speaker's IP are dropped.
     /// </summary>
@@ -177,6 +177,12 @@ namespace WirelessAudio.Controllers.Communicators
                 case "RadioInfo":
                     if (isOk && ServiceChanged != null)
                         ServiceChanged(cpName);
+                    break;
+                case "MultispkGroup":
+                case "MultichGroup":
+                case "Ungroup":
+                    // a group change: the group mode (a rename goes by it) is read anew
+                    _requestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetMainInfo());
                     break;
                 case "SignOutStatus":
                     if (SignOutStatus != null)
