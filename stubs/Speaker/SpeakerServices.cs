@@ -176,6 +176,25 @@ namespace SpeakerStandIn
                     _cp.SetAttributeValue("signinstatus", "0");
                     a.Push("SignOutStatus", cpname, E("signoutstatus", 1));
                     break;
+                // Device registration: RegisterDevice hands out a new code for the active service, kept in its data. No website can
+                // activate it here: a code handed out counts as activated, and the registration completes (the service signed in
+                // under its data's username) when CheckRegistrationComplete asks, or for Amazon, which doesn't ask, right after the code.
+                case "RegisterDevice":
+                    _cp.SetAttributeValue("registrationcode", _random.Next(100000, 1000000));
+                    a.Reply("DeviceInfo", cpname, E("registrationcode", A(_cp, "registrationcode")));
+                    if (A(_cp, "cpname") == "Amazon") goto case "CheckRegistrationComplete";
+                    break;
+                case "CheckRegistrationComplete":
+                    if (A(_cp, "registrationcode") == "") { a.Ng("RegisterStatus", "NOT_REGISTERED"); break; }
+                    _cp.SetAttributeValue("registrationcode", null);
+                    _cp.SetAttributeValue("signinstatus", "1");
+                    a.Push(r.Name == "RegisterDevice" ? "DeviceInfo" : "RegisterStatus", Cp(_cp));
+                    break;
+                case "UnregisterDevice":
+                    if (A(_cp, "signinstatus") != "1") { a.Ng("DeviceInfo", "NOT_REGISTERED"); break; }
+                    _cp.SetAttributeValue("signinstatus", "0");
+                    a.Push("DeviceInfo", cpname, E("unregister", 1));
+                    break;
                 case "GetCpSubmenu":
                     a.Reply("SubMenu", cpname, new XElement("submenu", new XAttribute("selected_id", 0),
                         _cp.Elements("list").Select(l => new XElement("submenuitem", new XAttribute("id", A(l, "id")), new XAttribute("text", A(l, "title"))))));
