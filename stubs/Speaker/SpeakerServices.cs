@@ -119,7 +119,7 @@ namespace SpeakerStandIn
                     string method = r.Name == "SetSelectRadio" ? "RadioSelected" : r.Name == "SetCpService" ? "SelectCpService" : "AmazonCpSelected";
                     if (s == null) { a.Ng(method, "NO_SUCH_SERVICE"); return true; }
                     if (_cp != s) { _cp = s; _path.Clear(); }
-                    a.Push(method, Cp(s));
+                    a.Push(method, Cp(s), method == "AmazonCpSelected" && A(s, "signinstatus") != "1" ? E("errcode", 4000) : null); // 4000: not registered (Get started)
                     return true;
                 case "SetLocale":
                     a.Reply(r.Name);

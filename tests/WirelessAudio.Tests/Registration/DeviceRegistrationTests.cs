@@ -42,8 +42,8 @@ namespace WirelessAudio.Tests.Registration
             Assert.Equal("1", Value(await opened, "signinstatus"));
         }
 
-        /// <summary>AmazonSignInViewModel: Get started's code and then the sign-in reach OnDeviceInfoEvent, as does
-        /// Unregister's unregister.</summary>
+        /// <summary>AmazonSignInViewModel: a signed-out selection shows Get started (OnSignInEvent reads errcode 4000), whose
+        /// code and then sign-in reach OnDeviceInfoEvent, as does Unregister's unregister.</summary>
         [Fact]
         public async Task Amazon_get_started_brings_a_code_and_the_sign_in_and_unregister_signs_out()
         {
@@ -51,7 +51,7 @@ namespace WirelessAudio.Tests.Registration
             using var s = new SpeakerSession(Ip);
             var selected = s.Registered("AmazonAmazonCpSelected");
             s.Send(RequestsFactoryAmazon.SetSelectAmazonCp());
-            await selected;
+            Assert.Equal("4000", Value(await selected, "errcode"));
 
             var infos = new BlockingCollection<XElement>();
             s.Communicator.Register("AmazonDeviceInfo", new Command(p => infos.Add((XElement)p)));
