@@ -302,6 +302,26 @@ namespace SpeakerStandIn
                     (_path.Count == 0 ? _cp : _path[^1]).Elements("menuitem").Where(m => stations.Contains((string)m.Element("contentid"))).Remove();
                     a.Reply("DeleteStationStatus", cpname);
                     break;
+                case "SetCreateNewStation": // a station of a search or genre row (itemid) or, without one, of the item playing (track radio), which plays
+                    bool fromRow = r["itemid"] != null;
+                    item = fromRow ? Items(_cp).FirstOrDefault(m => (string)m.Element("contentid") == r["itemid"]) : _station;
+                    if (item == null) { a.Ng(fromRow ? "CreateStationStatus" : "RadioInfo", fromRow ? "NO_SUCH_ITEM" : "NOT_PLAYING"); break; }
+                    var made = new XElement("menuitem", new XAttribute("type", 2), item.Elements());
+                    made.SetElementValue("contentid", NextId());
+                    made.SetElementValue("streamtype", "station");   // the player shows no queue for it
+                    if (!fromRow)
+                    {
+                        a.Reply("CreateStationStatus", E("cpname", _stationCp));
+                        _cpQueue.Clear(); _cpQueue.Add(made);
+                        PlayStation(a, made, _stationCp);
+                        break;
+                    }
+                    // the row's station joins the service's station list (its list titled Favorites, else its top level), which the app reads again
+                    var mine = _cp.Descendants("list").FirstOrDefault(l => A(l, "title") == "Favorites") ?? _cp;
+                    mine.Add(made);
+                    _path.Clear(); _path.AddRange(mine.AncestorsAndSelf("list").Reverse());
+                    a.Reply("CreateStationStatus", cpname);
+                    break;
                 // The user's playlists (7digital, Anghami): the lists in the service's "Playlists" list.
                 case "GetMyPlaylists": List(a, r, "UserPlaylists", "Playlists", "Playlists", Playlists.Elements("list")); break;
                 case "CreatePlaylist":

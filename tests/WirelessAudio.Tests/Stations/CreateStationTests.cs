@@ -1,0 +1,69 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using WirelessAudio.Controllers.Communicators.UicCpm;
+using WirelessAudio.Services._ServiceBase;
+using WirelessAudio.Services.Pandora.Models;
+using WirelessAudio.Tests.Communication;
+using WirelessAudio.Tests.Speaker;
+using Xunit;
+using static WirelessAudio.Tests.Communication.SpeakerSession;
+
+namespace WirelessAudio.Tests.Stations
+{
+    /// <summary>Jobs 47, 48, 53, 55: SetCreateNewStation, from a search or genre row (itemid) or from the track playing (no item).</summary>
+    [Collection("Speakers")]
+    public class CreateStationTests
+    {
+        private const string Ip = "127.0.0.62";
+
+        [Fact]
+        public async Task Pandora_station_created_from_a_search_row_is_in_the_station_list_read_again()
+        {
+            using var speaker = SpeakersFixture.Start(Ip, File.ReadAllText(SpeakersFixture.DataFile));
+            using var s = new SpeakerSession(Ip);
+            var opened = s.Registered("PandoraSelectCpService");
+            s.Send(RequestsFactoryServices.SetCpService(1));
+            await opened;
+            var found = s.Registered("PandoraQueryList");
+            s.Send(RequestsFactoryPandora.SearchQuery("trio", 0, 15));
+            var row = (await found).Descendants("menuitem").Single();   // a type-5 row, as PandoraSourceViewModel.CreateItem builds it
+            var item = new PandoraCategorySubItem((string)row.Element("title"), "", (string)row.Element("contentid"), (string)row.Element("mediaid"), (string)row.Attribute("cat"), new ServiceOnSpeaker(s, "Pandora"));
+
+            // PandoraSourceViewModel.CreateStationStatusResponse reads the current list again, which shows the stations
+            var created = s.Registered("PandoraCreateStationStatus");
+            item.ItemSelectCommand.Execute(null);
+            Assert.Equal("ok", Result(await created));
+            var list = s.Registered("PandoraRadioList");
+            s.Send(RequestsFactoryPandora.GetCurrentRadioList(0, 15, -1, -1));
+            var stations = await list;
+            Assert.Equal("Pandora", Value(stations, "category"));
+            Assert.Contains(stations.Descendants("menuitem"), m => (string)m.Attribute("type") == "2" && (string)m.Element("title") == "Sample Trio");
+
+            created = s.Registered("PandoraCreateStationStatus");
+            s.Send(RequestsFactoryPandora.SetCreateNewStation(99999));
+            Assert.Equal("NO_SUCH_ITEM", Value(await created, "errmessage"));   // "Station was not added. Error message: ..."
+        }
+
+        [Fact]
+        public async Task TIDAL_track_radio_plays_a_station_of_the_track_playing()
+        {
+            using var speaker = SpeakersFixture.Start(Ip, File.ReadAllText(SpeakersFixture.DataFile));
+            using var s = new SpeakerSession(Ip);
+            s.Send(RequestsFactoryServices.SetCpService(26));
+            var playing = s.Registered("Tidal HiFiRadioInfo");
+            s.Send(RequestsFactoryPandora.SetCreateNewStation());           // TIDALPlayerViewModel.ExecuteTrackCommand, nothing playing yet
+            Assert.Equal("ng", Result(await playing));                       // the speaker's RadioInfo handler shows its errmessage
+            s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "1", 0, 30));
+            playing = s.Registered("Tidal HiFiRadioInfo");
+            s.Send(CPMRequestFactory.Get("SetPlaySelect", 8001));
+            await playing;
+
+            // what BasePlayerViewModel.GetPlayerInfo reads: a station (no queue) of the track's title and artist
+            playing = s.Registered("Tidal HiFiRadioInfo");
+            s.Send(RequestsFactoryPandora.SetCreateNewStation());
+            var station = await playing;
+            Assert.Equal(new[] { "station", "Low Tide", "Sample Trio" }, new[] { "streamtype", "title", "artist" }.Select(k => Value(station, k)));
+        }
+    }
+}
