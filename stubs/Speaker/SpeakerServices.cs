@@ -322,6 +322,23 @@ namespace SpeakerStandIn
                     (r.Name == "DeletePlaylist" ? Playlists.Elements("list") : Level()).Where(e => drop.Contains(e.Name == "list" ? A(e, "id") : (string)e.Element("contentid"))).Remove();
                     a.Reply(r.Name == "DeletePlaylist" ? "PlaylistDeleted" : "PlaylistRemoved", cpname);
                     break;
+                case "AddSongBookmark":   // the item playing bookmarked; why it plays: its <trackexplain> in the data (none: empty)
+                case "WhyThisTrack":
+                    string told = r.Name == "AddSongBookmark" ? "BookmarkSong" : "TrackExplain";
+                    if (_station == null) { a.Ng(told, "NOT_PLAYING"); break; }
+                    a.Reply(told, E("cpname", _stationCp), r.Name == "WhyThisTrack" ? E("trackexplain", (string)_station.Element("trackexplain") ?? "") : null);
+                    break;
+                case "SetLikeMix":   // names no mix: the mix playing, liked apart from its track's like (SetLikeStatus)
+                    if (_station == null) { a.Ng("MixLikeStatus", "NOT_PLAYING"); break; }
+                    if (r.Int("isLiked") == 1) _liked.Add(Liked + "/mix"); else _liked.Remove(Liked + "/mix");
+                    a.Push("MixLikeStatus", E("cpname", _stationCp), E("mixlikestatus", _liked.Contains(Liked + "/mix") ? 1 : 0));
+                    break;
+                case "Promotions":   // a code of the service's <promotion code> entries, redeemed once
+                    item = _cp.Elements("promotion").FirstOrDefault(p => A(p, "code") == r["Code"]);
+                    if (item == null) { a.Ng("Promotions", "INVALID_CODE"); break; }
+                    item.Remove();
+                    a.Reply("Promotions", cpname);
+                    break;
                 default: return false;
             }
             return true;

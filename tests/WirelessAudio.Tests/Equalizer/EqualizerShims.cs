@@ -3,7 +3,7 @@ using WirelessAudio.Controllers.Communicators;
 using WirelessAudio.Models;
 using WirelessAudio.Models.Enums;
 
-// What EqualizerSpeakerViewModel (and FoldersModel, Anghami's Explore tab) name from WPF and from the app's pop-ups, which the tests don't compile.
+// What EqualizerSpeakerViewModel (and FoldersModel, Anghami's Explore tab, 8tracks' mix row) name from WPF and from the app's pop-ups, which the tests don't compile.
 namespace System.Windows
 {
     public class Window
@@ -54,7 +54,7 @@ namespace WirelessAudio.Helpers
     public static class PopUpFactory
     {
         public static void CreateQuestionDialogPopUp(PopUpModel model, EPopUpActions actions, Action onOk, Action onCancel) { }
-        public static void CreateMessagePopUp(PopUpModel model, EPopUpActions actions) { }
+        public static void CreateMessagePopUp(PopUpModel model, EPopUpActions actions, Action okAction = null) { }
         public static void ToastMessage(string message, int TimeOut = 6000, int h = 440, int w = 160) { }
     }
 }
