@@ -409,7 +409,8 @@ namespace SpeakerStandIn
             return true;
         }
 
-        // Every second: the sleep timer counts down (pushing SleepTimeEvent each minute and at 0) and a finished track ends.
+        // Every second: the sleep timer counts down (pushing SleepTimeEvent each minute and at 0), a finished track ends and
+        // Amazon's code handed out counts down to its registration (DeviceInfo).
         private void Tick()
         {
             var pushes = new List<XElement>();
@@ -431,6 +432,15 @@ namespace SpeakerStandIn
                     pushes.Add(Env("UIC", "StopPlaybackEvent", true, null));
                 }
                 if (left <= 0 || left % 60 == 0) pushes.Insert(0, Env("UIC", "SleepTimeEvent", true, new object[] { F("sleeptime") }));
+            }
+            foreach (var s in _services.Where(x => A(x, "activatein") != ""))
+            {
+                int left = Request.ToInt(A(s, "activatein")) - 1;
+                s.SetAttributeValue("activatein", left > 0 ? left : null);
+                if (left > 0) continue;
+                var a = new Answer(this, "CPM");
+                Registered(a, s, "DeviceInfo");
+                pushes.AddRange(a.List.Select(x => x.Reply));
             }
             if (Track != null && _station == null && S["playstatus"] == "play" && TimeSpan.TryParse(Track["timelength"], out var length)
                 && length > TimeSpan.Zero && Position >= length.TotalSeconds)

@@ -178,17 +178,16 @@ namespace SpeakerStandIn
                     break;
                 // Device registration: RegisterDevice hands out a new code for the active service, kept in its data. No website can
                 // activate it here: a code handed out counts as activated, and the registration completes (the service signed in
-                // under its data's username) when CheckRegistrationComplete asks, or for Amazon, which doesn't ask, right after the code.
+                // under its data's username) when CheckRegistrationComplete asks, or for Amazon, which doesn't ask, in a DeviceInfo
+                // pushed 5 seconds after its last code (activatein, counted down by Countdown), as if the user had entered it.
                 case "RegisterDevice":
                     _cp.SetAttributeValue("registrationcode", _random.Next(100000, 1000000));
+                    _cp.SetAttributeValue("activatein", A(_cp, "cpname") == "Amazon" ? 5 : null);
                     a.Reply("DeviceInfo", cpname, E("registrationcode", A(_cp, "registrationcode")));
-                    if (A(_cp, "cpname") == "Amazon") goto case "CheckRegistrationComplete";
                     break;
                 case "CheckRegistrationComplete":
                     if (A(_cp, "registrationcode") == "") { a.Ng("RegisterStatus", "NOT_REGISTERED"); break; }
-                    _cp.SetAttributeValue("registrationcode", null);
-                    _cp.SetAttributeValue("signinstatus", "1");
-                    a.Push(r.Name == "RegisterDevice" ? "DeviceInfo" : "RegisterStatus", Cp(_cp));
+                    Registered(a, _cp, "RegisterStatus");
                     break;
                 case "UnregisterDevice":
                     if (A(_cp, "signinstatus") != "1") { a.Ng("DeviceInfo", "NOT_REGISTERED"); break; }
@@ -381,6 +380,14 @@ namespace SpeakerStandIn
                 default: return false;
             }
             return true;
+        }
+
+        // A registration completed: the service signed in under its data's username.
+        private void Registered(Answer a, XElement s, string method)
+        {
+            s.SetAttributeValue("registrationcode", null);
+            s.SetAttributeValue("signinstatus", "1");
+            a.Push(method, Cp(s));
         }
 
         private XElement Playlists

@@ -42,8 +42,8 @@ namespace WirelessAudio.Tests.Registration
             Assert.Equal("1", Value(await opened, "signinstatus"));
         }
 
-        /// <summary>AmazonSignInViewModel: a signed-out selection shows Get started (OnSignInEvent reads errcode 4000), whose
-        /// code and then sign-in reach OnDeviceInfoEvent, as does Unregister's unregister.</summary>
+        /// <summary>AmazonSignInViewModel: a signed-out selection shows Get started (OnSignInEvent reads errcode 4000); its code and
+        /// Get a new code's reach OnDeviceInfoEvent before the sign-in (which closes the window), as does Unregister's unregister.</summary>
         [Fact]
         public async Task Amazon_get_started_brings_a_code_and_the_sign_in_and_unregister_signs_out()
         {
@@ -56,9 +56,13 @@ namespace WirelessAudio.Tests.Registration
             var infos = new BlockingCollection<XElement>();
             s.Communicator.Register("AmazonDeviceInfo", new Command(p => infos.Add((XElement)p)));
             s.Send(RequestsFactoryAmazon.RegisterDevice());
-            Assert.True(infos.TryTake(out var info, Timeout));
-            Assert.Matches("^[0-9]{6}$", Value(info, "registrationcode") ?? "");
-            Assert.True(infos.TryTake(out info, Timeout));
+            s.Send(RequestsFactoryAmazon.RegisterDevice());
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(infos.TryTake(out var code, Timeout));
+                Assert.Matches("^[0-9]{6}$", Value(code, "registrationcode") ?? "");
+            }
+            Assert.True(infos.TryTake(out var info, Timeout * 2));
             Assert.Equal("1", Value(info, "signinstatus"));
             s.Send(RequestsFactoryAmazon.UnregisterDevice());
             Assert.True(infos.TryTake(out info, Timeout));
