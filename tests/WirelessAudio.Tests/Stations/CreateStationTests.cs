@@ -3,6 +3,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using WirelessAudio.Controllers.Communicators.UicCpm;
 using WirelessAudio.Services._ServiceBase;
+using WirelessAudio.Services._ServiceBase.ListItemsModels;
+using WirelessAudio.Services._ServiceBase.MenuItems;
+using WirelessAudio.Services.iHeartRadio;
+using WirelessAudio.Services.iHeartRadio.ViewModels;
 using WirelessAudio.Services.Pandora.Models;
 using WirelessAudio.Tests.Communication;
 using WirelessAudio.Tests.Speaker;
@@ -43,6 +47,35 @@ namespace WirelessAudio.Tests.Stations
             created = s.Registered("PandoraCreateStationStatus");
             s.Send(RequestsFactoryPandora.SetCreateNewStation(99999));
             Assert.Equal("NO_SUCH_ITEM", Value(await created, "errmessage"));   // "Station was not added. Error message: ..."
+        }
+
+        [Fact]
+        public async Task iHeartRadio_station_created_from_a_search_row_is_in_its_Favorites_tab_read_again()
+        {
+            using var speaker = SpeakersFixture.Start(Ip, File.ReadAllText(SpeakersFixture.DataFile));
+            using var s = new SpeakerSession(Ip);
+            var service = new ServiceOnSpeaker(s, "iHeartRadio");
+            // the Discover tab as a BaseMenuItem: DiscoverViewModel (pop-ups, not linked) adds a station row as the base does
+            var tabs = new BaseMenuItem[] { new FavoritesViewModel(service, 7000, "Favorites"), new BaseMenuItem(service, 7100, "Discover") };
+            var opened = s.Registered("iHeartRadioSelectCpService");
+            s.Send(RequestFactoryiHeartRadio.SetCpService(2));
+            await opened;
+
+            // iHeartRadioSourceViewModel.RadioListResponse hands a list to the tab its root names; the view's
+            // "Add as station" runs that tab's SetCreateNewStationCommand on the row chosen
+            var found = s.Registered("iHeartRadioQueryList");
+            s.Send(RequestFactoryiHeartRadio.SearchQuery("harbour", 0, 50));
+            var results = await found;
+            var tab = tabs.Single(t => t.ItemName == Value(results, "root"));
+            tab.ProcessListResponce(results);
+            var created = s.Registered("iHeartRadioCreateStationStatus");
+            tab.SetCreateNewStationCommand.Execute(tab.ListItems.Single());
+            Assert.Equal("ok", Result(await created));
+            var list = s.Registered("iHeartRadioRadioList");
+            s.Send(RequestFactoryiHeartRadio.GetCurrentRadioList(0, 50, -1, -1));   // CreateStationStatusResponse
+            var stations = await list;
+            tabs.Single(t => t.ItemName == Value(stations, "root")).ProcessListResponce(stations);
+            Assert.Contains(tabs[0].ListItems, i => i is RadioListItem && i.Title == "Harbour Jazz Radio");
         }
 
         [Fact]
