@@ -78,7 +78,7 @@ namespace SpeakerStandIn
 
         // presetindex: the contentid of the preset the station is (the app plays and removes presets by it), -1 when none
         private object[] RadioInfo() => new object[] { E("cpname", _stationCp), F("playstatus"), _station.Elements().Select(e => new XElement(e)),
-            E("shufflemode", A(Playing, "shufflemode") == "1" ? 1 : 0), E("repeatmode", Request.ToInt(A(Playing, "repeatmode"))), E("likestatus", _liked.Contains(Liked) ? 1 : 0),
+            E("shufflemode", A(Playing, "shufflemode") == "1" ? 1 : 0), E("repeatmode", Request.ToInt(A(Playing, "repeatmode"))), E("likestatus", _liked.Contains(Liked) ? 1 : 0), E("mixlikestatus", _liked.Contains(Liked + "/mix") ? 1 : 0),
             E("presetindex", _presets.Any(p => (string)p.Element("contentid") == (string)_station.Element("contentid")) ? (string)_station.Element("contentid") : "-1") };
 
         private object[] PresetList(XElement cpname) => new object[] { cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))) };

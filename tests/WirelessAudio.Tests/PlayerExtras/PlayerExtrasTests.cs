@@ -45,7 +45,7 @@ namespace WirelessAudio.Tests.PlayerExtras
             Assert.Equal("Swing and a walking bass", Value(await explain, "trackexplain"));
         }
 
-        /// <summary>A mix row's like (MixListItem.LikeStatusCommand) sends SetLikeMix for the mix playing; its handler sets the like from the reply.</summary>
+        /// <summary>A mix row's like (MixListItem.LikeStatusCommand) sends SetLikeMix for the mix playing; its handler sets the like from the reply, as the player does from RadioInfo.</summary>
         [Fact]
         public async Task EightTracks_mix_playing_is_liked_from_its_row()
         {
@@ -64,6 +64,9 @@ namespace WirelessAudio.Tests.PlayerExtras
             row.LikeStatusCommand.Execute(null);
             Assert.True(SpinWait.SpinUntil(() => told == 2, SpeakerSession.Timeout));   // the command's own notice, then LikeStatusResponce's
             Assert.True(row.LikeStatus);
+            playing = s.Registered("8tracksRadioInfo");
+            s.Send(RequestsFactoryTuneIn.GetRadioInfo());   // BaseSpeakerViewModel's; _8tracksPlayerViewModel.GetPlayerInfo reads the mix's like from it
+            Assert.Equal("1", Value(await playing, "mixlikestatus"));
         }
 
         /// <summary>ReedemMenuItem's RedeemCommand; AnghamiSourceViewModel.RedeemResponse reports success unless the reply has an errcode.</summary>
