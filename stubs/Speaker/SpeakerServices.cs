@@ -75,10 +75,11 @@ namespace SpeakerStandIn
         private XElement Playing => _services.FirstOrDefault(x => A(x, "cpname") == _stationCp) ?? _cp;   // the service of the item playing
 
         private string Liked => _stationCp + "/" + (string)_station.Element("contentid");
+        private string LikedMix => Liked + "/mix";   // the like of the mix playing (8tracks), kept apart from its track's
 
         // presetindex: the contentid of the preset the station is (the app plays and removes presets by it), -1 when none
         private object[] RadioInfo() => new object[] { E("cpname", _stationCp), F("playstatus"), _station.Elements().Select(e => new XElement(e)),
-            E("shufflemode", A(Playing, "shufflemode") == "1" ? 1 : 0), E("repeatmode", Request.ToInt(A(Playing, "repeatmode"))), E("likestatus", _liked.Contains(Liked) ? 1 : 0), E("mixlikestatus", _liked.Contains(Liked + "/mix") ? 1 : 0),
+            E("shufflemode", A(Playing, "shufflemode") == "1" ? 1 : 0), E("repeatmode", Request.ToInt(A(Playing, "repeatmode"))), E("likestatus", _liked.Contains(Liked) ? 1 : 0), E("mixlikestatus", _liked.Contains(LikedMix) ? 1 : 0),
             E("presetindex", _presets.Any(p => (string)p.Element("contentid") == (string)_station.Element("contentid")) ? (string)_station.Element("contentid") : "-1") };
 
         private object[] PresetList(XElement cpname) => new object[] { cpname, E("listcount", _presets.Count), new XElement("presetlist", _presets.Select(p => new XElement(p))) };
@@ -258,12 +259,15 @@ namespace SpeakerStandIn
                     a.Push(r.Name == "SetToggleShuffle" ? "ShuffleMode" : "RepeatMode", E("cpname", A(Playing, "cpname")), E(mode, r.Int("mode")));
                     break;
                 case "SetLikeStatus":
+                case "SetLikeMix":   // names no mix: the mix playing, liked apart from its track's like
                 case "AddToFavoriteCurrentPlaying":
                 case "RemoveFromFavoriteCurrentPlaying":
-                    string liked = r.Name == "SetLikeStatus" ? "LikeStatus" : r.Name.StartsWith("Add") ? "FavoriteAdded" : "FavoriteRemoved";
+                    bool mix = r.Name == "SetLikeMix";
+                    string liked = mix ? "MixLikeStatus" : r.Name == "SetLikeStatus" ? "LikeStatus" : r.Name.StartsWith("Add") ? "FavoriteAdded" : "FavoriteRemoved";
                     if (_station == null) { a.Ng(liked, "NOT_PLAYING"); break; }
-                    if (r.Name.StartsWith("Add") || r.Name == "SetLikeStatus" && r.Int("isLiked") == 1) _liked.Add(Liked); else _liked.Remove(Liked);
-                    a.Push(liked, E("cpname", _stationCp), E("likestatus", _liked.Contains(Liked) ? 1 : 0));
+                    string key = mix ? LikedMix : Liked;
+                    if (r.Name.StartsWith("Add") || r.Name.StartsWith("SetLike") && r.Int("isLiked") == 1) _liked.Add(key); else _liked.Remove(key);
+                    a.Push(liked, E("cpname", _stationCp), E(mix ? "mixlikestatus" : "likestatus", _liked.Contains(key) ? 1 : 0));
                     break;
                 case "RemoveFromFavorite":   // the checked rows of a favourites list (their contentids) leave the list shown
                     var unfaved = r.P.SelectMany(p => p.Items).ToList();
@@ -365,11 +369,6 @@ namespace SpeakerStandIn
                     string told = r.Name == "AddSongBookmark" ? "BookmarkSong" : "TrackExplain";
                     if (_station == null) { a.Ng(told, "NOT_PLAYING"); break; }
                     a.Reply(told, E("cpname", _stationCp), r.Name == "WhyThisTrack" ? E("trackexplain", (string)_station.Element("trackexplain") ?? "") : null);
-                    break;
-                case "SetLikeMix":   // names no mix: the mix playing, liked apart from its track's like (SetLikeStatus)
-                    if (_station == null) { a.Ng("MixLikeStatus", "NOT_PLAYING"); break; }
-                    if (r.Int("isLiked") == 1) _liked.Add(Liked + "/mix"); else _liked.Remove(Liked + "/mix");
-                    a.Push("MixLikeStatus", E("cpname", _stationCp), E("mixlikestatus", _liked.Contains(Liked + "/mix") ? 1 : 0));
                     break;
                 case "Promotions":   // a code of the service's <promotion code> entries, redeemed once
                     item = _cp.Elements("promotion").FirstOrDefault(p => A(p, "code") == r["Code"]);
