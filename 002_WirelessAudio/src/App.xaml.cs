@@ -141,6 +141,12 @@ namespace WirelessAudio
             // Catch any exception that is raised, e.g. if the pipe is broken or disconnected.
             catch (Exception)
             {
+                if (pipeServer != null)
+                {
+                    pipeServer.Dispose();
+                }
+
+                ListenPipe();
             }
         }
 
@@ -278,12 +284,12 @@ namespace WirelessAudio
             try
             {
                 
-                if (File.Exists(_DmsPath))
+                if (Directory.Exists(_DmsPath))
                 {
                     File.SetAttributes(_DmsPath, FileAttributes.Normal);
                     File.Delete(_DmsPath + "\\spika.db");
                 }
-                else if (File.Exists(_DmsPathWindow))
+                else if (Directory.Exists(_DmsPathWindow))
                 {
                     File.SetAttributes(_DmsPathWindow, FileAttributes.Normal);
                     File.Delete(_DmsPathWindow + "\\spika.db");
@@ -292,7 +298,10 @@ namespace WirelessAudio
             catch (IOException iexc)
             {
                 Console.WriteLine(iexc.Message);
-                return;
+            }
+            catch (UnauthorizedAccessException uaexc)
+            {
+                Console.WriteLine(uaexc.Message);
             }
 
             // Set the language of all elements depending upon user's Culture settings
