@@ -37,6 +37,8 @@ namespace WirelessAudio.Controllers.Communicators
             catch (System.Net.Sockets.SocketException e)
             {
                 Logger.GetLogger.Warn("Can't create HttpSocketImpl object: " + e.Message);
+                _socket.OnHttpResponse -= OnHttpResponse;
+                _socket.Dispose();
                 throw;
             }
         }
