@@ -77,7 +77,10 @@ namespace WirelessAudio.Controllers.Communicators
 
         public List<IRequest> GetRequestsListCopy()
         {
-            return new List<IRequest>(_requests);
+            lock (_requestsLock)
+            {
+                return new List<IRequest>(_requests);
+            }
         }
     }
 }
