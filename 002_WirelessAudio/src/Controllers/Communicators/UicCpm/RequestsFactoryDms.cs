@@ -58,7 +58,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
         /// <param name="count">Count.</param>
         public static string SearchQuery(string device_udn, string filter, string category, string query, int startIndex, int count)
         {
-            return string.Format("{0}" + "<name>PCSearchQuery</name>" + "<p type=\"str\" name=\"device_udn\" val=\"{1}\"/>" + "<p type=\"str\" name=\"filter\" val=\"{2}\"/>" + "<p type=\"str\" name=\"category\" val=\"{3}\"/>" + "<p type=\"str\" name=\"query\" val=\"{4}\"/>" + "<p type=\"dec\" name=\"liststartindex\" val=\"{5}\"/>" + "<p type=\"dec\" name=\"listcount\" val=\"{6}\"/>", UIC, device_udn, filter, category, query, startIndex, count);
+            return string.Format("{0}" + "<name>PCSearchQuery</name>" + "<p type=\"str\" name=\"device_udn\" val=\"{1}\"/>" + "<p type=\"str\" name=\"filter\" val=\"{2}\"/>" + "<p type=\"str\" name=\"category\" val=\"{3}\"/>" + "<p type=\"str\" name=\"query\" val=\"{4}\"/>" + "<p type=\"dec\" name=\"liststartindex\" val=\"{5}\"/>" + "<p type=\"dec\" name=\"listcount\" val=\"{6}\"/>", UIC, device_udn, filter, category, System.Security.SecurityElement.Escape(query), startIndex, count);
         }
 
         /// <summary>
