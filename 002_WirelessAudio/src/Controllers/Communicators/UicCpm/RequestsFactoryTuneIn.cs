@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Text;
 
 namespace WirelessAudio.Controllers.Communicators.UicCpm
@@ -24,7 +25,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
                                             "<p type=\"dec\" name=\"startindex\" val=\"{2}\"/>" +
                                             "<p type=\"dec\" name=\"listcount\" val=\"{3}\"/>" +
                                             "<p type=\"str\" name=\"type\" val=\"station\"/>" +
-                                            "<p type=\"str\" name=\"timestamp\" val=\"{4}\"/>", CPM, query, indexStart, listCount, Environment.TickCount);
+                                            "<p type=\"str\" name=\"timestamp\" val=\"{4}\"/>", CPM, SecurityElement.Escape(query), indexStart, listCount, Environment.TickCount);
             return sRequest;
         }
 
@@ -40,7 +41,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
                                             "<p type=\"dec\" name=\"startindex\" val=\"{2}\"/>" +
                                             "<p type=\"dec\" name=\"listcount\" val=\"{3}\"/>" +
                                             "<p type=\"str\" name=\"type\" val=\"song\"/>" +
-                                            "<p type=\"str\" name=\"timestamp\" val=\"{4}\"/>", CPM, query, indexStart, listCount, Environment.TickCount);
+                                            "<p type=\"str\" name=\"timestamp\" val=\"{4}\"/>", CPM, SecurityElement.Escape(query), indexStart, listCount, Environment.TickCount);
             return sRequest;
         }
 
@@ -56,7 +57,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
                                             "<p type=\"dec\" name=\"startindex\" val=\"{2}\"/>" +
                                             "<p type=\"dec\" name=\"listcount\" val=\"{3}\"/>" +
                                             "<p type=\"str\" name=\"type\" val=\"artist\"/>" +
-                                            "<p type=\"str\" name=\"timestamp\" val=\"{4}\"/>", CPM, query, indexStart, listCount, Environment.TickCount);
+                                            "<p type=\"str\" name=\"timestamp\" val=\"{4}\"/>", CPM, SecurityElement.Escape(query), indexStart, listCount, Environment.TickCount);
             return sRequest;
         }
 
@@ -71,7 +72,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
                                             "<p type=\"dec\" name=\"startindex\" val=\"{2}\"/>" +
                                             "<p type=\"dec\" name=\"listcount\" val=\"{3}\"/>" +
                                             "<p type=\"str\" name=\"type\" val=\"album\"/>" +
-                                            "<p type=\"str\" name=\"timestamp\" val=\"{4}\"/>", CPM, query, indexStart, listCount, Environment.TickCount);
+                                            "<p type=\"str\" name=\"timestamp\" val=\"{4}\"/>", CPM, SecurityElement.Escape(query), indexStart, listCount, Environment.TickCount);
             return sRequest;
         }
 
@@ -79,7 +80,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
         {
             return string.Format("{0}<name>SetSignIn</name>" +
                                 "<p type=\"str\" name=\"username\" val=\"{1}\"/>" +
-                                "<p type=\"str\" name=\"password\" val=\"{2}\"/>", CPM, username, password);
+                                "<p type=\"str\" name=\"password\" val=\"{2}\"/>", CPM, SecurityElement.Escape(username), SecurityElement.Escape(password));
         }
 
         public static string SetSignOut()
@@ -160,7 +161,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
             return string.Format("{0}<name>SearchQuery</name>"  +
                                  "<p type=\"str\" name=\"query\" val=\"{1}\"/>" +
                                  "<p type=\"dec\" name=\"startindex\" val=\"{2}\"/>" +
-                                 "<p type=\"dec\" name=\"listcount\" val=\"{3}\"/>", CPM, query, startIndex, count);
+                                 "<p type=\"dec\" name=\"listcount\" val=\"{3}\"/>", CPM, SecurityElement.Escape(query), startIndex, count);
         }
 
         public static string GetPresetList(int startIndex, int count)
