@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using System.Text;
 using WirelessAudio.Devices;
 using WirelessAudio.Helpers;
@@ -68,7 +69,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
         public static string SetSecuredAp(string apIndex, string password)
         {
             return $"{UIC}<name>SetAp</name><p type=\"dec\" name=\"apindex\" val=\"{apIndex}\"/>" +
-                $"<p type=\"str\" name=\"password\" val=\"{password}\"/>";
+                $"<p type=\"str\" name=\"password\" val=\"{SecurityElement.Escape(password)}\"/>";
         }
 
         public static string SetAp(string apIndex)
@@ -80,7 +81,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
         {
             return $"{UIC}<name>SetApManual</name>" +
                 $"<p type=\"cdata\" name=\"ssid\" val=\"empty\"><![CDATA[{apssid}]]></p>" +
-                $"<p type=\"str\" name=\"password\" val=\"{password}\"/>" +
+                $"<p type=\"str\" name=\"password\" val=\"{SecurityElement.Escape(password)}\"/>" +
                 $"<p type=\"str\" name=\"security\" val=\"{security}\"/>";
         }
         #endregion
