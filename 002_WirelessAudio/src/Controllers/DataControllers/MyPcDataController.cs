@@ -197,6 +197,7 @@ namespace WirelessAudio.Controllers.DataControllers
                 return;
             }
 
+            DispatcherWrapper.STASyncInvoke(new Action(() => _myPcSourceModel.SongsModel.ClearAllSongs()));
             GetSongs();
         }
 
