@@ -11,7 +11,7 @@ namespace WirelessAudio.Converters
 
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if(values.Length == 3 && values[0] is bool && values[1] is PlayStatuses)
+            if(values.Length >= 3 && values[0] is bool && values[1] is PlayStatuses)
             {
                 if((bool)values[0])
                 {
