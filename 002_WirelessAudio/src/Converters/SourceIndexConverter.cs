@@ -15,10 +15,17 @@ namespace WirelessAudio.Converters
         {
             if (values != null && values.Length >= 2)
             {
+                var collection = values[0] as ObservableCollection<IServiceBase>;
+                if (collection == null || !(values[1] is int))
+                    return 1;
+
                 var sources =
-                    (values[0] as ObservableCollection<IServiceBase>).Where(s => s.IsDefault || s.IsSignIn || s.IsTemporaryActive);
+                    collection.Where(s => s.IsDefault || s.IsSignIn || s.IsTemporaryActive);
 
                 var index = (int) values[1];
+
+                if (!sources.Any())
+                    return 1;
 
                 var minIndex = sources.Aggregate((curmin, x) => x.Index < curmin.Index ? x : curmin).Index;
 
