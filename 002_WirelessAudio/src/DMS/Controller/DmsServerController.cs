@@ -276,11 +276,6 @@ namespace WirelessAudio.DMS.Controller
                 Logger.GetLogger.Debug($"Dms server status is {serverStatus}");
                 return ServerStartResult.WiFiIsNotConnectedError;
             }
-            lock (lockDMS)
-            {
-                isRestarting = true;
-            }
-
             DMSServerStatus status = ServerStatus;
             DMServerStatusNative nativeStatus = ServerStatusNative;
 
@@ -289,6 +284,10 @@ namespace WirelessAudio.DMS.Controller
             {
                 Logger.GetLogger.Debug("Returning");
                 return ServerStartResult.DMServerAlreadyRunningError;
+            }
+            lock (lockDMS)
+            {
+                isRestarting = true;
             }
             ServerStatus = DMSServerStatus.Starting;
             if (IsIPChanged)
@@ -925,7 +924,7 @@ namespace WirelessAudio.DMS.Controller
             {
                 return null;
             }
-            return NormalizeEncodingLMCInfo(dms.LMC_SearchByAlbum(startIdx, requestCnt, keyword));
+            return NormalizeEncodingLMCInfo(dms.LMC_SearchByArtist(startIdx, requestCnt, keyword));
 
         }
         public LMC_Info LMC_SearchByGenre(int startIdx, int requestCnt, string keyword)
@@ -934,7 +933,7 @@ namespace WirelessAudio.DMS.Controller
             {
                 return null;
             }
-            return NormalizeEncodingLMCInfo(dms.LMC_SearchByAlbum(startIdx, requestCnt, keyword));
+            return NormalizeEncodingLMCInfo(dms.LMC_SearchByGenre(startIdx, requestCnt, keyword));
         }
         public LMC_Info LMC_GetAlbumSearch(int startIdx, int requestCnt, string keyword)
         {
@@ -950,7 +949,7 @@ namespace WirelessAudio.DMS.Controller
             {
                 return null;
             }
-            return NormalizeEncodingLMCInfo(dms.LMC_SearchByAlbum(startIdx, requestCnt, keyword));
+            return NormalizeEncodingLMCInfo(dms.LMC_SearchByArtist(startIdx, requestCnt, keyword));
         }
 
         private LMC_Info NormalizeEncodingLMCInfo(LMC_Info info)
