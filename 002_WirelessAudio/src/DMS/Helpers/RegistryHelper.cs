@@ -34,31 +34,34 @@ namespace WirelessAudio.DMS.Helpers
 
 		public static void SaveDmsUuid(string uuid)
 		{
-            RegistryKey multiroomKey = RegistryHelper.GetCreateCurrentUserKey(MULTIROOM_KEY_LOCATION);
-
-			multiroomKey.SetValue(DMS_UUID_KEY_NAME, uuid);
+            using (RegistryKey multiroomKey = RegistryHelper.GetCreateCurrentUserKey(MULTIROOM_KEY_LOCATION))
+			{
+				multiroomKey.SetValue(DMS_UUID_KEY_NAME, uuid);
+			}
 		}
 
 		public static string GetDmsUuid()
 		{
-            RegistryKey multiroomKey = RegistryHelper.GetCreateCurrentUserKey(MULTIROOM_KEY_LOCATION);
-
-			return multiroomKey.GetValue(DMS_UUID_KEY_NAME) as string;
+            using (RegistryKey multiroomKey = RegistryHelper.GetCreateCurrentUserKey(MULTIROOM_KEY_LOCATION))
+			{
+				return multiroomKey.GetValue(DMS_UUID_KEY_NAME) as string;
+			}
 		}
 
 		public static void SetAutoStart(bool on)
 		{
 			try
 			{
-				if (GetCurrentUserKey(RUN_KEY_LOCATION) != null)
+				using (RegistryKey runKey = GetCurrentUserKey(RUN_KEY_LOCATION))
+				if (runKey != null)
 				{
 					if (on)
 					{
-						GetCurrentUserKey(RUN_KEY_LOCATION).SetValue(DMS_APP_KEY_NAME, DMS_APP_KEY_VALUE);
+						runKey.SetValue(DMS_APP_KEY_NAME, DMS_APP_KEY_VALUE);
 					}
 					else
 					{
-						GetCurrentUserKey(RUN_KEY_LOCATION).DeleteValue(DMS_APP_KEY_NAME);
+						runKey.DeleteValue(DMS_APP_KEY_NAME);
 					}
 				}
 			}
