@@ -87,6 +87,7 @@ namespace WirelessAudio.DMS.Models
             Devices.CollectionChanged -= DevicesCollectionChanged;
             PropertyChanged -= DevicesPropertyChanged;
             DmsServerController.Instance.DeviceConnectionEvent -= DeviceConnected;
+            DmsServerController.Instance.SpeakerNameChangeEvent -= OnSpeakerNameChangeEvent;
         }
 
         #region COMMANDS
@@ -193,13 +194,13 @@ namespace WirelessAudio.DMS.Models
         {
             if (device == null)
                 return;
-            device.PropertyChanged += DevicePropertyChanged;
             lock (Devices)
             {
                 if (loadFromFile)
                 {
                     if(!Devices.Any(x => x.IP == device.IP))
                     {
+                        device.PropertyChanged += DevicePropertyChanged;
                         Devices.Add(device);
                     }
                 }
@@ -226,6 +227,7 @@ namespace WirelessAudio.DMS.Models
                     }
                     if (existingDevice == null)
                     {
+                        device.PropertyChanged += DevicePropertyChanged;
                         Devices.Add(device);
                     }
                     else
@@ -286,14 +288,23 @@ namespace WirelessAudio.DMS.Models
 
         private void OnSpeakerNameChangeEvent(string ip, string mac, string name)
         {
-            foreach (DeviceModel device in Devices)
-            {
-                if (device.IP == ip && device.DisplayName != name)
+            Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(
+                delegate
                 {
-                    device.UpdateName(DeviceNameChange(name, device));
-                    DmsServerController.Instance.UpdateDeviceAllowed(device.IP, device.Name, device.IsAllowed);
-                }
-            }
+                    lock (Devices)
+                    {
+                        foreach (DeviceModel device in Devices)
+                        {
+                            if (device.IP == ip && device.DisplayName != name)
+                            {
+                                device.UpdateName(DeviceNameChange(name, device));
+                                Task.Factory.StartNew(() =>
+                                    DmsServerController.Instance.UpdateDeviceAllowed(device.IP, device.Name, device.IsAllowed)
+                                );
+                            }
+                        }
+                    }
+                }));
         }
         #endregion
         private string DeviceNameChange(string newDisplayName, DeviceModel device)
