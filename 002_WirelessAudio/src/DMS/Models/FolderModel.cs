@@ -232,7 +232,7 @@ namespace WirelessAudio.DMS.Models
             try
             {
                 var subDir = DirectoryInformation.GetDirectories().Select(di => new FolderModel(di));
-                foreach (FolderModel subFolder in subDir.Where(subFolder => _subFolders.FirstOrDefault(x => x.Pathway == subFolder.Pathway) == null).Where(subFolder => !subFolder.DirectoryInformation.Attributes.HasFlag(FileAttributes.Hidden | FileAttributes.System)))
+                foreach (FolderModel subFolder in subDir.Where(subFolder => _subFolders.FirstOrDefault(x => x.Pathway == subFolder.Pathway) == null).Where(subFolder => (subFolder.DirectoryInformation.Attributes & (FileAttributes.Hidden | FileAttributes.System)) == 0))
                 {
                     subFolder.SetParentFolder(this);
                     _subFolders.Add(subFolder);
