@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using WirelessAudio.DMS.Models;
 using Xunit;
 
@@ -27,6 +28,22 @@ namespace WirelessAudio.Tests.Dms
 
             // The paths the media server is given on refresh (DmsServerController.RefreshContent).
             Assert.Equal(new[] { new FolderModel(music).Pathway }, folders.GetPathsList());
+        }
+
+        [Fact]
+        public void A_shared_parent_replaces_every_shared_folder_under_it_but_not_a_sibling_whose_name_starts_alike()
+        {
+            var folders = new FoldersModel();
+            string live = Directory.CreateDirectory(Path.Combine(music, "Live")).FullName;
+            string musicOld = Directory.CreateDirectory(music + " old").FullName;
+
+            Assert.Equal(0, folders.AddFolder(new FolderModel(Path.Combine(music, "Album"))));
+            Assert.Equal(0, folders.AddFolder(new FolderModel(live)));
+            Assert.Equal(0, folders.AddFolder(new FolderModel(musicOld)));
+            Assert.Equal(0, folders.AddFolder(new FolderModel(music)));
+
+            Assert.Equal(new[] { new FolderModel(music).Pathway, new FolderModel(musicOld).Pathway }.OrderBy(p => p),
+                folders.GetPathsList().OrderBy(p => p));
         }
     }
 }

@@ -50,7 +50,7 @@ namespace WirelessAudio.DMS.Models
                         }
                         else
                         {
-                            while (di.FullName != folderModel.DirectoryInformation.Root.FullName)
+                            while (di != null)
                             {
                                 if (Folders.Count(x => string.Equals(x.DirectoryInformation.FullName.ToUpper(), di.FullName.ToUpper())) != 0)
                                 {
@@ -67,19 +67,21 @@ namespace WirelessAudio.DMS.Models
                         }
                         if (result == 0)
                         {
-                            FolderModel childToRemove = null;
+                            var childrenToRemove = new List<FolderModel>();
                             foreach (var child in Folders)
                             {
                                 if (child.DirectoryInformation.FullName.Length >= folderModel.DirectoryInformation.FullName.Length
                                     && child.DirectoryInformation.Root.FullName.Equals(folderModel.DirectoryInformation.Root.FullName)
-                                    && child.DirectoryInformation.FullName.Substring(0, folderModel.DirectoryInformation.FullName.Length).Equals(folderModel.DirectoryInformation.FullName))
+                                    && child.DirectoryInformation.FullName.Substring(0, folderModel.DirectoryInformation.FullName.Length).Equals(folderModel.DirectoryInformation.FullName)
+                                    && (child.DirectoryInformation.FullName.Length == folderModel.DirectoryInformation.FullName.Length
+                                        || folderModel.DirectoryInformation.FullName.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString())
+                                        || child.DirectoryInformation.FullName[folderModel.DirectoryInformation.FullName.Length] == System.IO.Path.DirectorySeparatorChar))
                                 {
-                                    childToRemove = child;
-                                    break;
+                                    childrenToRemove.Add(child);
                                 }
                             }
 
-                            if (childToRemove != null)
+                            foreach (var childToRemove in childrenToRemove)
                                 Folders.Remove(childToRemove);
                             Folders.Add(folderModel);
 
