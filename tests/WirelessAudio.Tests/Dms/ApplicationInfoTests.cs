@@ -38,5 +38,18 @@ namespace WirelessAudio.Tests.Dms
             Assert.Single(ApplicationInfo.Instance.SavedDevices);
             ApplicationInfo.Instance.ResetToDefaults();
         }
+
+        [Fact]
+        public void AfterAnUnreadableFile_DefaultsLoadAndAnAddedFolderIsSaved()
+        {
+            File.WriteAllText(ApplicationInfo.FILE_FULL_PATH, "not xml");
+            Assert.True(Reload().ApplicationInfoDoesNotExist);
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dms-share")).FullName;
+
+            ApplicationInfo.Instance.SavedFolders.Add((FolderInfo)new FolderModel(dir));
+
+            Assert.Single(Reload().SavedFolders);
+            ApplicationInfo.Instance.ResetToDefaults();
+        }
     }
 }

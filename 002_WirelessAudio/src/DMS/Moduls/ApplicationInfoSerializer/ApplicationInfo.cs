@@ -156,14 +156,20 @@ namespace WirelessAudio.DMS.Moduls.ApplicationInfoSerializer
                     lock(xmlFileLock)
                     {
                         SaveSuppressed = true;
-                        using (XmlReader _file = XmlReader.Create(FILE_FULL_PATH))
+                        try
                         {
-                            _appInfo = _serializer.Deserialize(_file) as ApplicationInfo;
-                            _appInfo.IsDefauls = false;
-                            _appInfo.ServerStatus = EServerStatus.On;
-                            _appInfo.ApplicationInfoDoesNotExist = false;
+                            using (XmlReader _file = XmlReader.Create(FILE_FULL_PATH))
+                            {
+                                _appInfo = _serializer.Deserialize(_file) as ApplicationInfo;
+                                _appInfo.IsDefauls = false;
+                                _appInfo.ServerStatus = EServerStatus.On;
+                                _appInfo.ApplicationInfoDoesNotExist = false;
+                            }
                         }
-                        SaveSuppressed = false;
+                        finally
+                        {
+                            SaveSuppressed = false;
+                        }
                     }
                 }
             }
