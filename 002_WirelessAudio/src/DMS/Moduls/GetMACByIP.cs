@@ -74,7 +74,7 @@ namespace WirelessAudio.DMS.Moduls
 			}
 			finally {
 				// Free the memory.
-				FreeMibTable(buffer);
+				Marshal.FreeCoTaskMem(buffer);
 			}
 
 			return _mac;
