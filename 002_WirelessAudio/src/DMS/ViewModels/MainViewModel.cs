@@ -150,6 +150,7 @@ namespace WirelessAudio.DMS.ViewModels
             if (Speakers != null && Speakers.Count > 0)
             {
                 IsFirstTime = false;
+                window.Close();
                 windownew.ShowDialog();
                 DisposeAddedSpeaker();
             }
@@ -158,10 +159,14 @@ namespace WirelessAudio.DMS.ViewModels
                 if (IsFirstTime)
                 {
                     IsFirstTime = false;
+                    window.Close();
                     windownew.ShowDialog();
                 }
                 else
+                {
+                    windownew.Close();
                     window.ShowDialog();
+                }
             }
         }
         #endregion
