@@ -189,7 +189,7 @@ namespace WirelessAudio.Devices
         /// </summary>
         public void ChangeQueueVisibility()
         {
-            Visibility visibility = Visibility.Visible;            
+            Visibility visibility = Visibility.Collapsed;            
             if (_sources != null && _sources.CurrentService != null && _player != null)
             {
                 if (_player is MyPcPlayerViewModel )
@@ -1220,7 +1220,7 @@ namespace WirelessAudio.Devices
                     this.Player.GetPlayerInfo(data);
                     break;
                 default:
-                    if (this.Player.ServiceName == "AUX" || this.Player.ServiceName == "HTS" || this.Player.ServiceName == "BDP" || this.Player.ServiceName == "BT" || this.Player.ServiceName == "Coaxial" || this.Player.ServiceName == "HDMI" || this.Player.ServiceName == "Optical" || this.Player.ServiceName == "Soundshare" || this.Player.ServiceName == "TV" || this.Player.ServiceName=="USB")
+                    if (this.Player.ServiceName == "AUX" || this.Player.ServiceName == "HTS" || this.Player.ServiceName == "BDP" || this.Player.ServiceName == "BT" || this.Player.ServiceName == "Coaxial" || this.Player.ServiceName == "HDMI" || this.Player.ServiceName == "HDMI1" || this.Player.ServiceName == "HDMI2" || this.Player.ServiceName == "D.IN" || this.Player.ServiceName == "Optical" || this.Player.ServiceName == "Soundshare" || this.Player.ServiceName == "TV" || this.Player.ServiceName=="USB")
                     {
                         this.Player = new UnKnownPlayerViewModel("Unknown");
                     }
@@ -1372,9 +1372,9 @@ namespace WirelessAudio.Devices
                 var sourcename = XmlServiceHelper.GetElementValue(root, "sourcename") ?? "";
                 var source_udn = XmlServiceHelper.GetElementValue(root, "device_udn");
 
-                var isMyPhone = source_udn.Contains("usbdrv");
+                var isMyPhone = source_udn != null && source_udn.Contains("usbdrv");
 
-                if (sourcename == "USB" || _player.ServiceName == "USB")
+                if (sourcename == "USB" || (_player != null && _player.ServiceName == "USB"))
                 {
                     var volumeModel = GetPlayerVolumeViewModel();
                     var isUsbPlayer = this.Player is UsbPlayerViewModel;
@@ -1516,7 +1516,7 @@ namespace WirelessAudio.Devices
                     }
 
                 }
-                if (cpName == "Milk Music")
+                if (cpName == "Milk Music" && this._player != null)
                 {
                     this._player.IsPlayListVisible = false;
                 }
