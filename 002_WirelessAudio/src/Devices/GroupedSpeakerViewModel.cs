@@ -28,7 +28,7 @@ namespace WirelessAudio.Devices
     public class GroupedSpeakerViewModel : ViewModelBase, IGroup
     {
         private System.Timers.Timer _timer;
-        private static Stopwatch _stopwatch;
+        private Stopwatch _stopwatch;
         private readonly SpeakerListViewModel _speakerListViewModel;
         private bool _unGroupAll;
         private TimeSpan _masterLosttimeoutSeconds = TimeSpan.FromSeconds(30);
@@ -147,6 +147,7 @@ namespace WirelessAudio.Devices
             if (_isGroupingStarted == true)
             {
                 Logger.GetLogger.Debug("GroupingStarted() method: _isGroupingStarted == true");
+                _speakers.Remove(_master);
             }
 
             _master = master;
