@@ -31,6 +31,10 @@ namespace WirelessAudio.Devices.HTSDevice
 
             if (_communicator != null)
             {
+                if (_volumeViewModel != null)
+                {
+                    _volumeViewModel.Dispose();
+                }
                 _volumeViewModel = new HtsVolumeViewModel(communicator, _speakerMac);
             }
             else
@@ -98,6 +102,11 @@ namespace WirelessAudio.Devices.HTSDevice
 
         public void Dispose()
         {
+            if (_volumeViewModel != null)
+            {
+                _volumeViewModel.Dispose();
+                _volumeViewModel = null;
+            }
         }
     }
 
