@@ -160,5 +160,16 @@ namespace WirelessAudio.Tests.Discovery
                 Assert.Equal(WifiHubMode.WifiFiveMode, socket._wifimode);
             }
         }
+
+        [Fact]
+        public void Job89_ReadingTheBandOfAnUnreachableHubReturns()
+        {
+            // Nothing listens on 127.0.0.83:60000, so the hub refuses the connection.
+            var socket = new HubDeviceSocketClass();
+            var read = System.Threading.Tasks.Task.Run(() => socket.ClientSockGetMode("127.0.0.83"));
+            Assert.True(read.Wait(TimeSpan.FromSeconds(10)), "band read still waiting for the connection");
+            // HubDeviceViewModel.GetWifiBand waits on this after the read.
+            Assert.True(socket.receivingDone.WaitOne(0));
+        }
     }
 }

@@ -43,6 +43,7 @@ namespace WirelessAudio.Devices.HUBDevice
         public void ClientSockGetMode(string ipaddr)
         {
             _ipaddress = ipaddr;
+            Socket hubclient = null;
             try
             {
 
@@ -55,12 +56,12 @@ namespace WirelessAudio.Devices.HUBDevice
                 IPEndPoint remoteEP = new IPEndPoint(ipAddress, port);
 
                 // Create a TCP/IP socket.
-                Socket hubclient = new Socket(AddressFamily.InterNetwork,
+                hubclient = new Socket(AddressFamily.InterNetwork,
                     SocketType.Stream, ProtocolType.Tcp);
 
-
-
-
+                connectionDone.Reset();
+                sendingDone.Reset();
+                receivingDone.Reset();
 
                 // Connect to the remote endpoint.
                 hubclient.BeginConnect(remoteEP,
@@ -97,15 +98,25 @@ namespace WirelessAudio.Devices.HUBDevice
                 hubclient.Close();
                 hubclient.Dispose();
             }
-            catch
+            catch (Exception e)
             {
+                Console.WriteLine(e.ToString());
+                receivingDone.Set();
                 
+            }
+            finally
+            {
+                if (hubclient != null)
+                {
+                    hubclient.Close();
+                }
             }
         }
 
         public void ClientSockSetAutoMode(string ipaddr)
         {
             _ipaddress = ipaddr;
+            Socket hubclient = null;
             try
             {
 
@@ -119,7 +130,7 @@ namespace WirelessAudio.Devices.HUBDevice
                 IPEndPoint remoteEP = new IPEndPoint(ipAddress, port);
 
                 // Create a TCP/IP socket.
-                Socket hubclient = new Socket(AddressFamily.InterNetwork,
+                hubclient = new Socket(AddressFamily.InterNetwork,
                     SocketType.Stream, ProtocolType.Tcp);
 
                 connectionDone.Reset();
@@ -163,11 +174,19 @@ namespace WirelessAudio.Devices.HUBDevice
                 Console.WriteLine(e.ToString());
                 
             }
+            finally
+            {
+                if (hubclient != null)
+                {
+                    hubclient.Close();
+                }
+            }
         }
 
         public void ClientSockSetTwoMode(string ipaddr)
         {
             _ipaddress = ipaddr;
+            Socket hubclient = null;
             try
             {
 
@@ -180,7 +199,7 @@ namespace WirelessAudio.Devices.HUBDevice
                 IPEndPoint remoteEP = new IPEndPoint(ipAddress, port);
 
                 // Create a TCP/IP socket.
-                Socket hubclient = new Socket(AddressFamily.InterNetwork,
+                hubclient = new Socket(AddressFamily.InterNetwork,
                     SocketType.Stream, ProtocolType.Tcp);
 
                 connectionDone.Reset();
@@ -225,11 +244,19 @@ namespace WirelessAudio.Devices.HUBDevice
                 Console.WriteLine(e.ToString());
                 
             }
+            finally
+            {
+                if (hubclient != null)
+                {
+                    hubclient.Close();
+                }
+            }
         }
 
         public void ClientSockSetFiveMode(string ipaddr)
         {
             _ipaddress = ipaddr;
+            Socket hubclient = null;
             try
             {
 
@@ -241,7 +268,7 @@ namespace WirelessAudio.Devices.HUBDevice
                 IPEndPoint remoteEP = new IPEndPoint(ipAddress, port);
 
                 // Create a TCP/IP socket.
-                Socket hubclient = new Socket(AddressFamily.InterNetwork,
+                hubclient = new Socket(AddressFamily.InterNetwork,
                     SocketType.Stream, ProtocolType.Tcp);
 
                 connectionDone.Reset();
@@ -284,6 +311,13 @@ namespace WirelessAudio.Devices.HUBDevice
                 Console.WriteLine(e.ToString());
                 
             }
+            finally
+            {
+                if (hubclient != null)
+                {
+                    hubclient.Close();
+                }
+            }
         }
 
 
@@ -306,6 +340,7 @@ namespace WirelessAudio.Devices.HUBDevice
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                connectionDone.Set();
             }
         }
 
@@ -326,6 +361,7 @@ namespace WirelessAudio.Devices.HUBDevice
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                receivingDone.Set();
             }
         }
 
@@ -360,6 +396,7 @@ namespace WirelessAudio.Devices.HUBDevice
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                receivingDone.Set();
             }
         }
 
@@ -367,7 +404,8 @@ namespace WirelessAudio.Devices.HUBDevice
         {
             try
             {
-                _WifiHubMode = _state.buffer[8];
+                _bytesRead = _state.workSocket.EndReceive(ar);
+                _WifiHubMode = _bytesRead > 8 ? _state.buffer[8] : 0;
                 switch (_WifiHubMode)
                 {
                     case 1:
@@ -386,6 +424,7 @@ namespace WirelessAudio.Devices.HUBDevice
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                receivingDone.Set();
             }
         }
 
@@ -414,6 +453,7 @@ namespace WirelessAudio.Devices.HUBDevice
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                sendingDone.Set();
             }
         }
     }
