@@ -28,6 +28,7 @@ namespace WirelessAudio.Devices.HUBDevice
 
         private ICommand _saveWifiHubMode;
         public HubDeviceSocketClass Socketfowirelessband = new HubDeviceSocketClass();
+        private readonly object _bandLock = new object();
 
         public HubDeviceViewModel(ISpeakerCommunicator communicator)
         {
@@ -43,7 +44,7 @@ namespace WirelessAudio.Devices.HUBDevice
         {
             Thread B = new Thread(() =>
             {
-                if (Socketfowirelessband != null)
+                lock (_bandLock) if (Socketfowirelessband != null)
                 {
                     Socketfowirelessband.ClientSockGetMode(SpeakerIp);
                     Socketfowirelessband.receivingDone.WaitOne();
@@ -186,7 +187,7 @@ namespace WirelessAudio.Devices.HUBDevice
         {
             Thread C = new Thread(() =>
             {
-                switch (HubWifimode)
+                lock (_bandLock) switch (HubWifimode)
                 {
 
 
