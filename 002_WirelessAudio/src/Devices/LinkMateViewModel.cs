@@ -90,6 +90,7 @@ namespace WirelessAudio.Devices
         {
             _linkMateOutputStatus = XmlServiceHelper.GetElementValue(parameter, "linkmateoutput") ==
                                    "variable";
+            InvertedLinkMateOutputStatus = !_linkMateOutputStatus;
 
             if (!_linkMateOutputStatus)
             {
