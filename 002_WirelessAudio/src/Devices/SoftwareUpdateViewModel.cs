@@ -26,6 +26,7 @@ namespace WirelessAudio.Devices
 
         public void Dispose()
         {
+            base.Dispose();
         }
 
         protected override void DelayedRequests(XElement x)
@@ -51,7 +52,7 @@ namespace WirelessAudio.Devices
             set
             {
                 _softwareUpdateStandbyStatus = value;
-                _inevertedSoftwareUpdateStandbyStatus = !_softwareUpdateStandbyStatus;
+                InvertedSoftwareUpdateStandbyStatus = !_softwareUpdateStandbyStatus;
                 _communicator.RequestsQueueManager.EnqueueRequest(
                     RequestsFactoryUic.SetNetworkStandByMode(value),
                     ActionPriority.Normal, false);
