@@ -94,6 +94,7 @@ namespace WirelessAudio.Devices
 
             _soundbarNetworkStandbyStatus = XmlServiceHelper.GetElementValue(res, "networkstandbymode") ==
                     "on";
+            InvertedSoundbarNetworkStandbyStatus = !_soundbarNetworkStandbyStatus;
 
             OnPropertyChanged("SoundbarNetworkStandbyStatus");
         }
