@@ -146,7 +146,12 @@ namespace WirelessAudio.Devices
                         WirelessAudio.Helpers.PopUpFactory.TransparentWindowOverlay();
                         var masterSourceType = groupedSpeakerViewModel.Master as BaseSpeakerViewModel;
                         if (masterSourceType == null)
+                        {
+                            WirelessAudio.Helpers.PopUpFactory.TransparentWindowClose();
+                            groupedSpeakerViewModel.IsBusy = isTaskExecuting;
+                            ExecuteCloseCommand(parameter);
                             return;
+                        }
 
                         foreach (var speaker in speakersToGroup)
                         {
