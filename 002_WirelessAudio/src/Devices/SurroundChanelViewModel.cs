@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Xml.Linq;
 
@@ -59,9 +60,9 @@ namespace WirelessAudio.Devices
 
         public void SetEqualizeVolMultich(Action callBack)
         {
-            Speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.SetEqualizeVolMultich());
+            IsEqualizeVolMultichReady = false;
             _setEqualizeVolMultichCallBack = callBack;
-            IsEqualizeVolMultichReady = true;
+            Speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.SetEqualizeVolMultich());
         }
 
         public void remaneGroup(string groupName)
@@ -272,7 +273,7 @@ namespace WirelessAudio.Devices
         {
             get
             {
-                return _setTestToneCommand ?? (_setTestToneCommand = new RelayCommand(p =>
+                return _setTestToneCommand ?? (_setTestToneCommand = new RelayCommand(async p =>
                 {
                     TestSound = true;
                     if (_speaker != null)
@@ -280,7 +281,7 @@ namespace WirelessAudio.Devices
                         _speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.PositionedSpkInGroupMultiCh(_channel));
                     }
 
-                    Thread.Sleep(2500);
+                    await Task.Delay(2500);
                     TestSound = false;
                 }));
             }
@@ -358,13 +359,14 @@ namespace WirelessAudio.Devices
         {
             get
             {
-                return _setsingleTestToneCommand ?? (_setsingleTestToneCommand = new RelayCommand(p =>
+                return _setsingleTestToneCommand ?? (_setsingleTestToneCommand = new RelayCommand(async p =>
                 {
                     TestSound = true;
                     if (_speaker != null)
                     {
                         _speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.PositionedSpkInGroupMultiCh(_channel));
                     }
+                    await Task.Delay(2500);
                     TestSound = false;
                 }));
             }
