@@ -140,7 +140,10 @@ namespace WirelessAudio.Devices
                     Center.Speaker = master;
                     Center.IsMaster = true;
                    
-                _channels.Add(_center);
+                if (!_channels.Contains(_center))
+                {
+                    _channels.Add(_center);
+                }
                 }
             
             
@@ -170,6 +173,7 @@ namespace WirelessAudio.Devices
         public void UpdateSpeakersCollection(SpeakerListViewModel speakerList)
         {
             _speakers.Clear();
+            __scrollCount = 0;
             _speakerList = speakerList;
             foreach (IDevice device in speakerList.Speakers)
             {
@@ -188,6 +192,7 @@ namespace WirelessAudio.Devices
                 case "fl": channel = _frontL; break;
                 case "fr": channel = _frontR; break;
                 case "front": channel = _center; break;
+                case "c": channel = _center; break;
                 case "rl": channel = _surroundL; break;
                 case "rr": channel = _surroundR; break;
             }
@@ -1246,6 +1251,7 @@ namespace WirelessAudio.Devices
                         IsMyPCActive = true;
                     }
                     surroundWindow.ShowDialog();
+                    _editMode = false;
                     SpeakerListViewModel.getInstance().EditSurroundObject = null;
                 }));
             }
@@ -1568,6 +1574,7 @@ namespace WirelessAudio.Devices
                         _speakerList.ViewedSpeakers.Remove(item.Speaker);
                     }
                     item.FinishEdit(true);
+                    item.Speaker.Communicator.SpeakerResponseEventProvider.OnUngroupResponse -= OnUnGroup;
                     item.Speaker.Communicator.SpeakerResponseEventProvider.OnUngroupResponse += OnUnGroup;
                 }
                 var speakersToDeselect = _oldSpakers.Except(_channels.Select(ch => ch.Speaker).ToList()).ToList();
