@@ -32,10 +32,13 @@ namespace WirelessAudio.Devices.Views
         {
             Owner = Application.Current.MainWindow;
 
-            var myInteropHelper = new WindowInteropHelper(this);
-            var hWnd = myInteropHelper.Handle;
+            SourceInitialized += (sender, args) =>
+            {
+                var myInteropHelper = new WindowInteropHelper(this);
+                var hWnd = myInteropHelper.Handle;
 
-            SetWindowLong(hWnd, GWL_STYLE, GetWindowLong(hWnd, GWL_STYLE) & ~WS_SYSMENU);
+                SetWindowLong(hWnd, GWL_STYLE, GetWindowLong(hWnd, GWL_STYLE) & ~WS_SYSMENU);
+            };
 
             Left = Owner.Left + WidthOffset;
             Top = Owner.Top + Owner.Height - HeightOffset;
