@@ -67,6 +67,7 @@ namespace WirelessAudio.Helpers
             {
                 // "as string" gives null when the value exists but is not a string.
                 storedUid = key.GetValue(DMS_UUID_KEY_NAME) as string;
+                key.Dispose();
             }
             return storedUid;
         }
@@ -77,6 +78,7 @@ namespace WirelessAudio.Helpers
             if (key != null)
             {
                 storedUid = key.GetValue(DMS_UUID_KEY_NAME) as string;
+                key.Dispose();
                 if (storedUid != null)
                 {
                     // A null value stays null, so callers never get a bare "uuid:".
