@@ -44,8 +44,8 @@ namespace WirelessAudio.Helpers
                 {
                     int dpiX = (int)g.DpiX;
                     int dpiY = (int)g.DpiY;
-                    RenderTargetBitmap bmp = new RenderTargetBitmap((int)fill.ActualWidth,
-                                                                   (int)fill.ActualHeight,
+                    RenderTargetBitmap bmp = new RenderTargetBitmap((int)Math.Ceiling(fill.ActualWidth * dpiX / 96.0),
+                                                                   (int)Math.Ceiling(fill.ActualHeight * dpiY / 96.0),
                                                                    dpiX,
                                                                    dpiY,
                                                                    PixelFormats.Pbgra32);
