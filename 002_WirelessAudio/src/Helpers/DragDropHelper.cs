@@ -234,7 +234,7 @@ namespace WirelessAudio.Helpers
 				}
 				catch (Exception ex)
 				{
-					Logger.GetLogger.Error(ex.InnerException);
+					Logger.GetLogger.Error(ex.InnerException ?? ex);
 				}
 			}
 		}
