@@ -19,9 +19,11 @@ namespace WirelessAudio.Helpers
 
         public void Serialize(IPlaylistCollection playlistCollection)
         {
-            Stream stream = new FileStream(FileFullPath, FileMode.Create);
-            _serializer.WriteObject(stream, playlistCollection);
-            stream.Close();
+            using (Stream stream = new FileStream(FileFullPath, FileMode.Create))
+            {
+                _serializer.WriteObject(stream, playlistCollection);
+                stream.Close();
+            }
         }
 
         public IPlaylistCollection Deserialize()

@@ -36,9 +36,10 @@ namespace WirelessAudio.Helpers
 
         public void Serialize(List<SourceOrder> sourceOrder)
         {
-            Stream stream = new FileStream(FileFullPath, FileMode.Create);
-            _serializer.WriteObject(stream, sourceOrder);
-            stream.Close();
+            using (Stream stream = new FileStream(FileFullPath, FileMode.Create))
+            {
+                _serializer.WriteObject(stream, sourceOrder);
+            }
         }
 
         public List<SourceOrder> Deserialize()
