@@ -17,18 +17,19 @@ namespace WirelessAudio.Helpers
 
         public static void SetAutoStart(bool on)
         {
-            if (GetCurrentUserKey(RegistryHelper.RUN_KEY_LOCATION) != null)
+            using (RegistryKey key = GetCurrentUserKey(RegistryHelper.RUN_KEY_LOCATION))
+            if (key != null)
             {
                 if (on)
                 {
-                    GetCurrentUserKey(RegistryHelper.RUN_KEY_LOCATION).SetValue(MULTIROOM_APP_KEY_NAME,
+                    key.SetValue(MULTIROOM_APP_KEY_NAME,
                                                                                 RegistryHelper.MULTIROOM_APP_KEY_VALUE);
                 }
                 else
                 {
                     if(IsAutoRunOn())
                     {
-                        GetCurrentUserKey(RegistryHelper.RUN_KEY_LOCATION).DeleteValue(MULTIROOM_APP_KEY_NAME);
+                        key.DeleteValue(MULTIROOM_APP_KEY_NAME);
                     }
                 }
             }
@@ -36,9 +37,10 @@ namespace WirelessAudio.Helpers
 
         public static bool IsAutoRunOn()
         {
-            if (GetCurrentUserKey(RegistryHelper.RUN_KEY_LOCATION) != null)
+            using (RegistryKey key = GetCurrentUserKey(RegistryHelper.RUN_KEY_LOCATION))
+            if (key != null)
             {
-                object obj = GetCurrentUserKey(RegistryHelper.RUN_KEY_LOCATION).GetValue(MULTIROOM_APP_KEY_NAME);
+                object obj = key.GetValue(MULTIROOM_APP_KEY_NAME);
                 return obj != null;
             }
             return false;
