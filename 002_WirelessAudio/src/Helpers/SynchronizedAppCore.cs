@@ -87,13 +87,20 @@ namespace WirelessAudio.Helpers
         {
             // TryAdd fails for a MAC already present, so a device seen again before it is removed
             // triggers no second notification.
-            if (_syncronizationDict.TryAdd(args.Device.MAC, true))
+            bool added;
+            CancellationToken token;
+            lock (_lock)
+            {
+                added = _syncronizationDict.TryAdd(args.Device.MAC, true);
+                token = _cancellationTokenSource.Token;
+            }
+            if (added)
             { 
                 // One exact model name is treated as a hub, and every other model as a speaker.
                 if (args.Device.ModelName.Equals("WAM250-1"))
-                    _listener.HubDiscovered(args.Device, _cancellationTokenSource.Token);
+                    _listener.HubDiscovered(args.Device, token);
                 else
-                    _listener.Discovered(args.Device, _cancellationTokenSource.Token);
+                    _listener.Discovered(args.Device, token);
             }
         }
 
