@@ -67,6 +67,8 @@ namespace WirelessAudio.Helpers {
             try {
                 _Termelement = XElement.Load(_TermfilePath);
             } catch {
+                _Termelement = new XElement("Root",
+                                new XElement("TermsAndCondition", true));
             }
             Instance = this;
         }

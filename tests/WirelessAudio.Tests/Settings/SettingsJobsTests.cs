@@ -106,5 +106,25 @@ namespace WirelessAudio.Tests.Settings
             using (new UserSettingsSerializer("settings-" + Guid.NewGuid().ToString("N") + ".xml"))
                 Assert.DoesNotContain(UserSettingsSerializer.Instance.getTermElement().Elements(), e => e.Name.LocalName == mac);
         }
+
+        [Fact]
+        public void Terms_choice_is_kept_when_the_terms_file_was_left_empty()
+        {
+            var mac = "_" + Guid.NewGuid().ToString("N");
+            var dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), WirelessAudio.Properties.Settings.Default.UserSettingsFolder);
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(dir + "\\TermsCondition.xml", "");
+            using (new UserSettingsSerializer("settings-" + Guid.NewGuid().ToString("N") + ".xml"))
+            {
+                UserSettingsSerializer.Instance.getTermElement().SetElementValue(mac, 1);
+                UserSettingsSerializer.Instance.SaveTermElement();
+            }
+            using (new UserSettingsSerializer("settings-" + Guid.NewGuid().ToString("N") + ".xml"))
+            {
+                Assert.Contains(UserSettingsSerializer.Instance.getTermElement().Elements(), e => e.Name.LocalName == mac);
+                UserSettingsSerializer.Instance.getTermElement().Elements().Single(e => e.Name.LocalName == mac).Remove();
+                UserSettingsSerializer.Instance.SaveTermElement();
+            }
+        }
     }
 }
