@@ -77,7 +77,7 @@ namespace WirelessAudio.Services.Amazon.Models {
             }
             set {
                 _thumbnail = value;
-                if (_thumbnail != null) {
+                if (_thumbnail != null && !_thumbnail.IsFrozen) {
                     _thumbnail.CacheOption = BitmapCacheOption.OnLoad;
                 }
                 OnPropertyChanged("Thumbnail"); 
