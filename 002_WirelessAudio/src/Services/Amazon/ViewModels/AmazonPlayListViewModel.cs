@@ -34,8 +34,8 @@ namespace WirelessAudio.Services.Amazon.ViewModels
         private int ITEMS_PER_PAGE = 30;
 
         /// <summary>
-        /// Offset for the next page request. ProcessItems sets it to the number of items kept from
-        /// the latest reply, not to a running total.
+        /// Offset for the next page request. ProcessItems adds the number of menuitem entries in
+        /// each reply, so it is a running total of server entries read.
         /// </summary>
         private int _loadedItems = 0;
         private int _totalItems = 0;
@@ -152,8 +152,8 @@ namespace WirelessAudio.Services.Amazon.ViewModels
             }
 
             // For example, a reply with 30 menuitems of which 2 lack a contentid leaves 28 items.
-            // LoadedItems becomes 28, and the next page request starts at 28.
-            _loadedItems = _items.Count;
+            // LoadedItems still grows by 30, so the next page request starts after all of them.
+            _loadedItems += Items.Count();
             TotalListCount = XmlServiceHelper.GetIntValue(e, "totallistcount");
             // Reapplies the playing mark, because the items were just recreated.
             SetCurrent(_currentMediaId);
