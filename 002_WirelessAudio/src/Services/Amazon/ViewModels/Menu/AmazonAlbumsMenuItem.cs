@@ -45,6 +45,7 @@ namespace WirelessAudio.Services.Amazon.ViewModels.Menu
 		protected override void FillSecondaryPage(XElement e)
 		{
 			IsReadyToPlay = true;
+			int countBefore = _secondaryItems.Count;
 			var items = e.Descendants("menuitem").Select(obj => obj);
 			foreach (var item in items)
 			{
@@ -66,7 +67,11 @@ namespace WirelessAudio.Services.Amazon.ViewModels.Menu
 				}
 			}
 			base.FillSecondaryPage(e);
-			if (IsPlayAll) PlayCommandExecute(null);
+			if (IsPlayAll)
+			{
+				if (_secondaryItems.Count > countBefore) PlayCommandExecute(null);
+				IsPlayAll = false;
+			}
 		}
 
 		protected override void SetPrimaryPageConfiguration()

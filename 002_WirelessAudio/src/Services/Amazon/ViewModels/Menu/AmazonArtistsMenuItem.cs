@@ -44,6 +44,7 @@ namespace WirelessAudio.Services.Amazon.ViewModels.Menu
 		{
 			IsGroup = true;
 			IsReadyToPlay = true;
+			int countBefore = _secondaryItems.Count;
 			var items = e.Descendants("menuitem").Select(obj => obj);
 			foreach (var item in items)
 			{
@@ -67,7 +68,11 @@ namespace WirelessAudio.Services.Amazon.ViewModels.Menu
 				}
 			}
 			base.FillSecondaryPage(e);
-			if (IsPlayAll) PlayCommandExecute(null);
+			if (IsPlayAll)
+			{
+				if (_secondaryItems.Count > countBefore) PlayCommandExecute(null);
+				IsPlayAll = false;
+			}
 		}
 
 

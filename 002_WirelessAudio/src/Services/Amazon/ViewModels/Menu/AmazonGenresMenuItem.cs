@@ -57,6 +57,7 @@ namespace WirelessAudio.Services.Amazon.ViewModels.Menu
         {
             IsGroup = true;
             IsReadyToPlay = true;
+            int countBefore = _secondaryItems.Count;
             
             var elements = e.Descendants(XName.Get("menuitem")).Select(obj => obj);
             
@@ -96,7 +97,11 @@ namespace WirelessAudio.Services.Amazon.ViewModels.Menu
             base.FillSecondaryPage(e);
 
             if (IsPlayAll)
-                PlayCommandExecute(null);
+            {
+                if (_secondaryItems.Count > countBefore)
+                    PlayCommandExecute(null);
+                IsPlayAll = false;
+            }
         }
 
         protected override void SetPrimaryPageConfiguration()
