@@ -54,5 +54,25 @@ namespace WirelessAudio.Tests.PlaylistReplies
             Assert.True(SpinWait.SpinUntil(() => lists == 2, SpeakerSession.Timeout));
             Assert.Equal(0, player);
         }
+
+        [Fact]
+        public void Explore_list_of_one_track_shows_as_a_playlist()
+        {
+            const string ip = "127.0.0.85", data = @"<services><service cpname=""Anghami"" cpid=""21"" signinstatus=""1"" username=""listener"">
+  <list id=""1"" title=""Explore""><menuitem type=""1""><title>Only</title><contentid>11</contentid></menuitem></list>
+</service></services>";
+            using var speaker = SpeakersFixture.Start(ip, data);
+            using var s = new SpeakerSession(ip);
+            var anghami = new Anghami(s.Communicator);
+            var explore = new ExploreNewMenuItem(anghami, 1, "Explore");
+            int lists = 0;
+            anghami.RegisterCallBack("RadioList", new RelayCommand(p => { explore.ProcessListResponce((XElement)p); anghami.IsBusy = false; lists++; }));
+            s.Send(CPMRequestFactory.Get("SetCpService", 21));
+            explore.Activate();
+            Assert.True(SpinWait.SpinUntil(() => lists == 1, SpeakerSession.Timeout));
+
+            Assert.Single(explore.ListItems);
+            Assert.True(explore.IsPlayList);
+        }
     }
 }

@@ -51,9 +51,9 @@ namespace WirelessAudio.Services.Deezer.ViewModels
             if (_listItems.Count > 1)
             {
                 UseGroups = (_listItems[1] as DefaultListItem).Category != string.Empty;
-                IsPlayList = _listItems.First() is TrackListItem;
-                HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
             }
+            IsPlayList = _listItems.FirstOrDefault() is TrackListItem;
+            HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
         }
 
         protected override void addItem(XElement item, int itemType)

@@ -180,9 +180,9 @@ namespace WirelessAudio.Services.GlobalSearch.ViewModels
             if (_listItems.Count > 1)
             {
                 UseGroups = (_listItems[1] as BaseListItem).Category != string.Empty;
-                IsPlayList = _listItems.First() is GblSearchTrackListItem;
-                HasTracks = !IsPlayList && _listItems.Any(i => i is GblSearchTrackListItem);
             }
+            IsPlayList = _listItems.FirstOrDefault() is GblSearchTrackListItem;
+            HasTracks = !IsPlayList && _listItems.Any(i => i is GblSearchTrackListItem);
         }
 
         protected MyPcBaseMusicListItem ParseContainerObject(LMC_ContainerInfo item, PcMusicItemType type)

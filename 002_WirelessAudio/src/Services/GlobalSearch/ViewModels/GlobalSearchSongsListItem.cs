@@ -79,9 +79,9 @@ namespace WirelessAudio.Services.GlobalSearch.ViewModels
             if (_listItems.Count > 1)
             {
                 UseGroups = true;
-                IsPlayList = _listItems.First() is GblSearchTrackListItem;
-                HasTracks = !IsPlayList && _listItems.Any(i => i is GblSearchTrackListItem);
             }
+            IsPlayList = _listItems.FirstOrDefault() is GblSearchTrackListItem;
+            HasTracks = !IsPlayList && _listItems.Any(i => i is GblSearchTrackListItem);
         }
 
 

@@ -68,9 +68,9 @@ namespace WirelessAudio.Services.GlobalSearch.ViewModels
             if (_listItems.Count > 1)
             {
                 UseGroups = (_listItems[1] as DefaultListItem).Category != string.Empty;
-                IsPlayList = _listItems.First() is GblSearchTrackListItem;
-                HasTracks = !IsPlayList && _listItems.Any(i => i is GblSearchTrackListItem);
             }
+            IsPlayList = _listItems.FirstOrDefault() is GblSearchTrackListItem;
+            HasTracks = !IsPlayList && _listItems.Any(i => i is GblSearchTrackListItem);
         }
 
         protected override void addItem(XElement item, int itemType)

@@ -93,8 +93,8 @@ namespace WirelessAudio.Services.Murfie.ViewModels
             if (_listItems.Count > 1)
             {
                 UseGroups = (_listItems[1] as DefaultListItem).Category != string.Empty;
-                IsPlayList = _listItems.First() is TrackListItem;
             }
+            IsPlayList = _listItems.FirstOrDefault() is TrackListItem;
         }
 
         protected override void addItem(XElement item, int itemType)

@@ -76,9 +76,9 @@ namespace WirelessAudio.Services.Pandora.ViewModels
 			if (_listItems.Count > 1)
 			{
 				UseGroups = ((DefaultListItem) _listItems[1]).Category != string.Empty;
-				IsPlayList = _listItems.First() is TrackListItem;
-				HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
 			}
+			IsPlayList = _listItems.FirstOrDefault() is TrackListItem;
+			HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
 		}
 	}
 }

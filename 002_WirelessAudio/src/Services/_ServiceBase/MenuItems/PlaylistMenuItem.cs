@@ -83,8 +83,7 @@ namespace WirelessAudio.Services._ServiceBase.MenuItems
     /// <param name="root">The root.</param>
     public override void ProcessListResponce(XElement root)
     {
-      // All flags are reset first, so a response with zero or one item leaves them false rather
-      // than keeping values from the previous list.
+      // All flags are reset first, so they never keep values from the previous list.
       this.UseGroups = this.IsPlayList = this.HasTracks = false;
 
       base.ProcessListResponce(root);
@@ -93,12 +92,12 @@ namespace WirelessAudio.Services._ServiceBase.MenuItems
         // Grouping is decided from the second item's Category alone; a non-empty category turns
         // grouping on.
         this.UseGroups = (this._listItems[1] as DefaultListItem).Category != string.Empty;
-        // The list counts as a playlist when its first item is a track.
-        this.IsPlayList = this._listItems.First() is TrackListItem;
-        // HasTracks is true only for a list that is not a playlist yet still contains a track,
-        // such as an album row followed by tracks.
-        this.HasTracks = !this.IsPlayList && this._listItems.Any(i => i is TrackListItem);
       }
+      // The list counts as a playlist when its first item is a track.
+      this.IsPlayList = this._listItems.FirstOrDefault() is TrackListItem;
+      // HasTracks is true only for a list that is not a playlist yet still contains a track,
+      // such as an album row followed by tracks.
+      this.HasTracks = !this.IsPlayList && this._listItems.Any(i => i is TrackListItem);
     }
   }
 }
