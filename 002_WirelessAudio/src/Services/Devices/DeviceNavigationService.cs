@@ -95,6 +95,11 @@ namespace WirelessAudio.Services.Devices
                 CurrentPage = _viewModelDesigner.CreatePageFromModel(model);
                 CurrentPage.Refresh();
             }
+            else
+            {
+                CurrentPage = _viewModelDesigner.CreatePageFromModel(_defualtModel);
+                CurrentPage.Refresh();
+            }
 
 
             // The sender is always null, so listeners cannot tell which service raised the event.
