@@ -55,7 +55,7 @@ namespace WirelessAudio.Services.Devices
                 genre = "<unknown>";
 
             String time = xml_PCMusicList_music.Element("timelength").Value;
-            timelength = !String.IsNullOrEmpty(time) ? DateTime.Parse(time).ToString("mm:ss") : "0";
+            timelength = !String.IsNullOrEmpty(time) ? DateTime.Parse(time).ToString(DateTime.Parse(time).Hour > 0 ? "H:mm:ss" : "mm:ss") : "0";
         }
 
         #region Properties
