@@ -54,8 +54,9 @@ namespace WirelessAudio.Services.Devices
             if (String.IsNullOrWhiteSpace(genre))
                 genre = "<unknown>";
 
-            String time = xml_PCMusicList_music.Element("timelength").Value;
-            timelength = !String.IsNullOrEmpty(time) ? DateTime.Parse(time).ToString(DateTime.Parse(time).Hour > 0 ? "H:mm:ss" : "mm:ss") : "0";
+            String time = (string)xml_PCMusicList_music.Element("timelength");
+            DateTime parsedTime;
+            timelength = !String.IsNullOrEmpty(time) && DateTime.TryParse(time, out parsedTime) ? parsedTime.ToString(parsedTime.Hour > 0 ? "H:mm:ss" : "mm:ss") : "0";
         }
 
         #region Properties

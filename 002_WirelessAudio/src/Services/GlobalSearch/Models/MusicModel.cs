@@ -21,24 +21,25 @@ namespace WirelessAudio.Services.GlobalSearch.Models
             if (xml_PCMusicList_music == null) { return; }
             try {
                 _parentId = ParentId;
-                _dmsUid = xml_PCMusicList_music.Element("device_udn").Value;
-                object_id = xml_PCMusicList_music.Attribute("object_id").Value;
+                _dmsUid = (string)xml_PCMusicList_music.Element("device_udn") ?? "";
+                object_id = (string)xml_PCMusicList_music.Attribute("object_id") ?? "";
                 _serviceBaseViewModel = serviceBaseViewModel;
-                type = xml_PCMusicList_music.Element("type").Value;
-                playindex = xml_PCMusicList_music.Element("playindex").Value;
-                name = xml_PCMusicList_music.Element("name").Value;
-                _title = xml_PCMusicList_music.Element("title").Value;
-                artist = xml_PCMusicList_music.Element("artist").Value;
-                album = xml_PCMusicList_music.Element("album").Value;
-                thumbnail = xml_PCMusicList_music.Element("thumbnail").Value;
+                type = (string)xml_PCMusicList_music.Element("type") ?? "";
+                playindex = (string)xml_PCMusicList_music.Element("playindex") ?? "";
+                name = (string)xml_PCMusicList_music.Element("name") ?? "";
+                _title = (string)xml_PCMusicList_music.Element("title") ?? "";
+                artist = (string)xml_PCMusicList_music.Element("artist") ?? "";
+                album = (string)xml_PCMusicList_music.Element("album") ?? "";
+                thumbnail = (string)xml_PCMusicList_music.Element("thumbnail") ?? "";
                 var element = xml_PCMusicList_music.Element("genre");
                 if (element != null) {
                     genre = element.Value;
                 }
             }
             catch (Exception) { }
-            var timelengthElement = xml_PCMusicList_music.Element("timelength").Value;
-            timelength = !string.IsNullOrEmpty(timelengthElement) ? DateTime.Parse(timelengthElement).ToString("mm:ss") : "0";
+            var timelengthElement = (string)xml_PCMusicList_music.Element("timelength");
+            DateTime parsedTimelength;
+            timelength = !string.IsNullOrEmpty(timelengthElement) && DateTime.TryParse(timelengthElement, out parsedTimelength) ? parsedTimelength.ToString(parsedTimelength.Hour > 0 ? "H:mm:ss" : "mm:ss") : "0";
         }
 
 	  protected ServiceBaseViewModel _serviceBaseViewModel;
@@ -119,7 +120,9 @@ namespace WirelessAudio.Services.GlobalSearch.Models
 
 	   private void PlaySongExecute()
 	   {
-            _serviceBaseViewModel.SendRequest(RequestsFactoryDms.SetFolderPlaybackControl(_dmsUid, "songs", ObjectID, int.Parse(PlayIndex), "allshare", "device1"), ActionPriority.Normal, false);
+            int playIndexValue;
+            if (!int.TryParse(PlayIndex, out playIndexValue)) { return; }
+            _serviceBaseViewModel.SendRequest(RequestsFactoryDms.SetFolderPlaybackControl(_dmsUid, "songs", ObjectID, playIndexValue, "allshare", "device1"), ActionPriority.Normal, false);
 	   }
 
 	   public ICommand ItemSelectCommand
