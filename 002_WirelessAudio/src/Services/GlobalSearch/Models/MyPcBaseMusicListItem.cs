@@ -30,7 +30,7 @@ namespace WirelessAudio.Services.GlobalSearch.Models
 		private string _parentId1 = string.Empty;
 		private string _parentId2 = string.Empty;
 		private CategoryInfo _categoryinfo;
-		private ICommand _itemSelectCommand = new RelayCommand((e) =>	{});
+		private ICommand _itemSelectCommand;
 		private ICommand _newplayCommand;
 
 		public MyPcBaseMusicListItem(ServiceBaseViewModel serviceBaseViewModel, string objectId, string dmsUid)
