@@ -204,7 +204,7 @@ namespace WirelessAudio.Services.GlobalSearch.ViewModels
                         Artist = item.artist,
                         Album = item.title,
                         Thumbnail = item.albumArtUri,
-                        Categoryinfo = new CategoryInfo { Title = item.title[0].ToString() }
+                        Categoryinfo = new CategoryInfo { Title = string.IsNullOrEmpty(item.title) ? string.Empty : item.title[0].ToString() }
                     };
                 default:
                     return new MyPcBaseMusicListItem(_serviceBaseViewModel, "", DmsHelper.DmsUid);

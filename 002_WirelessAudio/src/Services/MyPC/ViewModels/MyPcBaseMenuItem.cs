@@ -168,7 +168,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                         Thumbnail = item.albumArtUri,
                         Category = new CategoryInfo()
                         {
-                            Title = item.title.Equals("<unknown>") ? "unknown" : item.title[0].ToString(),
+                            Title = string.IsNullOrEmpty(item.title) ? string.Empty : item.title.Equals("<unknown>") ? "unknown" : item.title[0].ToString(),
                         }
                     };
                 case PcMusicItemType.Genre:
