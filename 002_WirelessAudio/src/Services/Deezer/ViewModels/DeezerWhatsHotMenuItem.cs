@@ -67,7 +67,7 @@ namespace WirelessAudio.Services.Deezer.ViewModels
         {
             get
             {
-                _isGridVisible = _DeezerAlbumTagListItemObject != null ? Visibility.Collapsed : Visibility.Visible;
+                _isGridVisible = _DeezerAlbumTagListItemObject != null ? Visibility.Visible : Visibility.Collapsed;
                 return _isGridVisible;
             }
         }

@@ -67,7 +67,7 @@ namespace WirelessAudio.Services.Murfie.ViewModels
         {
             get
             {
-                _isGridVisible = _MurfieAlbumTagListItemObject != null ? Visibility.Collapsed : Visibility.Visible;
+                _isGridVisible = _MurfieAlbumTagListItemObject != null ? Visibility.Visible : Visibility.Collapsed;
                 return _isGridVisible;
             }
         }
