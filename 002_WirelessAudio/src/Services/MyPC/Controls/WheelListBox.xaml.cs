@@ -140,12 +140,12 @@ namespace WirelessAudio.Services.MyPC.Controls
                 // For index 5 this gives -(5 - 3) * 30 = -60. For index 0 or -1 it gives 90.
                 double dragOffset = sender.SelectedValueIndex > 0 ? -(sender.SelectedValueIndex - RANGE) * itemPitch : itemPitch * RANGE;
 
-                // Animates one row into place from the neighbouring row below. For example, moving
-                // from index 3 to 2 runs Top from 0 to 30.
+                // Animates from the grid's current Top into place. For example, moving from index 3
+                // to 2 at rest runs Top from 0 to 30.
                 if (oldIdx <= RANGE)  // animate for top 3 items
                 {
                     DoubleAnimation animation = new DoubleAnimation();
-                    animation.From = -(newIdx + 1 - RANGE) * itemPitch;
+                    animation.From = Canvas.GetTop(sender.itemsGrid);
                     animation.To = -(newIdx - RANGE) * itemPitch;
                     // Each snap animation lasts 100 ms.
                     animation.Duration = new Duration(new TimeSpan(0, 0, 0, 0, 100));
