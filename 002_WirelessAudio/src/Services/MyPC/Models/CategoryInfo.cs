@@ -32,7 +32,7 @@ namespace WirelessAudio.Services.MyPC.Models
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Title == null ? 0 : Title.GetHashCode();
         }
         #endregion
 
