@@ -336,11 +336,7 @@ namespace WirelessAudio.Services.MyPC.Models
         }
 
 
-        private System.Windows.Input.ICommand _itemSelectCommand =
-                           new RelayCommand((e) =>
-                           {
-
-                           });
+        private System.Windows.Input.ICommand _itemSelectCommand;
 
         /// <summary>
         /// Requests playback of the folder ParentId1, starting at this object and PlayIndex, at
@@ -379,6 +375,10 @@ namespace WirelessAudio.Services.MyPC.Models
             // MemberwiseClone is shallow, so the clone shares the timer, the service view model
             // and the Category with the original.
             var clone = (MyPcBaseMusicListItem)MemberwiseClone();
+            // The clone gets its own selection timer so its lock is released by its own tick.
+            clone.selectTimer = new Timer();
+            clone.selectTimer.Elapsed += new ElapsedEventHandler(clone.selectionreset);
+            clone.selectTimer.Interval = 200;
             // This goes through the setter, so a lock copied from the original still applies.
             clone.IsSelected = false;
             clone.IsPlaying = false;
