@@ -129,13 +129,16 @@ namespace WirelessAudio.Services.MyPC.Models
                      Album = song.Album
                  });
 
-            _node.Add(new XElement("song",
+            XElement newSong = new XElement("song",
                                    new XAttribute("title", song.Title),
                                    new XAttribute("artist", song.Artist),
                                    new XAttribute("album", song.Album),
                                    new XAttribute("objectid", song.ObjectID),
                                    new XAttribute("timelength", song.TimeLength),
-                                   new XAttribute("thumbnail", song.Thumbnail)));
+                                   new XAttribute("thumbnail", song.Thumbnail));
+            XElement nextSong = _node.Elements("song").ElementAtOrDefault(nDx);
+            if (nextSong != null) { nextSong.AddBeforeSelf(newSong); }
+            else { _node.Add(newSong); }
             OnPropertyChanged("SongCount");
         }
         public void RemoveSong(MyPcBaseMusicListItem song)
@@ -278,8 +281,8 @@ namespace WirelessAudio.Services.MyPC.Models
 
         public bool IsRemovable
         {
-            get { return _isSelected; }
-            set { _isSelected = value; OnPropertyChanged("IsRemovable"); }
+            get { return _isRemovable; }
+            set { _isRemovable = value; OnPropertyChanged("IsRemovable"); }
         }
 
         public string ObjectID
