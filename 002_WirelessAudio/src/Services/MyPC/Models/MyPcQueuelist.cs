@@ -101,12 +101,17 @@ namespace WirelessAudio.Services.MyPC.Models {
                 TimeLength = song.TimeLength,
                 Album = song.Album
             });
-            _node.Add(new XElement("song",
+            var songElements = _node.Elements("song").ToList();
+            var newElement = new XElement("song",
                 new XAttribute("title", song.Title),
                 new XAttribute("artist", song.Artist),
                 new XAttribute("objectid", song.ObjectID),
                 new XAttribute("timelength", song.TimeLength),
-                new XAttribute("thumbnail", song.Thumbnail)));
+                new XAttribute("thumbnail", song.Thumbnail));
+            if (nDx < songElements.Count)
+                songElements[nDx].AddBeforeSelf(newElement);
+            else
+                _node.Add(newElement);
             OnPropertyChanged("SongCount");
         }
         public void RemoveSong(MyPcBaseMusicListItem song) {
@@ -133,6 +138,7 @@ namespace WirelessAudio.Services.MyPC.Models {
             set {
                 deviceudn = value;
                 OnPropertyChanged("DeviceUDN");
+                OnPropertyChanged("SavePlayList");
             }
             get {
                 return deviceudn;
