@@ -123,6 +123,10 @@ namespace WirelessAudio.Services.MyPC.ViewModels
             _selectedArtist = _artists[0];
             _selectedYear = _years[0];
             _listItems.Clear();
+            OnPropertyChanged("Artists");
+            OnPropertyChanged("Years");
+            OnPropertyChanged("SelectedArtist");
+            OnPropertyChanged("SelectedYear");
         }
 
         #endregion
