@@ -93,6 +93,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
         {
            _serviceBaseViewModel.ResponseEventProvider.OnMusicInfoResponse -= OnMusicInfoResponse;
             _serviceBaseViewModel.ResponseEventProvider.OnMusicListResponse -= OnMusicListResponse;
+            _serviceBaseViewModel.ResponseEventProvider.OnSearchMusicListResponse -= OnSearchMusicListResponse;
             _serviceBaseViewModel.ResponseEventProvider.OnCurrentDmsResponse -= OnCurrentDmsResponse;
             _serviceBaseViewModel.ResponseEventProvider.OnReturnDmsResponse -= OnReturnDmsResponse;
             _serviceBaseViewModel.ResponseEventProvider.OnDmsListResponse -= OnDmsListResponse;
@@ -403,7 +404,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
 
         public bool IsAllSelected
         {
-            get { return _listItems.Count > 0 ? _listItems.All(e => e.IsSelected) : false; }
+            get { return HasSongs ? _listItems.Where(e => e is MyPcSongListItem).All(e => e.IsSelected) : false; }
             set
             {
                 _isAllSelected = value;
@@ -842,6 +843,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     }
                 }
             }
+            _serviceBaseViewModel.ResponseEventProvider.OnMusicInfoResponse -= OnMusicInfoResponse;
             _serviceBaseViewModel.ResponseEventProvider.OnMusicInfoResponse += OnMusicInfoResponse;
             if (objectIdList.Count > 0 && objectIdList.Count <= MAX_QUEUE_SONGS)
             {
