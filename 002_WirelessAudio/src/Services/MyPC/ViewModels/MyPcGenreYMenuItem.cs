@@ -122,6 +122,10 @@ namespace WirelessAudio.Services.MyPC.ViewModels
             _years = new ObservableCollection<WheelListBoxItem> { new WheelListBoxItem("year", "All") };
             _selectedGenre = _genres[0];
             _selectedYear = _years[0];
+            OnPropertyChanged("Genres");
+            OnPropertyChanged("Years");
+            OnPropertyChanged("SelectedGenre");
+            OnPropertyChanged("SelectedYear");
             _listItems.Clear();
         }
 
