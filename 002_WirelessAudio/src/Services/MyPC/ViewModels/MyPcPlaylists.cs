@@ -282,7 +282,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
 
             }
 
-            if (_addToPlaylistMenuItems != null)
+            if (_addToPlaylistMenuItems != null && !_addToPlaylistMenuItems.Contains(FavoritePlaylist))
             {
                 _addToPlaylistMenuItems.Add(FavoritePlaylist);
             }
@@ -314,10 +314,6 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                 string countername = _counter.ToString();
 
                 XElement playlistElement = new XElement("playlist", new XAttribute("objectid", Guid.NewGuid().ToString()), new XAttribute("name", name + countername));
-                if (root != null)
-                {
-                    root.Add(playlistElement);
-                }
                 _counter++;
 
                 playlist = new MyPcQueuelist(playlistElement, ShowPlaylistDetailsCommand, RenamePlaylistCommand, SongDropCommand);
@@ -522,7 +518,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     string TimeLength = searchSong.TimeLength;
                     string Album = searchSong.Album;
                     string Dmsuid = DmsHelper.DmsUid;
-                    _item = new MyPcBaseMusicListItem(null, searchSong.ObjectID, Dmsuid) { Title = Title, Artist = Artist, ItemSelectCommand = QueuePlaylist.PlayPlaylistCommand, Thumbnail = Thumbnail, TimeLength = TimeLength, Album = Album };
+                    _item = new MyPcBaseMusicListItem(null, searchSong.ObjectID, Dmsuid) { Title = Title, Artist = Artist, ItemSelectCommand = QueuePlaylist != null ? QueuePlaylist.PlayPlaylistCommand : null, Thumbnail = Thumbnail, TimeLength = TimeLength, Album = Album };
 
                 }
                 List<MyPcBaseMusicListItem> playlist = new List<MyPcBaseMusicListItem>();
@@ -835,16 +831,17 @@ namespace WirelessAudio.Services.MyPC.ViewModels
             foreach (MyPcBaseMusicListItem item in FavoritePlaylist.SongList)
             {
 
-                if (songs.Count > 0 && songs[0].ObjectID.Equals(item.ObjectID))
+                if (songs.Count > 0 && songs.Any(s => s.ObjectID.Equals(item.ObjectID)))
                 {
                     FavoritePlaylist.SongList.Remove(item);
 
-                    if (_addToPlaylistMenuItems != null)
+                    if (_addToPlaylistMenuItems != null && !_addToPlaylistMenuItems.Contains(FavoritePlaylist))
                     {
                         _addToPlaylistMenuItems.Add(FavoritePlaylist);
                     }
 
-                    songs.ForEach(e => FavoritePlaylist.RemoveSong(item));
+                    FavoritePlaylist.SongList.Where(s => songs.Any(e => e.ObjectID.Equals(s.ObjectID))).ToList().ForEach(s => FavoritePlaylist.RemoveSong(s));
+                    FavoritePlaylist.RemoveSong(item);
 
                     _xDoc.Save(_playlistFilePath);
 
@@ -1211,7 +1208,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     string Thumbnail = selectedSong.Thumbnail;
                     string TimeLength = selectedSong.TimeLength;
                     string Dmsuid = DmsHelper.DmsUid;
-                    songToBeAdd = new MyPcBaseMusicListItem(null, OBJECT_ID, Dmsuid) { Title = Title, Artist = Artist, ItemSelectCommand = QueuePlaylist.PlayPlaylistCommand, Thumbnail = Thumbnail, TimeLength = TimeLength };
+                    songToBeAdd = new MyPcBaseMusicListItem(null, OBJECT_ID, Dmsuid) { Title = Title, Artist = Artist, ItemSelectCommand = QueuePlaylist != null ? QueuePlaylist.PlayPlaylistCommand : null, Thumbnail = Thumbnail, TimeLength = TimeLength };
                 }
 
                 if (songToBeAdd != null)
@@ -1231,9 +1228,9 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                         }
 
                         AddSongsToPlay(play);
+                        string addedToMessagess = Common.HTS_SID_ADDED_TO_YOUR_QUEUE;
+                        WirelessAudio.Helpers.PopUpFactory.ToastMessage(addedToMessagess,1500);
                     }
-                    string addedToMessagess = Common.HTS_SID_ADDED_TO_YOUR_QUEUE;
-                    WirelessAudio.Helpers.PopUpFactory.ToastMessage(addedToMessagess,1500);
                 }
                 IsAddtoQueueFromSearch = true;
                 SetQueueList(_queuePlaylist.SongList.ToList<object>(), dev);
@@ -1254,7 +1251,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     string Thumbnail = selectedSong.Thumbnail;
                     string TimeLength = selectedSong.TimeLength;
                     string Dmsuid = DmsHelper.DmsUid;
-                    songToBeAdd = new MyPcBaseMusicListItem(null, OBJECT_ID, Dmsuid) { Title = Title, Artist = Artist, ItemSelectCommand = QueuePlaylist.PlayPlaylistCommand, Thumbnail = Thumbnail, TimeLength = TimeLength };
+                    songToBeAdd = new MyPcBaseMusicListItem(null, OBJECT_ID, Dmsuid) { Title = Title, Artist = Artist, ItemSelectCommand = QueuePlaylist != null ? QueuePlaylist.PlayPlaylistCommand : null, Thumbnail = Thumbnail, TimeLength = TimeLength };
                 }
 
                 if (songToBeAdd != null)
@@ -1274,9 +1271,9 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                         }
 
                         AddSongsToPlay(play);
+                        string addedToMessagess = Common.HTS_SID_ADDED_TO_YOUR_QUEUE;
+                        WirelessAudio.Helpers.PopUpFactory.ToastMessage(addedToMessagess,1500);
                     }
-                    string addedToMessagess = Common.HTS_SID_ADDED_TO_YOUR_QUEUE;
-                    WirelessAudio.Helpers.PopUpFactory.ToastMessage(addedToMessagess,1500);
 
                 }
                 IsAddtoQueueFromSearch = true;
@@ -1313,7 +1310,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     string TimeLength = selectedSong.TimeLength;
                     string Album = selectedSong.Album;
                     string Dmsuid = DmsHelper.DmsUid;
-                    songToBeAdd = new MyPcBaseMusicListItem(null, OBJECT_ID, Dmsuid) { Title = Title, Artist = Artist, ItemSelectCommand = QueuePlaylist.PlayPlaylistCommand, Thumbnail = Thumbnail, TimeLength = TimeLength, Album = Album };
+                    songToBeAdd = new MyPcBaseMusicListItem(null, OBJECT_ID, Dmsuid) { Title = Title, Artist = Artist, ItemSelectCommand = QueuePlaylist != null ? QueuePlaylist.PlayPlaylistCommand : null, Thumbnail = Thumbnail, TimeLength = TimeLength, Album = Album };
                 }
 
                 if (songToBeAdd != null)
@@ -1321,6 +1318,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     if (FavoritePlaylist != null)
                     {
                         FavoritePlaylist.AddSong(songToBeAdd);
+                        _xDoc.Save(_playlistFilePath);
                         string addedToMessage = Common.HTS_SID_ADDED_TO_YOUR_PLAYLIST;
                         WirelessAudio.Helpers.PopUpFactory.ToastMessage(addedToMessage);
                     }
@@ -1333,9 +1331,9 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                         }
 
                         AddFavoritesSongsToPlay(fav);
+                        string addedToMessagess = Common.HTS_SID_ADDED_TO_YOUR_PLAYLIST;
+                        WirelessAudio.Helpers.PopUpFactory.ToastMessage(addedToMessagess);
                     }
-                    string addedToMessagess = Common.HTS_SID_ADDED_TO_YOUR_PLAYLIST;
-                    WirelessAudio.Helpers.PopUpFactory.ToastMessage(addedToMessagess);
 
                 }
             }
@@ -1677,13 +1675,15 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                 }
                 if (song != null)
                 {
-                    if (QueuePlaylist != null)
                     {
-                        foreach (var item in QueuePlaylist.SongList)
+                        if (QueuePlaylist != null)
                         {
-                            if (song.ObjectID.Equals(item.ObjectID))
+                            foreach (var item in QueuePlaylist.SongList)
                             {
-                                return;
+                                if (song.ObjectID.Equals(item.ObjectID))
+                                {
+                                    return;
+                                }
                             }
                         }
                         if (QueuePlaylist != null)
@@ -1707,6 +1707,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                                 play.Add((MyPcBaseMusicListItem)song);
                             }
                             AddSongsToPlay(play);
+                            return;
                         }
 
                         if (_queuePlaylist != null && _queuePlaylist.SongList != null)
@@ -1721,13 +1722,15 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                 }
                 else if (baseItem != null)
                 {
-                    if (QueuePlaylist != null)
                     {
-                        foreach (var item in QueuePlaylist.SongList)
+                        if (QueuePlaylist != null)
                         {
-                            if (baseItem.ObjectID.Equals(item.ObjectID))
+                            foreach (var item in QueuePlaylist.SongList)
                             {
-                                return;
+                                if (baseItem.ObjectID.Equals(item.ObjectID))
+                                {
+                                    return;
+                                }
                             }
                         }
                         if (QueuePlaylist != null)
@@ -1754,6 +1757,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                                 play.Add((MyPcBaseMusicListItem)baseItem);
                             }
                             AddSongsToPlay(play);
+                            return;
                         }
                     }
 
@@ -1789,7 +1793,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
         {
             object index = e;
             int indx = (int)index;
-            if (indx != -1)
+            if (indx != -1 && _queuePlaylist != null && indx < QueuePlaylist.SongList.Count)
             {
                 MyPcBaseMusicListItem obj = QueuePlaylist.SongList[indx];
                 if (obj != null)
@@ -1918,7 +1922,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                 {
                     var musiclist = root.Element("response").Element("musiclist").Elements("music");
 
-                    if (musiclist.Count() > 0)
+                    if (queuePlaylistInstance != null)
                     {
                         queuePlaylistInstance.SongList.Clear();
                     }
@@ -1950,7 +1954,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                     SpeakerLocator locator = Application.Current.FindResource("SpeakerLocator") as SpeakerLocator;
                     if (locator.CurrentSpeaker != null && locator.CurrentSpeaker.SpeakerMAC.Equals(speakerMac))
                     {
-                        QueuePlaylist = songsQueueDictionary[speakerMac];
+                        QueuePlaylist = queuePlaylistInstance;
                     }
 
                 });
