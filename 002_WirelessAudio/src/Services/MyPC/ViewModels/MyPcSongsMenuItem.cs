@@ -36,18 +36,24 @@ namespace WirelessAudio.Services.MyPC.ViewModels
             {
                 Thread.Sleep(100);
                 info = DmsServerController.Instance.LMC_GetSongs(0, int.MaxValue);
+            }
+            if (info == null || info.count == 0)
+            {
+                if (viewModel != null)
+                {
+                    viewModel.IsMusicAvailable = Visibility.Collapsed;
+                }
+                this.IsMusicAvailable = Visibility.Collapsed;
+                this.IsMusicNotAvailable = Visibility.Visible;
+            }
+            else
+            {
                 if (viewModel != null)
                 {
                     viewModel.IsMusicAvailable = Visibility.Visible;
                 }
                 this.IsMusicAvailable = Visibility.Visible;
                 this.IsMusicNotAvailable = Visibility.Collapsed;
-            }
-            else if (viewModel != null)
-            {
-                viewModel.IsMusicAvailable = Visibility.Collapsed;
-                this.IsMusicAvailable = Visibility.Collapsed;
-                this.IsMusicNotAvailable = Visibility.Visible;
             }
             int i = 0;
             if (info != null)
@@ -146,6 +152,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
             if (newValue == DMSServerStatus.Running)
             {
                 DmsServerController.Instance.OnServerStatusChanged -= OnDmsServerStatusChanged;
+                _isWaitingForDmsRunning = false;
                 DispatcherWrapper.STASyncInvoke(new Action(()=>
                 {
                     GetSongs();
