@@ -29,14 +29,20 @@ namespace WirelessAudio.Services.Qobuz.Models
                 int mediaCount = XmlServiceHelper.GetIntValue(item, "media_count");
                 int totallistcount = XmlServiceHelper.GetIntValue(item, "totallistcount");
 
-                string dt = XmlServiceHelper.GetElementValue(item, "reldate");
-                double jsTimeStamp = Convert.ToInt64(dt);
-                var orignDate = new DateTime(1970, 1, 1);
-                jsTimeStamp = jsTimeStamp * 1000;
-                orignDate += TimeSpan.FromMilliseconds(jsTimeStamp);
-                string relDate = string.Concat(Convert.ToString(orignDate.ToLocalTime().Day), @"/", Convert.ToString(orignDate.ToLocalTime().Month), @"/", Convert.ToString(orignDate.ToLocalTime().Year));
-                _artist = relDate + " - " + artist + " - " + genre;
                 _trackInfo = mediaCount + " Disc " + totallistcount + " Tracks";
+                _artist = artist + " - " + genre;
+
+                string dt = XmlServiceHelper.GetElementValue(item, "reldate");
+                long relSeconds;
+                if (long.TryParse(dt, out relSeconds))
+                {
+                    double jsTimeStamp = relSeconds;
+                    var orignDate = new DateTime(1970, 1, 1);
+                    jsTimeStamp = jsTimeStamp * 1000;
+                    orignDate += TimeSpan.FromMilliseconds(jsTimeStamp);
+                    string relDate = string.Concat(Convert.ToString(orignDate.ToLocalTime().Day), @"/", Convert.ToString(orignDate.ToLocalTime().Month), @"/", Convert.ToString(orignDate.ToLocalTime().Year));
+                    _artist = relDate + " - " + artist + " - " + genre;
+                }
             }
             catch (Exception ex)
             {
