@@ -277,6 +277,10 @@ namespace WirelessAudio.Services.TuneIn.ViewModels
             {
                 _service.SendRequest(RequestsFactoryTuneIn.SearchQuery(_searchString, 0, ItemsPerPage), ActionPriority.Normal, true);
             }
+            else
+            {
+                _service.IsBusy = false;
+            }
         }
 
         #endregion
