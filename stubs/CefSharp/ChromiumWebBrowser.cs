@@ -49,7 +49,12 @@ namespace CefSharp.Wpf
 
         public void Dispose()
         {
-            if (_browser == null) return;
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposing || _browser == null) return;
             if (LifeSpanHandler != null) LifeSpanHandler.OnBeforeClose(this);
             _browser.Navigating -= OnNavigating;
             _browser.Dispose();

@@ -24,6 +24,16 @@ namespace WirelessAudio.Services.WebView
 		public new void Dispose()
 		{
 			base.Dispose();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			base.Dispose(disposing);
+
+			if (!disposing)
+			{
+				return;
+			}
 
 			if (_requestHandler != null)
 			{
