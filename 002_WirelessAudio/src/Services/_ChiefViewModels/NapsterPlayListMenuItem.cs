@@ -49,8 +49,8 @@ namespace WirelessAudio.Services._ChiefViewModels
             }
         }
         /// <summary>
-        /// Runs after base parsing has filled _listItems. The flags are set only when at least two
-        /// items exist. With one item or none, both keep their previous values.
+        /// Runs after base parsing has filled _listItems. UseGroups is set only when at least two
+        /// items exist. With one item or none, it keeps its previous value.
         /// </summary>
         public override void ProcessListResponce(System.Xml.Linq.XElement root)
         {
@@ -60,9 +60,9 @@ namespace WirelessAudio.Services._ChiefViewModels
                 // Groups are used when the second item has a non-empty category. The cast assumes
                 // that item is a DefaultListItem.
                 UseGroups = (_listItems[1] as DefaultListItem).Category != string.Empty;
-                // A list whose first item is a track is treated as a playlist.
-                IsPlayList = _listItems[0] is TrackListItem;
             }
+            // A list whose first item is a track is treated as a playlist.
+            IsPlayList = _listItems.FirstOrDefault() is TrackListItem;
         }
         /// <summary>
         /// itemType selects the list item class. Types 5, 6 and anything unlisted fall to

@@ -54,9 +54,9 @@ namespace WirelessAudio.Services._7digital.ViewModels
             if (_listItems.Count > 1)
             {
                 UseGroups = ((DefaultListItem)_listItems[1]).Category != string.Empty;
-                IsPlayList = _listItems.First() is TrackListItem;
-                HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
             }
+            IsPlayList = _listItems.FirstOrDefault() is TrackListItem;
+            HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
         }
 
 		protected override void addItem(XElement item, int itemType)

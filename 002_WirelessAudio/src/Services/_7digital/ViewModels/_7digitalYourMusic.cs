@@ -85,9 +85,9 @@ namespace WirelessAudio.Services._7digital.ViewModels {
             }
             if (_listItems.Count > 1) {
                 UseGroups = ((DefaultListItem)_listItems[1]).Category == string.Empty ? false : true;
-                IsPlayList = _listItems.First() is TrackListItem ? true : false;
-                HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
             }
+            IsPlayList = _listItems.FirstOrDefault() is TrackListItem ? true : false;
+            HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
         }
 
         protected override void addItem(XElement item, int itemType) {
