@@ -215,7 +215,7 @@ namespace WirelessAudio.Services._ChiefViewModels {
                 }
 
                 va = XmlServiceHelper.GetElementValue(response, "signinstatus");
-                if (!string.IsNullOrEmpty(va)) {
+                if (va == "1") {
                     if (_amazonSignInWindow != null) {
                         _amazonSignInWindow.Close();
                     }
