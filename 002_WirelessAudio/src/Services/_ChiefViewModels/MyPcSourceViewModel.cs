@@ -128,6 +128,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                     {
                         if (XmlServiceHelper.GetElementAttrValue(element, "result") == "ok")
                         {
+                            count = 0;
                             // IsBusy is cleared on success only through this branch, together with
                             // opening the first category.
                             if (_serviceItems.Count > 0)
