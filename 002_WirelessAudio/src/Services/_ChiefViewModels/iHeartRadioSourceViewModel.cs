@@ -161,6 +161,8 @@ namespace WirelessAudio.Services._ChiefViewModels
                         IsBusy = false;
                         return;
                     }
+                    else
+                        IsBusy = false;
             }
             else
             {
