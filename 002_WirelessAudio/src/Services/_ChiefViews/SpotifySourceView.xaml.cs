@@ -40,10 +40,12 @@ namespace WirelessAudio.Services._ChiefViews
 
          private void LunchSpotify()
          {
-             Process pcs = new Process();
-             string spotifyPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Spotify\Spotify.exe";
-             pcs.StartInfo.FileName = spotifyPath;
-             pcs.Start();
+             using (Process pcs = new Process())
+             {
+                 string spotifyPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Spotify\Spotify.exe";
+                 pcs.StartInfo.FileName = spotifyPath;
+                 pcs.Start();
+             }
          }
 
 
