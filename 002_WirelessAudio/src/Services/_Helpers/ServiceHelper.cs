@@ -20,11 +20,11 @@ namespace WirelessAudio.Services._Helpers {
             for (int i = 0; i < prefixes.Length; i++) {
                 // Every occurrence is removed, not just a leading one, and the quote goes first:
                 // "\"The Wall\"" becomes THE WALL and then WALL, giving W. If nothing is left, as
-                // with "A ", word[0] throws.
+                // with "A ", an empty string is returned.
                 word = word.Replace(prefixes[i], string.Empty);
             }
 
-            return word[0].ToString();
+            return word.Length == 0 ? string.Empty : word[0].ToString();
         }
 
         public static string GetUnicodeString(string source) {
