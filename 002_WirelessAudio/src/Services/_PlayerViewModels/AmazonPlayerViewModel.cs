@@ -49,6 +49,7 @@ namespace WirelessAudio.Services._PlayerViewModels
         private bool _shuffleMode;
         private int _repeatMode;
         private bool _isBusy;
+        private readonly object _positionLock = new object();
 
         public AmazonPlayerViewModel(IVolumeViewModel volumeViewModel, String cpName)
         {
@@ -74,12 +75,15 @@ namespace WirelessAudio.Services._PlayerViewModels
                 _communicator.UnRegister("AmazonRadioPlayList");
             }
 
-            if (_playerTimer != null)
+            lock (_positionLock)
             {
-                _playerTimer.Elapsed -= OnPlayerTimerElapsed;
-                _playerTimer.Stop();
-                _playerTimer.Dispose();
-                _playerTimer = null;
+                if (_playerTimer != null)
+                {
+                    _playerTimer.Elapsed -= OnPlayerTimerElapsed;
+                    _playerTimer.Stop();
+                    _playerTimer.Dispose();
+                    _playerTimer = null;
+                }
             }
 
             if (_playList != null)
@@ -252,7 +256,12 @@ namespace WirelessAudio.Services._PlayerViewModels
             var mediaId = XmlServiceHelper.GetElementValue(e, "mediaid");
             if (!String.IsNullOrEmpty(url))
             {
-                Thumbnail = new BitmapImage(new Uri(url));
+                var image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.UriSource = new Uri(url);
+                image.EndInit();
+                Thumbnail = image;
             }
 
             if (Enum.TryParse(XmlServiceHelper.GetElementValue(e, "playstatus"), out status))
@@ -385,11 +394,14 @@ namespace WirelessAudio.Services._PlayerViewModels
             }
             set
             {
-                if (_trackLength != value)
+                lock (_positionLock)
                 {
-                    TrackPosition = 0;
+                    if (_trackLength != value)
+                    {
+                        TrackPosition = 0;
+                    }
+                    _trackLength = value;
                 }
-                _trackLength = value;
                 OnPropertyChanged("TrackLength");
             }
         }
@@ -471,7 +483,11 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         private void OnPlayerTimerElapsed(object sender, ElapsedEventArgs e)
         {
-            ++TrackPosition;
+            lock (_positionLock)
+            {
+                if (_playerTimer == null) return;
+                ++TrackPosition;
+            }
         }
 
         #endregion
