@@ -23,7 +23,7 @@ namespace WirelessAudio.Services._PlayerViewModels
             base.GetPlayerInfo(root);
 
             _isFavorite = (XmlServiceHelper.GetElementValue(root, "likestatus")== "1") ? true : false;
-            OnPropertyChanged("LikeStatus");
+            OnPropertyChanged("IsFavorite");
         }
 
         private bool _showMenu;
