@@ -35,6 +35,7 @@ namespace WirelessAudio.Services._PlayerViewModels
 
             _isFavorite = XmlServiceHelper.GetElementValue(root, "likestatus") == "1";
             OnPropertyChanged("LikeStatus");
+            OnPropertyChanged("IsFavorite");
         }
 
         #region Public Properties
