@@ -92,7 +92,11 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         void Elapsed(object sender, ElapsedEventArgs e)
         {
-            TrackPosition++;
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (_timer.Enabled)
+                    TrackPosition++;
+            }));
         }
 
         private void BookmarkResponseHandler(object e)
