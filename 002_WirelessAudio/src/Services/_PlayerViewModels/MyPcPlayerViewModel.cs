@@ -122,7 +122,7 @@ namespace WirelessAudio.Services._PlayerViewModels
             _timer.Elapsed += TimerElapsed;
             trackTimer.Elapsed += new ElapsedEventHandler(trackresetPos);
             trackTimer.Interval = 5000;
-            trackTimer.Enabled = true;
+            trackTimer.Enabled = false;
 
             ErrorTimer.Elapsed += new ElapsedEventHandler(errorreset);
             ErrorTimer.Interval = 120000;
@@ -138,7 +138,11 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         private void TimerElapsed(object sender, ElapsedEventArgs e)
         {
-            TrackPosition++;
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (_timer.Enabled)
+                    TrackPosition++;
+            }));
         }
 
         #region "Service properties"
@@ -853,7 +857,13 @@ namespace WirelessAudio.Services._PlayerViewModels
             get
             {
                 return _playSelectedCommand ??
-                      (_playSelectedCommand = new RelayCommand(e => PlaySelectedExecute()));
+                      (_playSelectedCommand = new RelayCommand(e =>
+                      {
+                          var selected = e as MyPcBaseMusicListItem;
+                          if (selected != null)
+                              CurrentItem = selected;
+                          PlaySelectedExecute();
+                      }));
             }
         }
 
@@ -941,7 +951,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                 items.Clear();
                 
             }
-            if (ListItems.Count >= 0)
+            if (_currentSong != null && ListItems.Count < 1)
             {
                 ListItems.Add(_currentSong);
             }
@@ -958,7 +968,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                 {
                     foreach (MyPcBaseMusicListItem item in MyPcPlaylists.Instance.FavoritePlaylist.SongList)
                     {
-                        if (id.Equals(item.ObjectID))
+                        if (string.Equals(id, item.ObjectID))
                         {
                             IsFavorite = false;
                             break;
@@ -1219,7 +1229,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                                 ListItems.Clear();
                             }
                             var musiclist = response.Element("musiclist").Elements("music");
-                            int counter = 0;
+                            int counter = currentListItems;
                             string title;
                             string artist;
                             string id;
