@@ -162,6 +162,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                 _communicator.RequestsQueueManager.EnqueueRequest(string.Format(CPMRequestFactory.Get("AddToPlaylistCurrentPlaying"),
                     (multiparamObjects[0] as _7DigitalPlaylist).ContentId), ActionPriority.Normal);
                 playlistname = (multiparamObjects[0] as _7DigitalPlaylist).PlaylistName;
+                itemscount = 1;
             }
             else if (multiparamObjects[1] != null && multiparamObjects[1] is CreatePlayListWindow)
             {
