@@ -108,7 +108,11 @@ namespace WirelessAudio.Services._PlayerViewModels
 		/// </summary>
 		private void Elapsed(object sender, ElapsedEventArgs e)
 		{
-			TrackPosition+=1;
+			Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+			{
+				if (_timer.Enabled)
+					TrackPosition+=1;
+			}));
 		}
 		#region ICommonPlayer Members
 		public string ServiceName
@@ -416,7 +420,7 @@ namespace WirelessAudio.Services._PlayerViewModels
 
 		/// <summary>
 		/// Applies a full status update; a null root is ignored. PlayStatus is set here, so the
-		/// timer follows the new status, but TrackPosition is not changed. The flags are written to
+		/// timer follows the new status, and TrackPosition restarts at 0 when the track changes. The flags are written to
 		/// their fields, so no Set request goes back. IsBusy is cleared last.
 		/// </summary>
 		public void GetPlayerInfo(XElement root)
@@ -426,6 +430,8 @@ namespace WirelessAudio.Services._PlayerViewModels
 
 			_songInfoViewModel.GetSongInfo(root);
 
+			var previousTitle = _title;
+			var previousLength = _trackLength;
 			TrackLength = XmlServiceHelper.GetIntValue(root, "tracklength");
 			PlayStatuses playState;
 			if (Enum.TryParse(XmlServiceHelper.GetElementValue(root, "playstatus"), out playState))
@@ -448,6 +454,10 @@ namespace WirelessAudio.Services._PlayerViewModels
 			Artist = XmlServiceHelper.GetElementValue(root, "artist");
 			Album = XmlServiceHelper.GetElementValue(root, "album");
 			MixName = XmlServiceHelper.GetElementValue(root, "mixname");
+			if (Title != previousTitle || TrackLength != previousLength)
+			{
+				TrackPosition = 0;
+			}
 
 			//requery suggested needed for command controls to know that they should be disabled or 
 			//at least that is what discussions of CommandManager.RequerySuggested() say you know
