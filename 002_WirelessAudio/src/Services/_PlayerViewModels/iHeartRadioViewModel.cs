@@ -101,7 +101,11 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         private void Elapsed(object sender, ElapsedEventArgs e)
         {
-            TrackPosition += 1;
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (_timer.Enabled)
+                    TrackPosition += 1;
+            }));
         }
 
         private void LikeStatusResponseHandler(object e)
@@ -115,7 +119,7 @@ namespace WirelessAudio.Services._PlayerViewModels
                 if (XmlServiceHelper.GetElementAttrValue(item, "result") == "ok")
                 {
                     if (XmlServiceHelper.GetElementValue(item, "likestatus") == "0")
-                        LikeStatus = null;
+                        LikeStatus = false;
                     else if (XmlServiceHelper.GetElementValue(item, "likestatus") == "1")
                         LikeStatus = true;
                     else
@@ -274,7 +278,7 @@ namespace WirelessAudio.Services._PlayerViewModels
         }
         private void ExecuteFavoriteCommand(object parameter)
         {
-            _isFavorite = !_isFavorite;
+            IsFavorite = !IsFavorite;
 
             if (IsFavorite)
                 SendRequest(RequestsFactoryTuneIn.SetSavePreset());
@@ -388,6 +392,7 @@ namespace WirelessAudio.Services._PlayerViewModels
             set
             {
                 _playStatus = value;
+                _timer.Enabled = value == PlayStatuses.play;
                 OnPropertyChanged("PlayStatus");
                 OnPropertyChanged("TargetPlayStatus");
             }
@@ -496,7 +501,11 @@ namespace WirelessAudio.Services._PlayerViewModels
                 if (_likeStatus == value) return;
                 _likeStatus = value;
 
-                if (!_likeStatus.HasValue) return;
+                if (!_likeStatus.HasValue)
+                {
+                    OnPropertyChanged("LikeStatus");
+                    return;
+                }
 
                 if (value == true)
                 {
