@@ -43,6 +43,7 @@ namespace WirelessAudio.Services._ServiceBase.Controls
 
         protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
+            base.OnItemsChanged(e);
             // Only additions trigger this; the default view is fetched again because ItemsSource
             // may have changed since the last call.
             if (e.NewItems != null)
@@ -69,7 +70,10 @@ namespace WirelessAudio.Services._ServiceBase.Controls
             if (newValue != null)
             {
                 _currentItemsSource = newValue as INotifyCollectionChanged;
-                _currentItemsSource.CollectionChanged += onNotifyCollectionChanged;
+                if (_currentItemsSource != null)
+                {
+                    _currentItemsSource.CollectionChanged += onNotifyCollectionChanged;
+                }
             }
         }
 
@@ -78,6 +82,7 @@ namespace WirelessAudio.Services._ServiceBase.Controls
             // Removing the handler first means a later Loaded event does not hook the scroll
             // handler a second time.
             Loaded -= onLoaded;
+            RequestBringIntoView -= onLoaded;
 
             if (VisualTreeHelper.GetChildrenCount(this) > 0)
             {
@@ -117,7 +122,11 @@ namespace WirelessAudio.Services._ServiceBase.Controls
                 _isRegistered = false;
                 // The next change to the collection, normally the new page, re-arms scrolling in
                 // onNotifyCollectionChanged.
-                _currentItemsSource.CollectionChanged += onNotifyCollectionChanged;
+                if (_currentItemsSource != null)
+                {
+                    _currentItemsSource.CollectionChanged -= onNotifyCollectionChanged;
+                    _currentItemsSource.CollectionChanged += onNotifyCollectionChanged;
+                }
             }
         }
 
