@@ -35,7 +35,7 @@ namespace WirelessAudio.Services._ServiceBase.Controls {
 
             if (newValue != null) {
                 _currentItemsSource = newValue as INotifyCollectionChanged;
-                _currentItemsSource.CollectionChanged += onNotifyCollectionChanged;
+                if (_currentItemsSource != null) _currentItemsSource.CollectionChanged += onNotifyCollectionChanged;
                 _categoryCollection = CollectionViewSource.GetDefaultView(ItemsSource) as CollectionView;
             }
         }
@@ -44,6 +44,7 @@ namespace WirelessAudio.Services._ServiceBase.Controls {
         #region Handler
         private void onLoaded(object sender, EventArgs e) {
             Loaded -= onLoaded;
+            RequestBringIntoView -= onLoaded;
             if (VisualTreeHelper.GetChildrenCount(this) > 0) {
                 SetScroll();
             } else {
@@ -94,7 +95,10 @@ namespace WirelessAudio.Services._ServiceBase.Controls {
                 }
 
                 _isRegistered = false;
-                _currentItemsSource.CollectionChanged += onNotifyCollectionChanged;
+                if (_currentItemsSource != null) {
+                    _currentItemsSource.CollectionChanged -= onNotifyCollectionChanged;
+                    _currentItemsSource.CollectionChanged += onNotifyCollectionChanged;
+                }
             }
         }
 
@@ -205,7 +209,7 @@ namespace WirelessAudio.Services._ServiceBase.Controls {
         private static void GroupsPropertyChanged(DependencyObject dpo, DependencyPropertyChangedEventArgs e) {
             LoadableListBox list = dpo as LoadableListBox;
 
-            if (list != null && e.NewValue != null) {
+            if (list != null && list._categoryCollection != null && e.NewValue != null) {
                 if ((bool)e.NewValue) {
                     if (list._categoryCollection.GroupDescriptions.Count == 0) {
                         list._categoryCollection.GroupDescriptions.Add(list._groupDescription);
