@@ -45,7 +45,7 @@ namespace WirelessAudio.Tests.PlayerExtras
             Assert.Equal("Swing and a walking bass", Value(await explain, "trackexplain"));
         }
 
-        /// <summary>A mix row's like (MixListItem.LikeStatusCommand) sends SetLikeMix for the mix playing; its handler sets the like from the reply, as the player does from RadioInfo.</summary>
+        /// <summary>A mix row's like (MixListItem.LikeStatusCommand) sends SetLikeMix for the mix playing; its handler sets the like from the reply, as the player does from RadioInfo, also with later rows built.</summary>
         [Fact]
         public async Task EightTracks_mix_playing_is_liked_from_its_row()
         {
@@ -54,7 +54,9 @@ namespace WirelessAudio.Tests.PlayerExtras
             var list = s.Registered("8tracksRadioList");
             s.Send(CPMRequestFactory.Get("SetCpService", 17));
             s.Send(CPMRequestFactory.Get("SetSelectCpSubmenu", "1", 0, 30));
-            var row = new MixListItem(new ServiceOnSpeaker(s, "8tracks"), (await list).Descendants("menuitem").First(), null);
+            var mixes = await list;
+            var row = new MixListItem(new ServiceOnSpeaker(s, "8tracks"), mixes.Descendants("menuitem").First(), null);
+            _ = new MixListItem(new ServiceOnSpeaker(s, "8tracks"), mixes.Descendants("menuitem").First(), null);   // a later row of the list
             var playing = s.Registered("8tracksRadioInfo");
             s.Send(CPMRequestFactory.Get("SetPlaySelect", row.ContentID));
             await playing;

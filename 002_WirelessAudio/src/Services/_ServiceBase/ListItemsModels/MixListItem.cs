@@ -79,6 +79,7 @@ namespace WirelessAudio.Services._ServiceBase.ListItemsModels
             set
             {
                 _likeStatus = value;
+                _service.RegisterCallBack("MixLikeStatus", new STARelayCommand(LikeStatusResponce));
                 // The request goes out and the change notification fires before any reply arrives,
                 // so the value shown can change again when LikeStatusResponce runs.
                 _service.SendRequest(CPMRequestFactory.Get("SetLikeMix", (_likeStatus)? "1" : "0"), ActionPriority.Normal, false);
@@ -103,6 +104,7 @@ namespace WirelessAudio.Services._ServiceBase.ListItemsModels
             // Does the same as the LikeStatus setter, using the backing field: flip, send, notify.
             // For example, false becomes true and "1" is sent.
             _likeStatus = !_likeStatus;
+            _service.RegisterCallBack("MixLikeStatus", new STARelayCommand(LikeStatusResponce));
             _service.SendRequest(CPMRequestFactory.Get("SetLikeMix", (_likeStatus) ? "1" : "0"), ActionPriority.Normal, false);
             OnPropertyChanged("LikeStatus");
         }
