@@ -21,6 +21,7 @@ namespace WirelessAudio.Services._ServiceBase.ListItemsModels
             base(item, itemSelectCommand)
         {
             _checkOneCommand = CheckOneCommand;
+            _hasCheckBox = hasCheckBox;
             _playRadioCommand = PlayRadioCommand;
             _thumbnail = XmlServiceHelper.GetElementValue(item, "thumbnail");
             _createdBy = XmlServiceHelper.GetElementValue(item, "CreatedBy");
