@@ -376,6 +376,7 @@ namespace WirelessAudio.Services._ServiceBase.MenuItems
             _service.IsBusy = true;
             _service.SendRequest(CPMRequestFactory.Get("SetSelectCpSubmenu", ItemID.ToString(), 0, ItemsPerPage), ActionPriority.Normal, false);
             _listItems = new ObservableCollection<BaseListItem>(_listItems.Where(i => _listItems.IndexOf(i) < ItemsPerPage));
+            OnPropertyChanged("ListItems");
             ItemsLoaded = _listItems.Count;
         }
 
