@@ -110,7 +110,10 @@ namespace WirelessAudio.Services._ServiceBase.Player
 
         private void Elapsed(object sender, ElapsedEventArgs e)
         {
-            TrackPosition += 1;
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() =>
+            {
+                TrackPosition += 1;
+            }));
         }
 
         public IVolumeViewModel VolumeViewModel
@@ -714,11 +717,11 @@ namespace WirelessAudio.Services._ServiceBase.Player
             PlayStatuses statuses;
             if (Enum.TryParse(XmlServiceHelper.GetElementValue(root, "playstatus"), out statuses))
             {
-                _playStatus = statuses;
+                PlayStatus = statuses;
             }
             else
             {
-                _playStatus = PlayStatuses.play;
+                PlayStatus = PlayStatuses.play;
             }
             OnPropertyChanged("PlayStatus");
             Thumbnail = XmlServiceHelper.GetElementValue(root, "thumbnail");
