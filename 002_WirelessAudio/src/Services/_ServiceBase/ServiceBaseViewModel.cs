@@ -68,7 +68,17 @@ namespace WirelessAudio.Services._ServiceBase
 
 		public void UnRegisterCallBack(String key)
 		{
-			communicator.UnRegister(_serviceName + key);
+			switch (key)
+			{
+				case ("GlobalSearch"):
+				case ("Browse"):
+				case ("UniversalSearchMusicList"):
+					communicator.UnRegister(key);
+					break;
+				default:
+					communicator.UnRegister(_serviceName + key);
+					break;
+			}
 		}
 		#endregion
 		
