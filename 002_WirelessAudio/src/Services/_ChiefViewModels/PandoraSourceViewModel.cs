@@ -942,7 +942,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                     _userPassword = (string)param;
 
                     IsBusy = true;
-                    SendRequest(CPMRequestFactory.Get("SetSignIn", _userName, (_userPassword == string.Empty) ? "p" : _userPassword), ActionPriority.Normal, false);
+                    SendRequest(CPMRequestFactory.Get("SetSignIn", System.Security.SecurityElement.Escape(_userName), (_userPassword == string.Empty) ? "p" : System.Security.SecurityElement.Escape(_userPassword)), ActionPriority.Normal, false);
                 }, e =>
                    {
                        return IsActive && !IsSignIn && !string.IsNullOrEmpty(UserName) && UserName.Contains('@') && UserName.Contains('.');

@@ -418,7 +418,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                     {
                         _userPassword = (string)p;
                         IsBusy = true;
-                        SendRequest(CPMRequestFactory.Get("SetSignIn", new object[] { _userName, _userPassword == string.Empty ? "p" : _userPassword }), ActionPriority.Normal);
+                        SendRequest(CPMRequestFactory.Get("SetSignIn", new object[] { System.Security.SecurityElement.Escape(_userName), _userPassword == string.Empty ? "p" : System.Security.SecurityElement.Escape(_userPassword) }), ActionPriority.Normal);
                     }, (e) =>
                     {
                         return !IsSignIn && IsActive && _userName != String.Empty;
@@ -479,7 +479,7 @@ namespace WirelessAudio.Services._ChiefViewModels
                     {
                         _userPassword = (string)p;
                         IsBusy = true;
-                        SendRequest(CPMRequestFactory.Get("SetSignIn", new object[] { _userName, _userPassword == string.Empty ? "p" : _userPassword }), ActionPriority.Normal);
+                        SendRequest(CPMRequestFactory.Get("SetSignIn", new object[] { System.Security.SecurityElement.Escape(_userName), _userPassword == string.Empty ? "p" : System.Security.SecurityElement.Escape(_userPassword) }), ActionPriority.Normal);
                     }, (e) =>
                     {
                         return IsActive && !IsSignIn && !string.IsNullOrEmpty(UserName) && UserName.Contains('@') && UserName.Contains('.');

@@ -204,7 +204,7 @@ namespace WirelessAudio.Services._ServiceBase
                     }
                     else
                     {
-                        SendRequest(CPMRequestFactory.Get("SetSignIn", _username, password == string.Empty ? "p" : password), ActionPriority.Normal, false);
+                        SendRequest(CPMRequestFactory.Get("SetSignIn", System.Security.SecurityElement.Escape(_username), password == string.Empty ? "p" : System.Security.SecurityElement.Escape(password)), ActionPriority.Normal, false);
                     }
                     RegisterCallBack("SubMenu", new XSTARelayCommand(subMenuResponse, null));
                 }, e => !IsSignIn && IsActive && Username != string.Empty));

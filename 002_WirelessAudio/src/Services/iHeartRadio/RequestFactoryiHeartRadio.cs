@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Security;
 
 namespace WirelessAudio.Services.iHeartRadio
 {
@@ -11,7 +12,7 @@ namespace WirelessAudio.Services.iHeartRadio
         public static string SetSignIn(string username, string password)
         {
             return string.Format(CPM + "<name>SetSignIn</name>" +
-            "<p type=\"str\" name=\"username\" val=\"{1}\"/>" + "<p type=\"str\" name=\"password\" val=\"{2}\"/>", CPM, username, password);
+            "<p type=\"str\" name=\"username\" val=\"{1}\"/>" + "<p type=\"str\" name=\"password\" val=\"{2}\"/>", CPM, SecurityElement.Escape(username), SecurityElement.Escape(password));
         }
 
         //  2
@@ -124,7 +125,7 @@ namespace WirelessAudio.Services.iHeartRadio
             return string.Format(CPM + "<name>SearchQuery</name>" +
                                        "<p type=\"dec\" name=\"startindex\" val=\"{2}\"/>" +
                                        "<p type=\"dec\" name=\"listcount\" val=\"{3}\"/>" +
-                                       "<p type=\"str\" name=\"query\" val=\"{1}\"/>", CPM, query, startIndex, count);
+                                       "<p type=\"str\" name=\"query\" val=\"{1}\"/>", CPM, SecurityElement.Escape(query), startIndex, count);
         }
 
         //  15

@@ -63,7 +63,7 @@ namespace WirelessAudio.Services._ServiceBase.MenuItems
                     p =>
                     {
                         _service.IsBusy = true;
-                        _service.SendRequest(CPMRequestFactory.Get("SearchQuery", _searchString, 0, ItemsPerPage));
+                        _service.SendRequest(CPMRequestFactory.Get("SearchQuery", System.Security.SecurityElement.Escape(_searchString), 0, ItemsPerPage));
                     },
                     p => !string.IsNullOrEmpty(_searchString)));
             }
