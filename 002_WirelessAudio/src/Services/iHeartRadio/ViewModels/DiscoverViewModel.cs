@@ -77,9 +77,9 @@ namespace WirelessAudio.Services.iHeartRadio.ViewModels
             if (_listItems.Count > 1)
             {
                 UseGroups = _listItems[1] is DefaultListItem && ((DefaultListItem)_listItems[1]).Category != string.Empty;
-                IsPlayList = _listItems.First() is TrackListItem;
-                HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
             }
+            IsPlayList = _listItems.FirstOrDefault() is TrackListItem;
+            HasTracks = !IsPlayList && _listItems.Any(i => i is TrackListItem);
         }
 
         protected override void addItem(XElement item, int itemType)
