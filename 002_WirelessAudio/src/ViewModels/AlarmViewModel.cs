@@ -104,6 +104,8 @@ namespace WirelessAudio.ViewModels
             var spk = _speakers.FirstOrDefault(s => s.SpeakerIp == ip);
             if (spk != null)
             {
+                spk.Communicator.SpeakerResponseEventProvider.OnAllAlarmInfoResponse -=
+                    OnAllAlarmInfoResponse;
                 spk.Communicator.SpeakerResponseEventProvider.OnAlarmInfoResponse -=
                     AlarmInfoResponse;
                 spk.Communicator.SpeakerResponseEventProvider.OnDelAlarmResponse -=
@@ -117,6 +119,7 @@ namespace WirelessAudio.ViewModels
         {
             foreach (var spk in _speakers)
             {
+                spk.Communicator.SpeakerResponseEventProvider.OnAllAlarmInfoResponse -= OnAllAlarmInfoResponse;
                 spk.Communicator.SpeakerResponseEventProvider.OnAlarmInfoResponse -= AlarmInfoResponse;
                 spk.Communicator.SpeakerResponseEventProvider.OnDelAlarmResponse -= DeleteAlarmResponse;
                 _alarms.Where(a => (object) a.Speaker == spk).ToList().ForEach(a => _alarms.Remove(a));
