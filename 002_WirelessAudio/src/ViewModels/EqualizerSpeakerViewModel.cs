@@ -104,6 +104,7 @@ namespace WirelessAudio.ViewModels
         {
             _communicator.SpeakerResponseEventProvider.On7BandEQListResponse -= SpeakerResponseEventProvider_On7BandEQListResponse;
             _communicator.SpeakerResponseEventProvider.OnEQModeResponse -= OnEQModeResponse;
+            _communicator.SpeakerResponseEventProvider.OnCurrentEQModeResponse -= SpeakerResponseEventProvider_OnCurrentEQModeResponse;
             _communicator.SpeakerResponseEventProvider.OnSet7bandEQModeResponse -= SpeakerResponseEventProvider_OnSet7bandEQModeResponse;
             _communicator.SpeakerResponseEventProvider.OnReset7bandEQValueResponse -= SpeakerResponseEventProvider_OnReset7bandEQValueResponse;
             _communicator.SpeakerResponseEventProvider.OnSet7bandEQValueResponse -= SpeakerResponseEventProvider_OnSet7bandEQValueResponse;
@@ -646,6 +647,7 @@ namespace WirelessAudio.ViewModels
             }
             set
             {     
+                _presetname = value;
                 OnPropertyChanged("Presetname");
             }
         }
