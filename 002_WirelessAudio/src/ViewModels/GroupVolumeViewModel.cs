@@ -59,6 +59,8 @@ namespace WirelessAudio.ViewModels
             _speakersVolumeResponces.Add(master.SpeakerIp, new List<int>());
             // Starts as the master's own maximum and becomes the average maximum once slaves join.
             _maxVolumeLevel           = _master.VolumeViewModel.MaxVolumeLevel;
+            _volume                   = _master.VolumeViewModel.Volume;
+            _oldVolumeLevel           = _volume;
         }
 
         //----------------------------> Properties <----------------------------//
@@ -307,9 +309,12 @@ namespace WirelessAudio.ViewModels
             if (device is HtsDevice)
             {
                 // Home-theatre units report through the master's communicator, so their handlers
-                // attach to the master's HTS events. Each such unit adds the handlers again.
-                _master.Communicator.SpeakerResponseEventProvider.OnHtsMuteStatus += MuteStatusResponse;
-                _master.Communicator.SpeakerResponseEventProvider.OnHtsVolumeLevel += VolumeLevelResponse;
+                // attach to the master's HTS events once, however many such units are in the group.
+                if (!_slaveSpeakers.Any(s => s is HtsDevice && s != device))
+                {
+                    _master.Communicator.SpeakerResponseEventProvider.OnHtsMuteStatus += MuteStatusResponse;
+                    _master.Communicator.SpeakerResponseEventProvider.OnHtsVolumeLevel += VolumeLevelResponse;
+                }
             }
             else
             {
@@ -321,8 +326,11 @@ namespace WirelessAudio.ViewModels
         {
             if (device is HtsDevice)
             {
-                _master.Communicator.SpeakerResponseEventProvider.OnHtsMuteStatus -= MuteStatusResponse;
-                _master.Communicator.SpeakerResponseEventProvider.OnHtsVolumeLevel -= VolumeLevelResponse;
+                if (!_slaveSpeakers.Any(s => s is HtsDevice && s != device))
+                {
+                    _master.Communicator.SpeakerResponseEventProvider.OnHtsMuteStatus -= MuteStatusResponse;
+                    _master.Communicator.SpeakerResponseEventProvider.OnHtsVolumeLevel -= VolumeLevelResponse;
+                }
             }
             else
             {
@@ -367,8 +375,13 @@ namespace WirelessAudio.ViewModels
 
         public void Dispose()
         {
-            // Only the master's entry and subscriptions are released here. Slaves' subscriptions
-            // are detached only through RemoveSleaveSpeaker.
+            // The master's entry and subscriptions are released here, together with the slaves'
+            // subscriptions.
+            foreach (IDevice slave in _slaveSpeakers.ToList())
+            {
+                UnSubscribeEvents(slave);
+                _slaveSpeakers.Remove(slave);
+            }
             _speakersVolumeResponces.Remove(_master.SpeakerIp);
             UnSubscribeEvents(_master);
         }
