@@ -88,6 +88,7 @@ namespace WirelessAudio.ViewModels
                                     if (speaker.SpeakerIp == (master as GroupedSpeakerViewModel).MasterSpeakerIp)
                                     {
                                         (speaker as BaseSpeakerViewModel).ValidSettingSpeaker = true;
+                                        break;
                                     }
                                     else
                                     {
@@ -161,6 +162,7 @@ namespace WirelessAudio.ViewModels
         {
             get
             {
+                _ledspeakers.Clear();
                 foreach (var sd in _speakers)
                 {
                     if (sd is BaseSpeakerViewModel)
@@ -331,7 +333,7 @@ namespace WirelessAudio.ViewModels
                     }
                     if (SpeakerCount > 0)
                     {
-                        if ((SpeakerListViewModel.getInstance().Speakers.IndexOf(_selectedSpeaker)) == 0)
+                        if ((SpeakerListViewModel.getInstance().Speakers.IndexOf(_selectedSpeaker)) == 0 && SpeakerCount > 1)
                         {
                             return _speakers.ElementAt(SpeakerListViewModel.getInstance().Speakers.IndexOf(_selectedSpeaker) + 1);
                         }
