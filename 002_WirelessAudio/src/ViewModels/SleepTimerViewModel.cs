@@ -36,7 +36,7 @@ namespace WirelessAudio.ViewModels
         #region Fields
 
         /// <summary>
-        /// Stays null when constructed with null; only the start path checks it before use.
+        /// Stays null when constructed with null; it is checked before each use.
         /// </summary>
         private readonly ISpeakerCommunicator _communicator;
 
@@ -409,11 +409,12 @@ namespace WirelessAudio.ViewModels
 
         /// <summary>
         /// Queues the request rather than sending it, and passes priority and duplicate filtering
-        /// straight through; it needs a non-null communicator.
+        /// straight through; it does nothing without a communicator.
         /// </summary>
         public void SendRequest(string request, ActionPriority priority = ActionPriority.Normal, bool filterSameRequests = false)
         {
-            _communicator.RequestsQueueManager.EnqueueRequest(request, priority, filterSameRequests);
+            if (_communicator != null)
+                _communicator.RequestsQueueManager.EnqueueRequest(request, priority, filterSameRequests);
         }
 
         private void OnSleepTimeResponse(XElement parameter)
