@@ -1066,7 +1066,7 @@ namespace WirelessAudio.ViewModels
                     SourceInfo isExist = _sourceInfoList.FirstOrDefault(o => o.SourceIp == sourceIp);
                     if (isExist != null)
                     {
-                        return;
+                        continue;
                     }
                     // Returns null for device types other than bdp, bdhts and tv, and those
                     // entries are not added.
