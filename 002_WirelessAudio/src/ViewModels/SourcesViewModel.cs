@@ -136,6 +136,7 @@ namespace WirelessAudio.ViewModels
 				         					isDmsListChanged = true;
 				         					_servicesDMS.Remove(_servicesDMS[i]);
 				         					count--;
+				         					i--;
 				         				}
 				         			}
 				         		}
@@ -215,7 +216,7 @@ namespace WirelessAudio.ViewModels
 			{
 				if (value != null)
 				{
-					if (_previousService != null && _currentService != null && _previousService != _currentService)
+					if (_currentService != null && _currentService != value)
 					{
 						_previousService = _currentService;
 						_previousService.IsBusy = false;
@@ -416,7 +417,7 @@ namespace WirelessAudio.ViewModels
 			{
 				_doc.Load(_orderFile);
 				var xml = XElement.Parse(_doc.DocumentElement.OuterXml);
-				int srvsCount = xml.Descendants().Count();
+				int srvsCount = xml.Descendants().Count() + 1;
 				foreach (IServiceBase service in _services)
 				{
 					var serv = xml.Descendants().FirstOrDefault(ss => ss.Attributes("name").First().Value == service.ServiceName);
@@ -480,7 +481,7 @@ namespace WirelessAudio.ViewModels
 			                           	}
 			                           	_doc.Save(_orderFile);
 			                           });
-			writeData.BeginInvoke(null, null);
+			writeData();
 			
 		}
 
@@ -719,6 +720,13 @@ namespace WirelessAudio.ViewModels
                     _services.Add(new AmazonSourceViewModel(_communicator, true) { Index = j++ });
                     _services.Add(new TuneInSourceViewModel(_communicator, true) { Index = j++ });
 
+                    if (_mutex_MW_875_Test != null)
+                    {
+                        _mutex_MW_875_Test.ReleaseMutex();
+                        _mutex_MW_875_Test.Close();
+                        _mutex_MW_875_Test = null;
+                    }
+
                     return;
                 }
 
@@ -786,6 +794,11 @@ namespace WirelessAudio.ViewModels
                     i--;
                 }
             }
+            if (!testFlag)
+            {
+                _servicesShortList.Clear();
+                _localFullList.Clear();
+            }
             GetServicesRelativelyBuyer(buyer);
         }
 
@@ -834,7 +847,7 @@ namespace WirelessAudio.ViewModels
         private void OnCollapsed()
         {
             _header = Common.Sources_MoreList_More;
-            _services = _servicesShortList;
+            _services = new ObservableCollection<IServiceBase>(_servicesShortList.OrderBy(s => s.Index));
             OnPropertyChanged("Header");
             OnPropertyChanged("Services");
         }
