@@ -89,6 +89,7 @@ namespace WirelessAudio.Views.Loading
         private void StartTimer()
         {
             TimerInstance.Interval = TimeOut;
+            TimerInstance.Tick -= OnTimeOut;
             TimerInstance.Tick += OnTimeOut;
             InLoadingProcess = true;
             TimerInstance.Start();
