@@ -59,10 +59,10 @@ namespace WirelessAudio.Views
         {
             InitializeComponent();
             // Prevents the window to be maximised over the taskbar
-            MaxHeight = SystemParameters.WorkArea.BottomRight.Y;
-            // The work area's right and bottom edges become the limits; for example, a 1920x1080
+            MaxHeight = SystemParameters.WorkArea.Height;
+            // The work area's height and width become the limits; for example, a 1920x1080
             // screen with a 40-pixel taskbar at the bottom gives MaxHeight 1040 and MaxWidth 1920.
-            MaxWidth = SystemParameters.WorkArea.BottomRight.X;
+            MaxWidth = SystemParameters.WorkArea.Width;
 
             // If any link in the path is missing, such as no current speaker, the property falls
             // back to its default empty string.
