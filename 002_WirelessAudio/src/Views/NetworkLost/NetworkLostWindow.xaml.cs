@@ -33,6 +33,8 @@ namespace WirelessAudio.Views.NetworkLost
 
         private ManualResetEvent _networkUnAvailableHandle;
 
+        private readonly ManualResetEvent _disposedHandle = new ManualResetEvent(false);
+
         private Task _showSelfTask;
 
         private Storyboard _reverceStoryboard;
@@ -131,9 +133,23 @@ namespace WirelessAudio.Views.NetworkLost
 
         private void WaitToShowSelf()
         {
-            // Blocks this worker thread with no timeout until both handles are set; resetting the
-            // network handle meanwhile keeps it waiting.
-            WaitHandle.WaitAll(_showWaitHandlers);
+            // Blocks this worker thread with no timeout until both handles are set or the window is
+            // disposed; resetting the network handle meanwhile keeps it waiting.
+            while (true)
+            {
+                foreach (var handle in _showWaitHandlers)
+                {
+                    if (WaitHandle.WaitAny(new WaitHandle[] { _disposedHandle, handle }) == 0)
+                    {
+                        return;
+                    }
+                }
+
+                if (WaitHandle.WaitAll(_showWaitHandlers, 0))
+                {
+                    break;
+                }
+            }
 
             DispatcherWrapper.STASyncInvoke(new Action(() =>
             {
@@ -154,6 +170,12 @@ namespace WirelessAudio.Views.NetworkLost
         public void Dispose()
         {
             NetworkChange.NetworkAvailabilityChanged -= OnNetworkAvailabilityChanged;
+            _disposedHandle.Set();
+            _showSelfTask.ContinueWith(t =>
+            {
+                _networkUnAvailableHandle.Dispose();
+                _disposedHandle.Dispose();
+            });
         }
 
         #endregion
