@@ -28,7 +28,7 @@ namespace WirelessAudio.Views.SetupWizards
             _navigationService = navigationService;
 
     
-            NetworkChange.NetworkAvailabilityChanged += OnNetworkAvailabilityChanged;
+            WeakEventManager<NetworkChange, NetworkAvailabilityEventArgs>.AddHandler(null, "NetworkAvailabilityChanged", OnNetworkAvailabilityChanged);
         }
 
 
