@@ -80,6 +80,7 @@ namespace WirelessAudio.Views.SetupWizards {
             set {
                 _slideProgressIndex = value;
                 OnPropertyChanged("SlideProgressIndex");
+                OnPropertyChanged("IndexInsideCircle");
             }
         }
 
