@@ -17,11 +17,11 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
         public WiFiFifthViewModel(ViewModelBase connectionModel, INavigationService navigationService): base(connectionModel, navigationService)
         {
             NetworkChange.NetworkAvailabilityChanged += NetworkChange_NetworkAvailabilityChanged;
+            _isNextButtonEnabled = NetworkInterface.GetIsNetworkAvailable();
         }
     
         /// <summary>
-        /// Starts false, so next stays disabled until the first availability change arrives, even
-        /// if a network is already up.
+        /// Starts from the current network availability, then follows each availability change.
         /// </summary>
         private bool _isNextButtonEnabled;
         public bool IsNextButtonEnabled
