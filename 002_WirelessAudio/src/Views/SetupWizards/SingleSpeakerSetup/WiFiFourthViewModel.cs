@@ -114,7 +114,7 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
 
         public bool IsBusy
         {
-            get { return wizardCommands.IsBusy; }
+            get { return wizardCommands != null && wizardCommands.IsBusy; }
         }
 
         public ICommand CommandRefresh
@@ -147,7 +147,8 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
             // Removing a newly created delegate works because delegates compare equal when they
             // point to the same method on the same instance.
             NetworkChange.NetworkAvailabilityChanged -= new NetworkAvailabilityChangedEventHandler(NetworkChange_NetworkAvailabilityChanged);
-            wizardCommands.IsBusyChanged -= new EventHandler(wizardCommands_IsBusyChanged);
+            if (wizardCommands != null)
+                wizardCommands.IsBusyChanged -= new EventHandler(wizardCommands_IsBusyChanged);
         }
     }
 }
