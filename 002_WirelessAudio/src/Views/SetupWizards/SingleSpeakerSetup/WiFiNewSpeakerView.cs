@@ -101,20 +101,21 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
                 // address change is picked up.
                 for (int i = 0; i < 60; i++)
                 {
-                    if (nowConnectedGateway != null)
+                    IPAddress gateway = nowConnectedGateway;
+                    if (gateway != null)
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             // Because Invoke is synchronous, isDeviceFound holds this result
                             // before the check below.
-                            isDeviceFound = _socketService.isDeviceFound(nowConnectedGateway.ToString());
+                            isDeviceFound = _socketService.isDeviceFound(gateway.ToString());
 
                         });
                         if (isDeviceFound)
                         {
                             // The gateway's text form becomes the address that the other wizard
                             // view models pass to GetWizardSocketCommands.
-                            ConnectionModel.IP = nowConnectedGateway.ToString();
+                            ConnectionModel.IP = gateway.ToString();
                             break;
                         }
                     }
