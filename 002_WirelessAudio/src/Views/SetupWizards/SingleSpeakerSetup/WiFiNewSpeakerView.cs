@@ -213,9 +213,8 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
                 // Sits inside the loop but outside the adapter test, so the very first callback
                 // starts the polling thread even before a hotspot is seen. Later callbacks only
                 // refresh nowConnectedGateway for that thread.
-                if (counter == 0)
+                if (Interlocked.CompareExchange(ref counter, 1, 0) == 0)
                 {
-                    counter = 1;
                     waitForAppCoreToReload();
                 }                                    
             }

@@ -33,6 +33,10 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
         /// address change start a poller.
         /// </summary>
         private static int counter;
+        /// <summary>
+        /// Set when connectSpeakerSSID succeeds and leaves its overlay open for the poller to close.
+        /// </summary>
+        private volatile bool _overlayLeftToPoller;
         private string ssid;
         /// <summary>
         /// Written by the address-change callback and read by the polling thread; stays null until
@@ -121,6 +125,15 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
                     else
                     {
                         writeLogs();
+                        if (_overlayLeftToPoller)
+                        {
+                            Application.Current.Dispatcher.Invoke(new Action(delegate()
+                                {
+                                    PopUpFactory.TransparentWindowClose();
+                                    setWindowTopProp(true);
+                                }));
+                            Navigate(SlideTypes.RetryConnect, null);
+                        }
                     }
                 });
 
@@ -169,9 +182,8 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
                 // Runs on the first pass of the loop even when no interface matched, so the poller
                 // can start before a gateway is known and then waits for later events to fill it
                 // in.
-                if (counter == 0)
+                if (Interlocked.CompareExchange(ref counter, 1, 0) == 0)
                 {
-                    counter = 1;
                     waitForAppCoreToReload();
                 }
             }
@@ -311,6 +323,7 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
                 if (isConnect && isSSIDvalid(WLANUtility.GetConnectedWiFiSSID()))
                 {
                     WLANUtility.cleanUp();
+                    _overlayLeftToPoller = true;
                     return;
                 }
                 else
