@@ -151,7 +151,7 @@ namespace WirelessAudio.Views.SetupWizards
                                ObservableCollection<IDevice> speakers;
                                lock (_lock)
                                {
-                                   speakers = SpeakerListViewModel.getInstance().Speakers;
+                                   speakers = Application.Current.Dispatcher.Invoke(() => new ObservableCollection<IDevice>(SpeakerListViewModel.getInstance().Speakers));
                                }
                                foreach (var speakerIter in speakers)
                                {

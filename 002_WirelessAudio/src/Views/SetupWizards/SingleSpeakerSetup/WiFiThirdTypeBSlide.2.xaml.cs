@@ -125,6 +125,8 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
 
         public void Dispose()
         {
+            WizardSocketCommands.UpdateAPListEvent -= OnUpdateAPListEvent;
+            WizardSocketCommands.UpdateSpeakerName -= OnUpdateSpeakerName;
             System.Net.NetworkInformation.NetworkChange.NetworkAvailabilityChanged -= NetworkChange_NetworkAvailabilityChanged;
             if (wizardCommands != null)
                 wizardCommands.IsBusyChanged -= wizardCommands_IsBusyChanged;
@@ -319,7 +321,7 @@ namespace WirelessAudio.Views.SetupWizards.SingleSpeakerSetup
 
                             Application.Current.Dispatcher.Invoke((Action)delegate ()
                             {
-                              _speakers = SpeakerListViewModel.getInstance().Speakers;
+                              _speakers = new ObservableCollection<WirelessAudio.Devices.IDevice>(SpeakerListViewModel.getInstance().Speakers);
                             });
                         }
                         finally
