@@ -36,7 +36,7 @@ namespace WirelessAudio.Views.SetupWizards
             lock (_sleakerList)
             {
                 foundDevice = _sleakerList.Speakers.FirstOrDefault(
-                    d => d.SpeakerIp.Contains(IP));
+                    d => d.SpeakerIp == IP);
             }
             // Returns null when nothing matches; otherwise it returns a new WizardSocketCommands
             // on each call.
@@ -45,7 +45,7 @@ namespace WirelessAudio.Views.SetupWizards
 
         public bool isDeviceFound(string IP)
         {
-            return _sleakerList.Speakers.Any(device=>device.SpeakerIp.Contains(IP));
+            return _sleakerList.Speakers.Any(device=>device.SpeakerIp == IP);
         }
 
         public SpeakerListViewModel GetSpeakerListViewModel()
