@@ -92,6 +92,7 @@ namespace WirelessAudio.Views.SourcesUserControls
             var mouseP = e.GetPosition(dataGrid);
             dataGrid.InputHitTest(mouseP);
             _startPoint = e.GetPosition(null);
+            PreviewMouseMove -= ListViewPreviewMouseMove;
             PreviewMouseMove += ListViewPreviewMouseMove;
         }
 
