@@ -118,6 +118,7 @@ namespace WirelessAudio.Views.UserControls.DragAndDropListView
                 if (lvitem != null)
                 {
                     _startPoint = e.GetPosition(null);
+                    PreviewMouseMove -= ListViewPreviewMouseMove;
                     PreviewMouseMove += ListViewPreviewMouseMove;
                     return;
                 }
