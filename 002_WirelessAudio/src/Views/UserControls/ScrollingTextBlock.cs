@@ -21,6 +21,8 @@ namespace WirelessAudio.Views.UserControls
         {
             _typeface = new System.Windows.Media.Typeface(this.FontFamily, this.FontStyle, this.FontWeight, this.FontStretch, this.FontFamily);
             this.DataContextChanged += new DependencyPropertyChangedEventHandler(OnDataContextChanged);
+            this.Loaded += (s, e) => StartScrolling();
+            this.Unloaded += (s, e) => timer.Stop();
         }
 
         private static void TextPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
@@ -74,6 +76,11 @@ namespace WirelessAudio.Views.UserControls
                     timer.Elapsed += OnTimerElapsed;
                     //start
                     timer.Start();
+                }
+                else
+                {
+                    timer.Stop();
+                    Canvas.SetLeft(this, 0);
                 }
             }
         }
