@@ -109,7 +109,17 @@ namespace WirelessAudio.Views.UserControls.Speaker
                 DependencyPropertyChangedEventArgs e)
         {
             var groupToggleButton = dependencyObject as GroupToggleButton;
-            if (groupToggleButton == null || e.NewValue == null)
+            if (groupToggleButton == null)
+            {
+                return;
+            }
+            var oldObservableCollection = e.OldValue as INotifyCollectionChanged;
+            if (oldObservableCollection != null)
+            {
+                oldObservableCollection.CollectionChanged -=
+                    groupToggleButton.CollectionChanged;
+            }
+            if (e.NewValue == null)
             {
                 return;
             }
