@@ -49,6 +49,7 @@ namespace WirelessAudio.Views.UserControls.SpeakerSourcesDragAndDropListView
                         if (listViewItem != null)
                         {
                             _startPoint = e.GetPosition(null);
+                            PreviewMouseMove -= ListViewPreviewMouseMove;
                             PreviewMouseMove += ListViewPreviewMouseMove;
                             return;
                         }
