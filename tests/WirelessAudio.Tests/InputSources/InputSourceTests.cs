@@ -5,7 +5,7 @@ using WirelessAudio.Tests.Communication;
 using WirelessAudio.Tests.Speaker;
 using Xunit;
 
-namespace WirelessAudio.Tests.Jobs7
+namespace WirelessAudio.Tests.InputSources
 {
     /// <summary>
     /// Job 40 below its view model (SourceSpeakerViewModel uses WPF types): a TV, disc player or home theatre
