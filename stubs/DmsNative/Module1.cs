@@ -449,25 +449,25 @@ namespace DMSLibWrapper
 
         #region msclr helpers
 
-        public static void agi(void* ptr)
+        public static void FreeBlock(void* ptr)
         {
             if (ptr != null)
                 Marshal.FreeHGlobal((IntPtr)ptr);
         }
 
-        public static void ael(std.NativeCopyable* target, std.NativeCopyable* source)
+        public static void CopyNative(std.NativeCopyable* target, std.NativeCopyable* source)
         {
         }
 
-        public static void aem(std.NativeCopyable* target)
+        public static void DestroyNative(std.NativeCopyable* target)
         {
         }
 
-        public static void aen(std.NativeHandle* target, std.NativeHandle* source)
+        public static void CopyHandle(std.NativeHandle* target, std.NativeHandle* source)
         {
         }
 
-        public static void aet(std.NativeRecord* target, std.NativeRecord* source)
+        public static void CopyRecord(std.NativeRecord* target, std.NativeRecord* source)
         {
         }
 

@@ -55,7 +55,7 @@ namespace msclr
 
             private unsafe void FreeOnFinalize()
             {
-                global::DMSLibWrapper.Module1.agi((void*)_ptr);
+                global::DMSLibWrapper.Module1.FreeBlock((void*)_ptr);
             }
 
             [global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
@@ -63,7 +63,7 @@ namespace msclr
             {
                 if (explicitDisposing) 
                 {
-                    global::DMSLibWrapper.Module1.agi((void*)_ptr);
+                    global::DMSLibWrapper.Module1.FreeBlock((void*)_ptr);
                 }
                 else
                 {
@@ -138,13 +138,13 @@ namespace std
         [global::System.Runtime.CompilerServices.SpecialName]
         public static unsafe void CopyNative(NativeCopyable* target, NativeCopyable* source)
         {
-            global::DMSLibWrapper.Module1.ael(target, source);
+            global::DMSLibWrapper.Module1.CopyNative(target, source);
         }
 
         [global::System.Runtime.CompilerServices.SpecialName]
         public static unsafe void DestroyNative(NativeCopyable* target)
         {
-            global::DMSLibWrapper.Module1.aem(target);
+            global::DMSLibWrapper.Module1.DestroyNative(target);
         }
     }
 
@@ -156,7 +156,7 @@ namespace std
         [global::System.Runtime.CompilerServices.SpecialName]
         public static unsafe void CopyHandle(NativeHandle* target, NativeHandle* source)
         {
-            global::DMSLibWrapper.Module1.aen(target, source);
+            global::DMSLibWrapper.Module1.CopyHandle(target, source);
         }
     }
 
@@ -168,7 +168,7 @@ namespace std
         [global::System.Runtime.CompilerServices.SpecialName]
         public static unsafe void CopyRecord(NativeRecord* target, NativeRecord* source)
         {
-            global::DMSLibWrapper.Module1.aet(target, source);
+            global::DMSLibWrapper.Module1.CopyRecord(target, source);
         }
     }
 
