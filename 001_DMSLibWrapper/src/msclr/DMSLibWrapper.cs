@@ -174,7 +174,7 @@ namespace std
 
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
 
     internal class ModuleUninitializer : global::System.Collections.Stack
@@ -202,13 +202,13 @@ namespace b
 
         private static object @lock;
 
-        internal static global::b.ModuleUninitializer _ModuleUninitializer;
+        internal static global::CrtImplementationDetails.ModuleUninitializer _ModuleUninitializer;
 
         [global::System.Security.SecurityCritical]
         static ModuleUninitializer()
         {
-            global::b.ModuleUninitializer.@lock = new object();
-            global::b.ModuleUninitializer._ModuleUninitializer = new global::b.ModuleUninitializer();
+            global::CrtImplementationDetails.ModuleUninitializer.@lock = new object();
+            global::CrtImplementationDetails.ModuleUninitializer._ModuleUninitializer = new global::CrtImplementationDetails.ModuleUninitializer();
         }
 
         [global::System.Security.SecuritySafeCritical]
