@@ -1,4 +1,4 @@
-// Speaker stand-in: the state the speaker keeps and its answers to the UIC commands (shared/analysis/protocol.md §3, §4).
+// Speaker stand-in: the state the speaker keeps and its answers to the UIC commands.
 using System;
 using System.Collections.Generic;
 using System.Linq;

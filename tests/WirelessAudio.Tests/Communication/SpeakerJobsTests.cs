@@ -13,7 +13,7 @@ using static WirelessAudio.Tests.Communication.SpeakerSession;
 namespace WirelessAudio.Tests.Communication
 {
     /// <summary>
-    /// One job area each (protocol.md §3): the request the view model builds goes through the
+    /// One area each: the request the view model builds goes through the
     /// communicator to the speaker stand-in, and its reply comes back on the event the view model listens to.
     /// </summary>
     [Collection("Speakers")]
@@ -180,7 +180,7 @@ namespace WirelessAudio.Tests.Communication
             s.Send(RequestsFactoryUic.SetAutoUpdate(false));
             var reply = await upgrade;
             Assert.Equal(Value(reply, "currentversion"), Value(reply, "destinationversion"));   // up to date
-            var valid = Next(h => s.Events.OnValidAppVersionResponse += h);         // the lowest app version it works with (job 115)
+            var valid = Next(h => s.Events.OnValidAppVersionResponse += h);         // the lowest app version it works with
             s.Send(RequestsFactoryUic.GetValidAppVersion());
             Assert.True(System.Version.TryParse(Value(await valid, "version"), out _));
             await Task.WhenAll(led, sound, auto);

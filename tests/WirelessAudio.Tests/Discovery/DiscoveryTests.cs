@@ -96,7 +96,7 @@ namespace WirelessAudio.Tests.Discovery
         }
 
         [Fact]
-        public void Job14_BothStandInsAreFoundAsSpeakersWithMacAndModel_AndASilentHostIsNot()
+        public void BothStandInsAreFoundAsSpeakersWithMacAndModel_AndASilentHostIsNot()
         {
             using var listener = new Listener();
             using (var core = new SynchronizedAppCore(listener))
@@ -117,7 +117,7 @@ namespace WirelessAudio.Tests.Discovery
         }
 
         [Fact]
-        public void Job14_AStandInFoundOnceIsReportedOnce_AndUndiscoveredWhenItStops()
+        public void AStandInFoundOnceIsReportedOnce_AndUndiscoveredWhenItStops()
         {
             using var listener = new Listener();
             using var third = new SpeakerDevice("127.0.0.3");
@@ -136,7 +136,7 @@ namespace WirelessAudio.Tests.Discovery
         }
 
         [Fact]
-        public void Job89_AHubIsFoundAsHub_AndItsBandIsReadAndSetOverPort60000()
+        public void AHubIsFoundAsHub_AndItsBandIsReadAndSetOverPort60000()
         {
             using var listener = new Listener();
             using (var hub = new SpeakerDevice("127.0.0.4", SpeakerDevice.HubModel))
@@ -162,7 +162,7 @@ namespace WirelessAudio.Tests.Discovery
         }
 
         [Fact]
-        public void Job89_ReadingTheBandOfAnUnreachableHubReturns()
+        public void ReadingTheBandOfAnUnreachableHubReturns()
         {
             // Nothing listens on 127.0.0.83:60000, so the hub refuses the connection.
             var socket = new HubDeviceSocketClass();

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace WirelessAudio.Tests.Dms
 {
-    /// <summary>The shared-folders page's Add (job 78): FoldersModel.AddFolder as the folder browser and the page call it.</summary>
+    /// <summary>The shared-folders page's Add: FoldersModel.AddFolder as the folder browser and the page call it.</summary>
     public class SharedFolderAddTests : IDisposable
     {
         readonly string music = Path.Combine(Path.GetTempPath(), "dms-add-" + Guid.NewGuid().ToString("N"), "music");

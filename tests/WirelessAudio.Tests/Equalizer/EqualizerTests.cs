@@ -9,7 +9,7 @@ using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.Equalizer
 {
-    /// <summary>The equalizer page (job 90) over the speaker stand-in.</summary>
+    /// <summary>The equalizer page over the speaker stand-in.</summary>
     [Collection("Speakers")]
     public class EqualizerTests
     {

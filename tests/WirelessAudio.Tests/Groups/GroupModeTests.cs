@@ -8,13 +8,13 @@ using Xunit;
 
 namespace WirelessAudio.Tests.Groups
 {
-    /// <summary>Jobs 19, 87, 88: a rename goes by the communicator's group mode (avsync: the set's SetGroupName, else
+    /// <summary>A rename goes by the communicator's group mode (avsync: the set's SetGroupName, else
     /// SetSpkName), so the mode must follow a surround set made or ungrouped after the speakers were found.</summary>
     [Collection("Speakers")]
     public class GroupModeTests
     {
         [Fact]
-        public void Job19_ASurroundSetMadeThenUngrouped_IsTheGroupModeTheRenameReads()
+        public void ASurroundSetMadeThenUngrouped_IsTheGroupModeTheRenameReads()
         {
             using SpeakerDevice a = new SpeakerDevice("127.0.0.71"), b = new SpeakerDevice("127.0.0.72");
             a.Start();

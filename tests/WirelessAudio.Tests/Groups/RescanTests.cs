@@ -8,7 +8,7 @@ using Xunit;
 
 namespace WirelessAudio.Tests.Groups
 {
-    /// <summary>Jobs 11/14: the network-lost window's Refresh runs SynchronizedAppCore.RestartCommand, which
+    /// <summary>The network-lost window's Refresh runs SynchronizedAppCore.RestartCommand, which
     /// empties the speaker list; the next search must report the speakers again.</summary>
     [Collection("Speakers")]
     public class RescanTests
@@ -42,7 +42,7 @@ namespace WirelessAudio.Tests.Groups
         }
 
         [Fact]
-        public void Job11_RefreshAfterTheListWasEmptied_FindsTheSameSpeakersAgain()
+        public void RefreshAfterTheListWasEmptied_FindsTheSameSpeakersAgain()
         {
             var listener = new Listener();
             using (var core = new SynchronizedAppCore(listener))

@@ -5,13 +5,13 @@ using Xunit;
 
 namespace WirelessAudio.Tests.Groups
 {
-    /// <summary>Job 88: a surround channel takes its level from its speaker's communicator whenever its speaker
+    /// <summary>A surround channel takes its level from its speaker's communicator whenever its speaker
     /// is set (Edit, Done, Cancel), and sends it back when it differs: that must be the speaker's level now.</summary>
     [Collection("Speakers")]
     public class SurroundLevelTests
     {
         [Fact]
-        public void Job88_ALevelSetAfterConnecting_IsTheLevelTheCommunicatorGivesTheChannel()
+        public void ALevelSetAfterConnecting_IsTheLevelTheCommunicatorGivesTheChannel()
         {
             using var device = new SpeakerDevice("127.0.0.3");
             device.Start();

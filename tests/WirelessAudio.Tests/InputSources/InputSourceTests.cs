@@ -8,7 +8,7 @@ using Xunit;
 namespace WirelessAudio.Tests.InputSources
 {
     /// <summary>
-    /// Job 40 below its view model (SourceSpeakerViewModel uses WPF types): a TV, disc player or home theatre
+    /// Below its view model (SourceSpeakerViewModel uses WPF types): a TV, disc player or home theatre
     /// is chosen through the ACM mode with the device's MAC and name, not through SetFunc, and the view model
     /// reads the chosen device back from the AcmMode reply (also when it asks GetAcmMode on opening).
     /// </summary>

@@ -8,7 +8,7 @@ using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.Playback
 {
-    /// <summary>Job 68: a song of a My PC playlist clicked, as MyPcPlaylist.PlayPlaylistExecute sends it.</summary>
+    /// <summary>A song of a My PC playlist clicked, as MyPcPlaylist.PlayPlaylistExecute sends it.</summary>
     [Collection("Speakers")]
     public class MyPcPlaylistPlayTests
     {

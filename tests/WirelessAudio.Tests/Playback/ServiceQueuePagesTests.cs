@@ -10,7 +10,7 @@ using Xunit;
 
 namespace WirelessAudio.Tests.Playback
 {
-    /// <summary>Job 29: a service's play queue of more than one page, as BasePlayerViewModel feeds its BasePlaylistViewModel.</summary>
+    /// <summary>A service's play queue of more than one page, as BasePlayerViewModel feeds its BasePlaylistViewModel.</summary>
     [Collection("Speakers")]
     public class ServiceQueuePagesTests
     {

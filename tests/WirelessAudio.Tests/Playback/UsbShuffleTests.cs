@@ -9,7 +9,7 @@ using Xunit;
 
 namespace WirelessAudio.Tests.Playback
 {
-    /// <summary>Job 31: the USB player's Shuffle, which the speaker answers with its repeat mode.</summary>
+    /// <summary>The USB player's Shuffle, which the speaker answers with its repeat mode.</summary>
     [Collection("Speakers")]
     public class UsbShuffleTests
     {

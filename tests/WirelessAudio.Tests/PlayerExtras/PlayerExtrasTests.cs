@@ -12,7 +12,7 @@ using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.PlayerExtras
 {
-    /// <summary>Jobs 47, 51, 53: the Pandora player's bookmark and why-this-track, 8tracks' mix like, Anghami's promotion codes.</summary>
+    /// <summary>The Pandora player's bookmark and why-this-track, 8tracks' mix like, Anghami's promotion codes.</summary>
     [Collection("Speakers")]
     public class PlayerExtrasTests
     {

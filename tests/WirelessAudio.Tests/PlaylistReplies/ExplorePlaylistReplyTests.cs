@@ -12,7 +12,7 @@ using Xunit;
 
 namespace WirelessAudio.Tests.PlaylistReplies
 {
-    /// <summary>Job 53: a playlist reply goes back to the Explore tab that sent the request, though the Anghami player registers the same reply names.</summary>
+    /// <summary>A playlist reply goes back to the Explore tab that sent the request, though the Anghami player registers the same reply names.</summary>
     [Collection("Speakers")]
     public class ExplorePlaylistReplyTests
     {

@@ -10,7 +10,7 @@ using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.Registration
 {
-    /// <summary>Jobs 47 and 49: a signed-out service registers the speaker with an activation code.</summary>
+    /// <summary>A signed-out service registers the speaker with an activation code.</summary>
     [Collection("Speakers")]
     public class DeviceRegistrationTests
     {

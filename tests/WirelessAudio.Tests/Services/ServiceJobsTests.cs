@@ -83,7 +83,7 @@ namespace WirelessAudio.Tests.Services
         [Fact]
         public async Task Service_queue_plays_a_track_of_it_and_deletes_one()
         {
-            // job 29: the speaker's queue for a service is read into the track items BasePlaylistViewModel builds
+            // the speaker's queue for a service is read into the track items BasePlaylistViewModel builds
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             await PlayDeezerChartsTrack(s);
 
@@ -109,7 +109,7 @@ namespace WirelessAudio.Tests.Services
         [Fact]
         public async Task Service_player_skips_back_and_forth_in_the_queue_and_shuffles()
         {
-            // job 28: the player's next/previous/shuffle (BasePlayerViewModel) move within the service's queue;
+            // the player's next/previous/shuffle (BasePlayerViewModel) move within the service's queue;
             // each track comes back as RadioInfo, an end of the queue as a SkipInfo error the player shows
             using var s = new SpeakerSession(SpeakersFixture.SecondIp);
             await PlayDeezerChartsTrack(s);
@@ -136,7 +136,7 @@ namespace WirelessAudio.Tests.Services
         [Fact]
         public async Task Global_search_result_plays_by_its_media_id_and_its_album_opens()
         {
-            // jobs 59/60: a found song is played by its service and media id (GlobalSearchBaseMenuItem.SetPlaySelectCommand),
+            // a found song is played by its service and media id (GlobalSearchBaseMenuItem.SetPlaySelectCommand),
             // an album result opened with Browse lists that album's songs
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var found = s.Registered("RhapsodyGlobalSearch");
@@ -198,7 +198,7 @@ namespace WirelessAudio.Tests.Services
         [Fact]
         public async Task TuneIn_presets_answer_under_TuneIn_before_it_is_selected_and_with_another_service_active()
         {
-            // job 46: the Favourites tab asks for the presets first; a fresh speaker has no service selected
+            // the Favourites tab asks for the presets first; a fresh speaker has no service selected
             using var speaker = new SpeakerStandIn.SpeakerDevice("127.0.0.3", dataFile: SpeakersFixture.DataFile);
             speaker.Start();
             using var s = new SpeakerSession("127.0.0.3");
@@ -258,7 +258,7 @@ namespace WirelessAudio.Tests.Services
         [Fact]
         public async Task MyPc_checked_songs_replace_the_queue_and_play_from_the_first()
         {
-            // jobs 65/68/69/74: the first song comes with SetNewPlaylistPlaybackControl (type "last"), the rest
+            // the first song comes with SetNewPlaylistPlaybackControl (type "last"), the rest
             // follow as AddSongsToMultiQueue (MyPcBaseMenuItem.PlayCheckedExecute, then MyPcPlaylists.SetQueueList)
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
             var old = SpeakerSession.Next(h => s.Events.OnMusicInfoResponse += h, r => SpeakerSession.Value(r, "objectid") == "songs:0001");

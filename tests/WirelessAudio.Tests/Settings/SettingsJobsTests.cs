@@ -13,7 +13,7 @@ using static WirelessAudio.Tests.Communication.SpeakerSession;
 namespace WirelessAudio.Tests.Settings
 {
     /// <summary>
-    /// Settings, clock and setup jobs (jobs.md K, L, M, N) that the communication tests leave out:
+    /// Settings, clock and setup requests that the communication tests leave out:
     /// the requests their view models send reach the speaker stand-in and its replies come back.
     /// </summary>
     [Collection("Speakers")]

@@ -15,7 +15,7 @@ using static WirelessAudio.Tests.Communication.SpeakerSession;
 
 namespace WirelessAudio.Tests.Stations
 {
-    /// <summary>Jobs 47, 48, 53, 55: SetCreateNewStation, from a search or genre row (itemid) or from the track playing (no item).</summary>
+    /// <summary>SetCreateNewStation, from a search or genre row (itemid) or from the track playing (no item).</summary>
     [Collection("Speakers")]
     public class CreateStationTests
     {

@@ -19,7 +19,7 @@ namespace System.Windows
 
 namespace WirelessAudio.Tests.Streaming
 {
-    /// <summary>Jobs 45, 54, 55: a service tab's long list is paged in by "More" (BaseMenuItem.GetCurrentListCommand).</summary>
+    /// <summary>A service tab's long list is paged in by "More" (BaseMenuItem.GetCurrentListCommand).</summary>
     [Collection("Speakers")]
     public class MenuPagingTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace WirelessAudio.Tests.Streaming
 {
-    /// <summary>Job 52: 7digital's Your Music and player put tracks into the user's playlists with the factory's key-only templates.</summary>
+    /// <summary>7digital's Your Music and player put tracks into the user's playlists with the factory's key-only templates.</summary>
     [Collection("Speakers")]
     public class SevenDigitalPlaylistTests
     {

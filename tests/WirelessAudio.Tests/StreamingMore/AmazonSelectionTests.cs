@@ -12,7 +12,7 @@ namespace WirelessAudio.Tests.StreamingMore
     public class AmazonSelectionTests
     {
         /// <summary>
-        /// Job 49: AmazonSignInViewModel selects Amazon; the reply reaches it under Amazon + AmazonCpSelected, and the
+        /// AmazonSignInViewModel selects Amazon; the reply reaches it under Amazon + AmazonCpSelected, and the
         /// communicator reports Amazon as the active service (AmazonSourceViewModel's IsActive), which lets the
         /// IsSignIn setter ask for the menu that AmazonServiceViewModel.SetServices reads.
         /// </summary>

@@ -11,7 +11,7 @@ namespace WirelessAudio.Tests.StreamingMore
     [Collection("Speakers")]
     public class EightTracksFavoritesTests
     {
-        /// <summary>Job 51: EightTracksHomeMenuItem's DeleteFavoriteCommand sends the checked rows; its FavoriteRemoved command drops them.</summary>
+        /// <summary>EightTracksHomeMenuItem's DeleteFavoriteCommand sends the checked rows; its FavoriteRemoved command drops them.</summary>
         [Fact]
         public async Task EightTracks_favorite_deleted_from_Home_leaves_the_list()
         {
