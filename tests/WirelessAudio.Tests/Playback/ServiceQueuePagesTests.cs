@@ -23,7 +23,7 @@ namespace WirelessAudio.Tests.Playback
                 + string.Concat(Enumerable.Range(1, 40).Select(i => $"<menuitem type=\"1\"><title>Song {i}</title><contentid>{i}</contentid><mediaid>d{i}</mediaid></menuitem>"))
                 + "</list></service></services>");
             using var s = new SpeakerSession(Ip);
-            var info = await ServiceJobsTests.PlayDeezerChartsTrack(s, 35);
+            var info = await ServiceRequestTests.PlayDeezerChartsTrack(s, 35);
 
             var playlist = new BasePlaylistViewModel("Deezer", s.Communicator);
             s.Communicator.Register("DeezerRadioPlayList", new SpeakerSession.Command(p => playlist.ProcessListResponce((XElement)p)));
@@ -36,7 +36,7 @@ namespace WirelessAudio.Tests.Playback
         public async Task A_player_reply_with_an_unknown_mediaid_asks_for_the_queue_once()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
-            await ServiceJobsTests.PlayDeezerChartsTrack(s);
+            await ServiceRequestTests.PlayDeezerChartsTrack(s);
 
             var playlist = new BasePlaylistViewModel("Deezer", s.Communicator);
             int lists = 0;
@@ -54,14 +54,14 @@ namespace WirelessAudio.Tests.Playback
         public async Task A_cleared_queue_is_read_again_when_a_new_track_plays()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
-            var info = await ServiceJobsTests.PlayDeezerChartsTrack(s);
+            var info = await ServiceRequestTests.PlayDeezerChartsTrack(s);
             var playlist = new BasePlaylistViewModel("Deezer", s.Communicator);
             s.Communicator.Register("DeezerRadioPlayList", new SpeakerSession.Command(p => playlist.ProcessListResponce((XElement)p)));
             playlist.SetCurrent(SpeakerSession.Value(info, "mediaid"));
             Assert.True(SpinWait.SpinUntil(() => playlist.ItemsLoaded == 3, SpeakerSession.Timeout));
 
             playlist.Activate();
-            info = await ServiceJobsTests.PlayDeezerChartsTrack(s, 1002);
+            info = await ServiceRequestTests.PlayDeezerChartsTrack(s, 1002);
             playlist.SetCurrent(SpeakerSession.Value(info, "mediaid"));
             Assert.True(SpinWait.SpinUntil(() => playlist.ListItems.Count == 3, SpeakerSession.Timeout));
         }

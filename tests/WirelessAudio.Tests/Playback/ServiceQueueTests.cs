@@ -18,7 +18,7 @@ namespace WirelessAudio.Tests.Playback
         public async Task Service_queue_marks_the_playing_row_without_reloading()
         {
             using var s = new SpeakerSession(SpeakersFixture.FirstIp);
-            var info = await ServiceJobsTests.PlayDeezerChartsTrack(s, 1002);
+            var info = await ServiceRequestTests.PlayDeezerChartsTrack(s, 1002);
 
             // GetPlayerInfo hands the reply's mediaid to SetCurrent; the empty queue loads, and its reply finds that row
             var playlist = new BasePlaylistViewModel("Deezer", s.Communicator);

@@ -15,13 +15,13 @@ using Xunit;
 namespace WirelessAudio.Tests.Services
 {
     /// <summary>
-    /// The streaming-service, My PC and search jobs at the level below their view models (those use WPF types):
+    /// The streaming-service, My PC and search requests at the level below their view models (those use WPF types):
     /// the request factory builds the request, the communicator sends it to the speaker stand-in, the reply comes
     /// back to the command registered under service name + reply method (as ServiceBaseViewModel.RegisterCallBack
     /// registers it), and the list items the menu items build are made from its rows.
     /// </summary>
     [Collection("Speakers")]
-    public class ServiceJobsTests
+    public class ServiceRequestTests
     {
         private static List<XElement> Rows(XElement reply) => reply.Descendants("menuitem").ToList();
 

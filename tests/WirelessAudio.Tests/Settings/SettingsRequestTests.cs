@@ -17,7 +17,7 @@ namespace WirelessAudio.Tests.Settings
     /// the requests their view models send reach the speaker stand-in and its replies come back.
     /// </summary>
     [Collection("Speakers")]
-    public class SettingsJobsTests
+    public class SettingsRequestTests
     {
         [Fact]
         public async Task Custom_equalizer_preset_is_saved_and_deleted()

@@ -17,7 +17,7 @@ namespace WirelessAudio.Tests.Communication
     /// communicator to the speaker stand-in, and its reply comes back on the event the view model listens to.
     /// </summary>
     [Collection("Speakers")]
-    public class SpeakerJobsTests
+    public class SpeakerRequestTests
     {
         private const string First = SpeakersFixture.FirstIp, Second = SpeakersFixture.SecondIp;
 
