@@ -191,7 +191,7 @@ namespace WirelessAudio.Helpers
         /// Same as the timed message pop-up, except the caller picks the timeout; its default
         /// equals TIMEOUT_PERIOD.
         /// </summary>
-        internal static void CreateToastMessagePopUp(PopUpModel data, EPopUpActions ePopUpActions, Action okAction, int TimeOut = 5000)
+        internal static void CreateToastMessagePopUp(PopUpModel data, EPopUpActions ePopUpActions, Action okAction, int TimeOut = TIMEOUT_PERIOD)
         {
             Action action = delegate ()  {
                 if (_popUps.Any(obj => obj.Title == data.Title && obj.Content == data.Content))
