@@ -74,7 +74,7 @@ namespace WirelessAudio.Helpers {
         }
 
         public XElement getTermElement() {
-            return (XElement)_Termelement;
+            return _Termelement;
         }
 
         public void SaveTermElement() {

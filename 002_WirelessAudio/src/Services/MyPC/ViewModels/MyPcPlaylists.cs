@@ -1745,7 +1745,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                             }
                             else
                             {
-                                QueuePlaylist.AddSong((MyPcBaseMusicListItem)baseItem);
+                                QueuePlaylist.AddSong(baseItem);
                             }
                             IsSongList = true;
                         }
@@ -1754,7 +1754,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
                             List<MyPcBaseMusicListItem> play = new List<MyPcBaseMusicListItem>();
                             if (play != null)
                             {
-                                play.Add((MyPcBaseMusicListItem)baseItem);
+                                play.Add(baseItem);
                             }
                             AddSongsToPlay(play);
                             return;
@@ -1763,7 +1763,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
 
                     if (_queuePlaylist != null && baseItem != null)
                     {
-                        _dropSong.Add((MyPcBaseMusicListItem)baseItem);
+                        _dropSong.Add(baseItem);
                         SetQueueList(_dropSong.ToList<object>(), baseItem.Dmsuid);
                     }
                 }
@@ -1791,8 +1791,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
 
         private void IsDragEnterExecute(object e)
         {
-            object index = e;
-            int indx = (int)index;
+            int indx = (int)e;
             if (indx != -1 && _queuePlaylist != null && indx < QueuePlaylist.SongList.Count)
             {
                 MyPcBaseMusicListItem obj = QueuePlaylist.SongList[indx];
@@ -1817,8 +1816,7 @@ namespace WirelessAudio.Services.MyPC.ViewModels
 
         private void IsDragLeaveExecute(object e)
         {
-            object index = e;
-            int indx = (int)index;
+            int indx = (int)e;
             if (indx != -1 && _queuePlaylist != null && indx < QueuePlaylist.SongList.Count)
             {
                 MyPcBaseMusicListItem obj = QueuePlaylist.SongList[indx];
