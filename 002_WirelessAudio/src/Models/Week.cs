@@ -73,8 +73,7 @@ namespace WirelessAudio.Models
 
         public String getWeekHexString()
         {
-            String str = "0x" + String.Format("{0:X2}", getWeekByte());
-            return str;
+            return "0x" + String.Format("{0:X2}", getWeekByte());
         }
     }
 }

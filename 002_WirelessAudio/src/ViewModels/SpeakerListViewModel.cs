@@ -382,9 +382,7 @@ namespace WirelessAudio.ViewModels
 
 
 
-                        IDevice master = null;
-
-                        master = group.Master;
+                        IDevice master = group.Master;
 
                         if (master != null)
                         {

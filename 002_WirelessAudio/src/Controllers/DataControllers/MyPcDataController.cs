@@ -393,8 +393,7 @@ namespace WirelessAudio.Controllers.DataControllers
         public void PlayPlayList(List<ISong> songsToPlay)
         {
 
-            var queueList = new List<object>();
-            queueList = songsToPlay.ToList<object>();
+            var queueList = songsToPlay.ToList<object>();
 
             var controlMsg = RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", 0, 0,
                 queueList.Count, _myPcSourceModel.MyPcUuid, ref queueList, DmsHelper.DMSDeviceName());

@@ -770,10 +770,7 @@ namespace WirelessAudio.DMS.Controller
 
             try
             {
-                object _ret = null;
-
-                _ret = dms.LMC_GetObjectInfo(browseId);
-                return _ret;
+                return dms.LMC_GetObjectInfo(browseId);
             }
             catch
             {

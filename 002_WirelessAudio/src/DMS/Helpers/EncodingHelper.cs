@@ -24,9 +24,7 @@ namespace WirelessAudio.DMS.Helpers
             Encoding unicode = Encoding.GetEncoding(1200);
             Encoding utf8 = Encoding.UTF8;
             byte[] utfBytes = utf8.GetBytes(input);
-            string msg = unicode.GetString(utfBytes);
-
-            return msg;
+            return unicode.GetString(utfBytes);
         }
 
         public static string UTF8ToAnsi(this string input)
@@ -34,9 +32,7 @@ namespace WirelessAudio.DMS.Helpers
             Encoding ansi = Encoding.Default;
             Encoding utf8 = Encoding.UTF8;
             byte[] utfBytes = utf8.GetBytes(input);
-            string msg = ansi.GetString(utfBytes);
-
-            return msg;
+            return ansi.GetString(utfBytes);
         }
     }
 }

@@ -20,9 +20,7 @@ namespace WirelessAudio.DMS.Helpers
                 return DependencyProperty.UnsetValue;
             if (path.Length > 100)
             {
-                string ttite = "";
-                ttite = path.Substring(0, 100) + "...";
-                return ttite;
+                return path.Substring(0, 100) + "...";
             }
             
             return path;

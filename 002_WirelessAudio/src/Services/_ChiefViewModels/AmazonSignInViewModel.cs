@@ -197,9 +197,7 @@ namespace WirelessAudio.Services._ChiefViewModels {
             IsBusy = false;
             var response = parameter as XElement;
             if (response != null) {
-                var va = string.Empty;
-
-                va = XmlServiceHelper.GetElementValue(response, "registrationcode");
+                var va = XmlServiceHelper.GetElementValue(response, "registrationcode");
                 if (!string.IsNullOrEmpty(va)) {
                     AuthorizeCode = va;
                     return;

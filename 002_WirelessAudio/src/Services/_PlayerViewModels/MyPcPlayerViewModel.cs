@@ -869,8 +869,7 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         private void PlaySelectedExecute()
         {
-            List<object> listItems = new List<object>();
-            listItems = this.ListItems.ToList<object>();
+            List<object> listItems = this.ListItems.ToList<object>();
 
             if (DeveiceDmsUuid == DmsHelper.DmsUid)
             {

@@ -534,8 +534,7 @@ namespace WirelessAudio.Services.MyPC.Models
                     MyPcPlaylists.Instance.AddSongsToPlay(MyPcPlaylists.Instance.SelectedPlaylist.SongList.Where(a=>a.IsSelected).ToList(), null);
                 }
 
-                List<object> newList = new List<object>();
-                newList = SongList.ToList<object>();
+                List<object> newList = SongList.ToList<object>();
                 active.RequestsQueueManager.EnqueueRequest(
                 RequestsFactoryDms.SetNewPlaylistPlaybackControl("play", "myphone", index, 0,
                 newList.Count, DmsHelper.DmsUid,
