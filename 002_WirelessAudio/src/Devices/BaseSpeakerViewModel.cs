@@ -2033,20 +2033,20 @@ namespace WirelessAudio.Devices
             _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetSpeakerBuyer(), ActionPriority.Normal);
         }
 
-        public void MW_875_Test(bool testFlag)
+        public void AmazonTuneInOnlyTest(bool testFlag)
         {
-            this.Is_MW_875_Test = testFlag;
-            this._sources.MW_875_Test(this._buyer, testFlag);
+            this.IsAmazonTuneInOnlyTest = testFlag;
+            this._sources.AmazonTuneInOnlyTest(this._buyer, testFlag);
         }
 
 
-        private bool _is_MW_875_Test;
+        private bool _isAmazonTuneInOnlyTest;
 
-        public bool Is_MW_875_Test
+        public bool IsAmazonTuneInOnlyTest
         {
-            get { return _is_MW_875_Test; }
-            set { _is_MW_875_Test = value;
-            OnPropertyChanged("Is_MW_875_Test");
+            get { return _isAmazonTuneInOnlyTest; }
+            set { _isAmazonTuneInOnlyTest = value;
+            OnPropertyChanged("IsAmazonTuneInOnlyTest");
             }
         }
 

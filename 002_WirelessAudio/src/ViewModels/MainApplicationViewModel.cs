@@ -1438,22 +1438,22 @@ namespace WirelessAudio.ViewModels
 
         #endregion
 
-        #region MW_875 Test Code
+        #region Amazon and TuneIn only test code
 
-        private void MW_875_TestCommandExecute(object obj)
+        private void AmazonTuneInOnlyTestCommandExecute(object obj)
         {
             BaseSpeakerViewModel curSpeaker = _speakerListViewModel.CurrentSpeaker as BaseSpeakerViewModel;
             if (curSpeaker != null)
             {
-                curSpeaker.MW_875_Test((bool)obj);
+                curSpeaker.AmazonTuneInOnlyTest((bool)obj);
             }
         }
 
-        private ICommand _mw_875_TestCommand;
+        private ICommand _amazonTuneInOnlyTestCommand;
 
-        public ICommand MW_875_TestCommand
+        public ICommand AmazonTuneInOnlyTestCommand
         {
-            get { return _mw_875_TestCommand ?? (_mw_875_TestCommand = new Command(e => MW_875_TestCommandExecute(e))); }
+            get { return _amazonTuneInOnlyTestCommand ?? (_amazonTuneInOnlyTestCommand = new Command(e => AmazonTuneInOnlyTestCommandExecute(e))); }
         }
 
         #endregion

@@ -607,11 +607,11 @@ namespace WirelessAudio.ViewModels
 						if (IsCpLoaded == false)
 							IsCpLoaded = true;
 
-                    if(_mutex_MW_875_Test != null)
+                    if(_amazonTuneInOnlyTestMutex != null)
                     {
-                        _mutex_MW_875_Test.ReleaseMutex();
-                        _mutex_MW_875_Test.Close();
-                        _mutex_MW_875_Test = null;
+                        _amazonTuneInOnlyTestMutex.ReleaseMutex();
+                        _amazonTuneInOnlyTestMutex.Close();
+                        _amazonTuneInOnlyTestMutex = null;
                     }
 
                     var speakerViewModel = SpeakerListViewModel.getInstance().SelectedSpeaker;
@@ -714,17 +714,17 @@ namespace WirelessAudio.ViewModels
             (Action)delegate
             {
                 IServiceBase iservice = null;
-                if (_mw_875_Test)
+                if (_amazonTuneInOnlyTest)
                 {
                     int j = _services.Count;
                     _services.Add(new AmazonSourceViewModel(_communicator, true) { Index = j++ });
                     _services.Add(new TuneInSourceViewModel(_communicator, true) { Index = j++ });
 
-                    if (_mutex_MW_875_Test != null)
+                    if (_amazonTuneInOnlyTestMutex != null)
                     {
-                        _mutex_MW_875_Test.ReleaseMutex();
-                        _mutex_MW_875_Test.Close();
-                        _mutex_MW_875_Test = null;
+                        _amazonTuneInOnlyTestMutex.ReleaseMutex();
+                        _amazonTuneInOnlyTestMutex.Close();
+                        _amazonTuneInOnlyTestMutex = null;
                     }
 
                     return;
@@ -772,19 +772,19 @@ namespace WirelessAudio.ViewModels
             return null;
         }
 
-        private bool _mw_875_Test;
-        private Mutex _mutex_MW_875_Test;
-        public void MW_875_Test(string buyer, bool testFlag)
+        private bool _amazonTuneInOnlyTest;
+        private Mutex _amazonTuneInOnlyTestMutex;
+        public void AmazonTuneInOnlyTest(string buyer, bool testFlag)
         {
-            if (_mutex_MW_875_Test == null)
+            if (_amazonTuneInOnlyTestMutex == null)
             {
-                _mutex_MW_875_Test = new Mutex();
+                _amazonTuneInOnlyTestMutex = new Mutex();
             }
 
-            _mutex_MW_875_Test.WaitOne(10000);
+            _amazonTuneInOnlyTestMutex.WaitOne(10000);
 
             _cpLoaded = false;
-            _mw_875_Test = testFlag;
+            _amazonTuneInOnlyTest = testFlag;
 
             for (int i = 0; i < _services.Count(); i++)
             {

@@ -2136,12 +2136,12 @@ namespace WirelessAudio.ViewModels
         }
         #endregion
 
-        public bool Is_MW_875_Test
+        public bool IsAmazonTuneInOnlyTest
         {
             get
             {
                 var spk = CurrentSpeaker as BaseSpeakerViewModel;
-                return spk != null && spk.Is_MW_875_Test;
+                return spk != null && spk.IsAmazonTuneInOnlyTest;
             }
         }
 
