@@ -607,12 +607,7 @@ namespace WirelessAudio.ViewModels
 						if (IsCpLoaded == false)
 							IsCpLoaded = true;
 
-                    if(_amazonTuneInOnlyTestMutex != null)
-                    {
-                        _amazonTuneInOnlyTestMutex.ReleaseMutex();
-                        _amazonTuneInOnlyTestMutex.Close();
-                        _amazonTuneInOnlyTestMutex = null;
-                    }
+                    ReleaseAmazonTuneInOnlyTestMutex();
 
                     var speakerViewModel = SpeakerListViewModel.getInstance().SelectedSpeaker;
                     if (speakerViewModel != null && speakerViewModel is BaseSpeakerViewModel)
@@ -720,12 +715,7 @@ namespace WirelessAudio.ViewModels
                     _services.Add(new AmazonSourceViewModel(_communicator, true) { Index = j++ });
                     _services.Add(new TuneInSourceViewModel(_communicator, true) { Index = j++ });
 
-                    if (_amazonTuneInOnlyTestMutex != null)
-                    {
-                        _amazonTuneInOnlyTestMutex.ReleaseMutex();
-                        _amazonTuneInOnlyTestMutex.Close();
-                        _amazonTuneInOnlyTestMutex = null;
-                    }
+                    ReleaseAmazonTuneInOnlyTestMutex();
 
                     return;
                 }
@@ -800,6 +790,16 @@ namespace WirelessAudio.ViewModels
                 _localFullList.Clear();
             }
             GetServicesRelativelyBuyer(buyer);
+        }
+
+        private void ReleaseAmazonTuneInOnlyTestMutex()
+        {
+            if (_amazonTuneInOnlyTestMutex != null)
+            {
+                _amazonTuneInOnlyTestMutex.ReleaseMutex();
+                _amazonTuneInOnlyTestMutex.Close();
+                _amazonTuneInOnlyTestMutex = null;
+            }
         }
 
         #region Expand Command
