@@ -25,9 +25,6 @@ namespace WirelessAudio.DMS.Moduls
 			bool bOrder
 			);
 
-		[DllImport("IpHlpApi.dll", CharSet=CharSet.Auto, SetLastError=true)]
-		internal static extern int FreeMibTable(IntPtr plpNetTable);
-
 		public static string GetMAC(string IP)
 		{
             int macLen = 0;
