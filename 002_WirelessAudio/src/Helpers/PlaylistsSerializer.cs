@@ -22,7 +22,6 @@ namespace WirelessAudio.Helpers
             using (Stream stream = new FileStream(FileFullPath, FileMode.Create))
             {
                 _serializer.WriteObject(stream, playlistCollection);
-                stream.Close();
             }
         }
 
