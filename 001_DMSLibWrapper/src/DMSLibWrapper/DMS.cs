@@ -70,7 +70,13 @@ namespace DMSLibWrapper
         {
             DeviceConnectionEventHandlerManage DeviceConnectionEvent;
 
-            String uAgent = Marshal.PtrToStringUni((IntPtr)userAgent);
+            // a UTF-8 byte string, read up to its terminating zero
+            int length = 0;
+            while (userAgent[length] != 0)
+            {
+                length++;
+            }
+            String uAgent = new String(userAgent, 0, length, System.Text.Encoding.UTF8);
 
             DeviceConnectionEvent = this.DeviceConnectionEvent;
             if (DeviceConnectionEvent != null)
@@ -344,7 +350,7 @@ namespace DMSLibWrapper
 
         public unsafe void LMC_FreeObjectInfo(ValueType itemInfo)
         {
-            IntPtr itemInfoPtr = new IntPtr();
+            IntPtr itemInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(itemInfo));
             Marshal.StructureToPtr(itemInfo, itemInfoPtr, false);
             Module1.SPK_LMC_FreeObjectInfo((_PC_LMC_ItemInfo*)itemInfoPtr.ToPointer());
         }

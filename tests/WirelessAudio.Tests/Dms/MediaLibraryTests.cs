@@ -64,6 +64,20 @@ namespace WirelessAudio.Tests.Dms
             var item = Assert.IsType<LMC_ItemInfo>(dms.LMC_GetObjectInfo(Norm(intro.browseID).Substring(6)));
             Assert.Equal(("Intro", "Band A", "Rock", "2001", 1000UL), (Norm(item.title), Norm(item.artist), Norm(item.genre), Norm(item.year), item.duration));
             Assert.Null(dms.LMC_GetObjectInfo("nothing"));
+            dms.LMC_FreeObjectInfo(item);
+        }
+
+        [Fact]
+        public unsafe void A_device_that_connects_is_reported_with_the_user_agent_the_library_hands_over()
+        {
+            string agent = null;
+            dms.DeviceConnectionEvent += (param1, param2, ip, userAgent) => agent = userAgent;
+            byte[] bytes = Encoding.UTF8.GetBytes("Küche Player/1.0\0");
+            fixed (byte* text = bytes)
+            {
+                dms.hand(1, 0, "127.0.0.1", (sbyte*)text);     // the native library calls back through this delegate
+            }
+            Assert.Equal("Küche Player/1.0", agent);
         }
 
         [Fact]

@@ -183,8 +183,7 @@ namespace WirelessAudio.DMS.Controller
                 Logger.GetLogger.Debug($">>> DEVICE_CONNECTED_CALLBACK({param1}, {param2}, \"{ip}\", \"{userAgent}\", but DMSServer doesn't start yet, so we ignore this callback)");
                 return;
             }
-            var mac = GetMACByIP.GetMAC(ip);
-            userAgent = EncodingHelper.ToNormalEncoding(userAgent);
+            var mac = GetMACByIP.GetMAC(ip);     // the wrapper hands over the user agent decoded
 
             Logger.GetLogger.Debug($">>> DEVICE_CONNECTED_CALLBACK({param1}, {param2}, \"{ip}\", \"{userAgent}\")");
             SendAliveMsgWithTimer();
