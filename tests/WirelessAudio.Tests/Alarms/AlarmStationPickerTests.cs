@@ -39,6 +39,7 @@ namespace WirelessAudio.Tests.Alarms
             browser.SelectRadioCommand = new RelayCommand(p => picked = p);    // the picker opens on the browser
             browser.Activate(true);
             Assert.True(SpinWait.SpinUntil(() => browser.RadioStations.OfType<FolderTuneInItem>().Any(), SpeakerSession.Timeout));
+            Assert.True(browser.IsRoot);                                        // the top list
             browser.SelecteRadioStation = browser.RadioStations.First(f => f.StationName == "Local Radio");
             browser.GetSelectRadioListCommand.Execute(null);
             Assert.True(SpinWait.SpinUntil(() => browser.RadioStations.OfType<RadioStation>().Any(), SpeakerSession.Timeout));

@@ -156,7 +156,7 @@ namespace WirelessAudio.Services.TuneIn.ViewModels
             }
 
             CategoryHeader = category;
-            IsRoot = XmlServiceHelper.GetElementAttrValue(root, "category", "isroot") == "0";
+            IsRoot = XmlServiceHelper.GetElementAttrValue(root, "category", "isroot") == "1";
             TotalListCount = XmlServiceHelper.GetIntValue(root, "totallistcount");
             ItemsLoaded += XmlServiceHelper.GetIntValue(root, "listcount");
 
