@@ -296,9 +296,9 @@ namespace SpeakerStandIn
                     _presets.Add(new XElement("preset", E("kind", "my"), "contentid mediaid thumbnail title description".Split(' ').Select(k => E(k, (string)_station.Element(k) ?? ""))));
                     a.Push("SavePreset", cpname);
                     break;
-                case "SetRemovePreset":
-                case "SetRemovePresetList":
-                    var gone = r.P.SelectMany(p => p.Items.Count > 0 ? p.Items : new List<string> { p.Value }).ToList();
+                case "SetRemovePreset":     // one preset (presetindex)
+                case "SetRemovePresetList": // the presets listed (presetindexes)
+                    var gone = r.Name == "SetRemovePreset" ? new List<string> { r["presetindex"] } : r.P.SelectMany(p => p.Items).ToList();
                     _presets.RemoveAll(p => gone.Contains((string)p.Element("mediaid")) || gone.Contains((string)p.Element("contentid"))); // the app names presets by contentid (presetindex) or mediaid
                     a.Push("PresetList", PresetList(cpname));
                     break;

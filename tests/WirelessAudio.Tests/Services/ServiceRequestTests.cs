@@ -228,6 +228,14 @@ namespace WirelessAudio.Tests.Services
             presets = s.Registered("TuneInPresetList");
             s.Send(RequestsFactoryTuneIn.SetRemovePresetList(new[] { 101 }));
             Assert.Equal("0", SpeakerSession.Value(await presets, "listcount"));
+
+            // the list can name the presets by media id as well
+            saved = s.Registered("TuneInSavePreset");
+            s.Send(RequestsFactoryTuneIn.SetSavePreset());
+            await saved;
+            presets = s.Registered("TuneInPresetList");
+            s.Send(RequestsFactoryTuneIn.SetRemovePresetList(new[] { "s101" }));
+            Assert.Equal("0", SpeakerSession.Value(await presets, "listcount"));
         }
 
         [Fact]

@@ -213,7 +213,7 @@ namespace WirelessAudio.Controllers.Communicators.UicCpm
             {
                 items.Append(string.Format("<item>{0}</item>", mediaItem));
             }
-            return string.Format("{0}<name>SetRemovePreset</name>" +
+            return string.Format("{0}<name>SetRemovePresetList</name>" +
                                "<p type=\"str_arr\" name=\"presetindexes\">{1}</p>", CPM, items);
         }
 
