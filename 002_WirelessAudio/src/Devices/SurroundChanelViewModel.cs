@@ -182,7 +182,7 @@ namespace WirelessAudio.Devices
                 }
                 else
                 {
-                    return (int)SpeakerButton.ButtonState.TestSound;
+                    return (int)SpeakerButton.ButtonState.Assigned;
                 }
             }
         }
