@@ -118,10 +118,11 @@ namespace WirelessAudio.Services.Devices {
 						_parent.Filter,
 						_parent.Category,
 						_searchService.SearchQuery,
-						liststartindex,
-						listtotalcount),
+						0,
+						100),                     // one list from the first result (no paging while searching), as My PC's search asks
 					ActionPriority.Normal);
 
+				_communicator.SpeakerResponseEventProvider.OnSearchMusicListResponse -= OnMusicListResponse;
 				_communicator.SpeakerResponseEventProvider.OnSearchMusicListResponse += OnMusicListResponse;
 			}
 		}
@@ -401,6 +402,7 @@ namespace WirelessAudio.Services.Devices {
 				VisualItemsList.Count,
 				ItemsPerPage), ActionPriority.Normal);
 
+			_communicator.SpeakerResponseEventProvider.OnMusicListResponse -= OnMusicListResponse;
 			_communicator.SpeakerResponseEventProvider.OnMusicListResponse += OnMusicListResponse;
 		}
 
@@ -636,6 +638,7 @@ namespace WirelessAudio.Services.Devices {
 						ActionPriority.Normal);
 			}
 
+			_communicator.SpeakerResponseEventProvider.OnMusicListResponse -= OnMusicListResponse;
 			_communicator.SpeakerResponseEventProvider.OnMusicListResponse += OnMusicListResponse;
 
 			listtotalcount = 0;
@@ -653,6 +656,7 @@ namespace WirelessAudio.Services.Devices {
 
 		public override void Dispose() {
 			_communicator.SpeakerResponseEventProvider.OnMusicListResponse -= OnMusicListResponse;
+			_communicator.SpeakerResponseEventProvider.OnSearchMusicListResponse -= OnMusicListResponse;
 
 			_searchService.OnSearchQueryChanged -= OnSearchQueryChanged;
 		}
