@@ -325,15 +325,15 @@ namespace WirelessAudio.Services._ServiceBase
         {
             if (root != null)
             {
-                IsSignIn = !(XmlServiceHelper.GetElementValue(root, "signoutstatus") == "1");
+                IsSignIn = _isSignIn = !(XmlServiceHelper.GetElementValue(root, "signoutstatus") == "1");
                 if (XmlServiceHelper.GetElementValue(root, "cpname") == "Milk Music")
                 {
-                    if (IsSignIn)
+                    if (!IsSignIn)
                     {
                         ServiceItems.Clear();
                     }
                 }
-                else if (IsSignIn)
+                else if (!IsSignIn)
                 {
                     ServiceItems.Clear();
                     Username = string.Empty;
