@@ -744,48 +744,53 @@ namespace WirelessAudio.ViewModels
                     SpeakerCommunicator.HandleList.Clear();
                 }
 
-                foreach (var spk in _allSpeakers)
+                // The lists belong to the UI thread; the timer runs on a pool thread.
+                Action wpfAction = () =>
                 {
-                    if (spk.Communicator != null && spk.Communicator.MainInfoModel.GroupType.Equals("S"))
+                    foreach (var spk in _allSpeakers)
                     {
-                        var master = _speakers.FirstOrDefault(obj => obj.Communicator != null && obj.Communicator.Ip == spk.Communicator.MainInfoModel.GroupMainIp);
-
-                        if (master == null)
+                        if (spk.Communicator != null && spk.Communicator.MainInfoModel.GroupType.Equals("S"))
                         {
-                            spk.Communicator
-                                        .RequestsQueueManager
-                                        .EnqueueRequest(RequestsFactoryUic.SetUngroup(),
-                                        ActionPriority.Normal, false);
-                        }
-                    }
-                }
+                            var master = _speakers.FirstOrDefault(obj => obj.Communicator != null && obj.Communicator.Ip == spk.Communicator.MainInfoModel.GroupMainIp);
 
-                foreach (var spk in _speakers)
-                {
-                    if (spk is GroupedSpeakerViewModel)
-                    {
-                        var spkViewModel = spk as GroupedSpeakerViewModel;
-                        if (spkViewModel.Speakers.Count() < 2)
-                        {
-                            spkViewModel.UnGroupCommand.Execute(null);
-                        }
-                    }
-                }
-
-                foreach (var spk in _speakers)
-                {
-                    if (spk is SurroundViewModel)
-                    {
-                        var surSpkViewModel = spk as SurroundViewModel;
-                        if (surSpkViewModel.Communicator != null)
-                        {
-                            if (surSpkViewModel.SpeakerName.Equals("No Name") || surSpkViewModel.SpeakerName.Equals(""))
+                            if (master == null)
                             {
-                                surSpkViewModel.UnGroupCommand.Execute(null);
+                                spk.Communicator
+                                            .RequestsQueueManager
+                                            .EnqueueRequest(RequestsFactoryUic.SetUngroup(),
+                                            ActionPriority.Normal, false);
                             }
                         }
                     }
-                }
+
+                    foreach (var spk in _speakers)
+                    {
+                        if (spk is GroupedSpeakerViewModel)
+                        {
+                            var spkViewModel = spk as GroupedSpeakerViewModel;
+                            if (spkViewModel.Speakers.Count() < 2)
+                            {
+                                spkViewModel.UnGroupCommand.Execute(null);
+                            }
+                        }
+                    }
+
+                    foreach (var spk in _speakers)
+                    {
+                        if (spk is SurroundViewModel)
+                        {
+                            var surSpkViewModel = spk as SurroundViewModel;
+                            if (surSpkViewModel.Communicator != null)
+                            {
+                                if (surSpkViewModel.SpeakerName.Equals("No Name") || surSpkViewModel.SpeakerName.Equals(""))
+                                {
+                                    surSpkViewModel.UnGroupCommand.Execute(null);
+                                }
+                            }
+                        }
+                    }
+                };
+                DispatcherWrapper.STASyncInvoke(wpfAction);
             }
             _timer.Stop();
 
