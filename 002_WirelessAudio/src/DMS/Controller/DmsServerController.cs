@@ -489,8 +489,10 @@ namespace WirelessAudio.DMS.Controller
         public ServerStopResult Stop()
         {
             Logger.GetLogger.Debug("Stopping DMS ( Status: " + ServerStatus + ". NativeSatatus: " + ServerStatusNative + " )");
+            bool wasRestarting;
             lock (lockDMS)
             {
+                wasRestarting = isRestarting;
                 isRestarting = true;
             }
             DMServerStatusNative nativeStatus = ServerStatusNative;
@@ -504,6 +506,10 @@ namespace WirelessAudio.DMS.Controller
             if (ServerStatus != DMSServerStatus.Running)
             {
                 Logger.GetLogger.Debug("Returning");
+                lock (lockDMS)
+                {
+                    isRestarting = wasRestarting;     // nothing was stopped: the flag goes back as Stop found it
+                }
                 return ServerStopResult.ErrorServerStatus;
             }
             ServerStatus = DMSServerStatus.Stopping;
