@@ -26,12 +26,15 @@ namespace WirelessAudio.Devices
 
         public void Dispose()
         {
+            _communicator.SpeakerResponseEventProvider.OnSoundbarNetworkStandbyResponse -= OnSoftwareUpdateStandbyResponse;
             base.Dispose();
         }
 
         protected override void DelayedRequests(XElement x)
         {
             base.DelayedRequests(x);
+            _communicator.SpeakerResponseEventProvider.OnSoundbarNetworkStandbyResponse += OnSoftwareUpdateStandbyResponse;
+            _communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.GetNetworkStandByMode());
         }
 
         public bool InvertedSoftwareUpdateStandbyStatus
