@@ -655,6 +655,11 @@ namespace WirelessAudio.Models
                                {
                                    if (Speaker != TargetSpeaker)
                                    {
+                                       if (TargetSpeaker.Alarms.FindIndex(a => a == false) < 0)
+                                       {
+                                           PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmMoreThen3Alarms), EPopUpActions.Ok);
+                                           return;
+                                       }
                                        Speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.DelAlarm(Id), ActionPriority.Normal);
                                        Speaker.Alarms[Id] = false;
                                        Speaker = TargetSpeaker;
