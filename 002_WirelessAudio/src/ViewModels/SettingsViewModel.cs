@@ -64,13 +64,11 @@ namespace WirelessAudio.ViewModels
                 
                 if (_settingsState == SpeakeSettingsState.SoftwareAutoUpdate)
                 {
-                    BaseSpeakerViewModel.UpgradeStartedOrCompletedEvent -= OnUpgradeStartedOrCompleted;
-                    BaseSpeakerViewModel.UpgradeStartedOrCompletedEvent += OnUpgradeStartedOrCompleted;
+                    // Static: this view takes them from the views opened before it.
+                    BaseSpeakerViewModel.UpgradeStartedOrCompletedEvent = OnUpgradeStartedOrCompleted;
 
-                    BaseSpeakerViewModel.UpgradeStartSuccessEvent -= OnUpgradeStartSuccess;
-                    BaseSpeakerViewModel.UpgradeStartErrorEvent -= OnUpgradeStartError;
-                    BaseSpeakerViewModel.UpgradeStartSuccessEvent += OnUpgradeStartSuccess;
-                    BaseSpeakerViewModel.UpgradeStartErrorEvent += OnUpgradeStartError;
+                    BaseSpeakerViewModel.UpgradeStartSuccessEvent = OnUpgradeStartSuccess;
+                    BaseSpeakerViewModel.UpgradeStartErrorEvent = OnUpgradeStartError;
                 }
 
                 if (_settingsState == SpeakeSettingsState.SleepTimer)
