@@ -367,6 +367,10 @@ namespace WirelessAudio.DMS.Controller
 
         public void RefreshContent(List<string> mediaPath, RegisterContentsType contentType)
         {
+            if (ServerStatus == DMSServerStatus.Stopped)
+            {
+                return;     // a refresh would leave it shown Running though never started; Start's own refresh comes while Starting
+            }
             lock (lockDMS)
             {
                 try
