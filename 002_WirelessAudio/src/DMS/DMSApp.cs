@@ -103,6 +103,11 @@ namespace WirelessAudio.DMS
                     DmsServerController.Instance.StartAsync(MainViewModel.Instance.Model.PathsList, MainViewModel.Instance.Model.ContentType);
                 }
 
+                Task.Factory.StartNew(() =>
+                {
+                    Thread.Sleep(3000);
+                    isAvailableChange = false;
+                });
                 return;
             }
 
