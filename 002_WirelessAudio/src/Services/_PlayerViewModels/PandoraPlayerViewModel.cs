@@ -185,8 +185,8 @@ namespace WirelessAudio.Services._PlayerViewModels
 
         /// <summary>
         /// Reacts only when playbacktimeout holds exactly "Are you still there?". It then shows
-        /// errmessage, and confirming the popup sets PlayStatus to play, which restarts the
-        /// position timer; no play request is queued here.
+        /// errmessage, and confirming the popup queues play and sets PlayStatus to play, which
+        /// restarts the position timer.
         /// </summary>
         private void PlaybackStatus(object parameter)
         {
@@ -198,7 +198,11 @@ namespace WirelessAudio.Services._PlayerViewModels
                 if (playLoadResponse == "Are you still there?")
                 {
                     PopUpModel m = new PopUpModel("Message", playStatus.GetElementValue("errmessage"));
-                    PopUpFactory.CreateMessagePopUp(m, EPopUpActions.Ok, () => { PlayStatus = PlayStatuses.play; });
+                    PopUpFactory.CreateMessagePopUp(m, EPopUpActions.Ok, () =>
+                    {
+                        SendRequest(Controllers.Communicators.UicCpm.RequestsFactoryPandora.SetPlaybackControl("play"));
+                        PlayStatus = PlayStatuses.play;
+                    });
                 }
             }
 
