@@ -168,6 +168,11 @@ namespace WirelessAudio.Devices
                 speakerCore.IsMaster = 2;
                 speakerCore.GroupSpeakersName = SpeakersNames;
                 speakerCore.GroupVolumeViewModel = new GroupVolumeViewModel(_master);
+                // members found before their master are in the group already
+                foreach (var slave in _speakers.Where(o => o != null && o != _master).ToList())
+                {
+                    (speakerCore.GroupVolumeViewModel as GroupVolumeViewModel).AddSlaveSpeker(slave);
+                }
             }
 
 
