@@ -655,6 +655,12 @@ namespace WirelessAudio.Models
                                {
                                    if (Speaker != TargetSpeaker)
                                    {
+                                       if (TargetSpeaker.IsGrouped)
+                                       {
+                                           // a grouped speaker takes no alarm: the alarm stays where it is
+                                           PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmForGroup), EPopUpActions.Ok);
+                                           return;
+                                       }
                                        if (TargetSpeaker.Alarms.FindIndex(a => a == false) < 0)
                                        {
                                            PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmMoreThen3Alarms), EPopUpActions.Ok);
@@ -666,7 +672,7 @@ namespace WirelessAudio.Models
                                        Id = Math.Max(0, Speaker.Alarms.FindIndex(a => a == false));
                                    }
                                    if (!IsTwentyFourHour && AmPm)
-                                       Hour += 12;
+                                       Hour = (Hour + 12) % 24;
                                    if (StationUrl != string.Empty)
                                    {
                                        if (!TargetSpeaker.IsGrouped && TargetSpeaker.Communicator.RequestsQueueManager != null)
@@ -689,7 +695,7 @@ namespace WirelessAudio.Models
                                        Id = alarmId;
 
                                        if (!IsTwentyFourHour && AmPm)
-                                           Hour += 12;
+                                           Hour = (Hour + 12) % 24;
 
                                        if (StationUrl != string.Empty)
                                        {
