@@ -661,7 +661,8 @@ namespace WirelessAudio.Models
                                            PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmForGroup), EPopUpActions.Ok);
                                            return;
                                        }
-                                       if (TargetSpeaker.Alarms.FindIndex(a => a == false) < 0)
+                                       var freeId = TargetSpeaker.Alarms.FindIndex(a => a == false);
+                                       if (freeId < 0)
                                        {
                                            PopUpFactory.CreateMessagePopUp(new PopUpModel(Common.Alarm, Common.AlarmMoreThen3Alarms), EPopUpActions.Ok);
                                            return;
@@ -669,7 +670,7 @@ namespace WirelessAudio.Models
                                        Speaker.Communicator.RequestsQueueManager.EnqueueRequest(RequestsFactoryUic.DelAlarm(Id), ActionPriority.Normal);
                                        Speaker.Alarms[Id] = false;
                                        Speaker = TargetSpeaker;
-                                       Id = Math.Max(0, Speaker.Alarms.FindIndex(a => a == false));
+                                       Id = freeId;
                                    }
                                    if (!IsTwentyFourHour && AmPm)
                                        Hour = (Hour + 12) % 24;
